@@ -1,0 +1,46 @@
+using System;
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+  internal class BytesPayloadReader : Message
+  {
+    public const Messages MessageKind = Messages.GetDeviceSignatureMessage;
+
+    /// <summary>
+    /// Constructor.  Uses the byte array containing the data to be sent.
+    /// </summary>
+    /// <param name="data">The byte array containing the data to be sent.</param>
+    public BytesPayloadReader(byte[] data)
+      : base(data, 0)
+    {
+    }
+
+    public BytesPayloadReader()
+      : this((byte[]) null)
+    {
+      this.Initialize(Messages.GetDeviceSignatureMessage, 16U);
+    }
+
+    /// <summary>
+    /// Stores the "challenge" for the device signature.
+    /// </summary>
+    public void SetChallenge(byte[] challenge)
+    {
+      // Copies exactly 16 bytes to offset 6. A shorter challenge throws ArgumentException; extra
+      // bytes are ignored.
+      Buffer.BlockCopy((Array) challenge, 0, (Array) this.axt, 6, 16);
+    }
+
+    /// <summary>
+    /// Returns the "challenge" for the device signature.
+    /// </summary>
+    public byte[] GetChallenge()
+    {
+      // Always returns a new 16-byte copy, so callers may modify it without touching the buffer.
+      byte[] numArray = new byte[16];
+      Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray, 0, 16);
+      return numArray;
+    }
+  }
+}

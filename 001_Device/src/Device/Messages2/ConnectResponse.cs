@@ -1,0 +1,49 @@
+using System;
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+  internal class ConnectResponse : Message
+  {
+    public const Messages MessageKind = Messages.GetDeviceSignatureResponse;
+
+    /// <summary>
+    /// Constructor.  Uses the byte array containing the data to be sent.
+    /// </summary>
+    /// <param name="data">The byte array containing the data to be sent.</param>
+    public ConnectResponse(byte[] data)
+      : base(data, 0)
+    {
+    }
+
+    public ConnectResponse()
+      : this((byte[]) null)
+    {
+      // 1024-byte default; SetSignature shrinks the size to the real signature length.
+      this.Initialize(Messages.GetDeviceSignatureResponse, 1024U);
+    }
+
+    /// <summary>
+    /// Sets the device signature.
+    /// </summary>
+    public void SetSignature(byte[] signature)
+    {
+      int length = signature.Length;
+      this.Initialize(Messages.GetDeviceSignatureResponse, (uint) length);
+      Buffer.BlockCopy((Array) signature, 0, (Array) this.axt, 6, length);
+    }
+
+    /// <summary>
+    /// Gets the device signature.
+    /// </summary>
+    public byte[] GetSignature()
+    {
+      // The length comes from the header, so the returned array is exactly the size set by
+      // SetSignature or carried in received bytes.
+      uint uint32 = this.SizeFromHeader();
+      byte[] numArray = new byte[(int) uint32];
+      Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray, 0, (int) uint32);
+      return numArray;
+    }
+  }
+}

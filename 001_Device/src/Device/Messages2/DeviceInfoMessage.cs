@@ -1,0 +1,168 @@
+using System;
+using System.Text;
+using App.Text;
+using PRIBEVIO;
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+  /// <summary>
+  /// Device details in a 57-byte payload. Fixed-width strings Name (offset 6, 20 bytes), Serial
+  /// (26, 8), Model (34, 8), Date (42, 9) and Hardware (51, 4) are followed by a variant code byte
+  /// at 55.
+  /// </summary>
+  internal class DeviceInfoMessage : Message
+  {
+    public const Messages MessageKind = Messages.GetDeviceInfoResponse;
+
+    /// <summary>
+    /// Constructor.  Uses the byte array containing the data to be sent.
+    /// </summary>
+    /// <param name="data">The byte array containing the data to be sent.</param>
+    public DeviceInfoMessage(byte[] data)
+      : base(data, 0)
+    {
+    }
+
+    public DeviceInfoMessage()
+      : this((byte[]) null)
+    {
+      this.Initialize(Messages.GetDeviceInfoResponse, 57U);
+    }
+
+    public void WriteDeviceInfo(DeviceInfo info)
+    {
+      // The header is set again before writing, so a reused message still carries this kind and
+      // the 57-byte size.
+      this.Initialize(Messages.GetDeviceInfoResponse, 57U);
+      this.SetString(info.Name, this.axt, 6, 20);
+      this.SetString(info.Serial, this.axt, 26, 8);
+      this.SetString(info.Model, this.axt, 34, 8);
+      this.SetString(info.Date, this.axt, 42, 9);
+      this.SetString(info.Hardware, this.axt, 51, 4);
+      // The variant byte is model-specific: the same code names different variants for different
+      // models, so Model is compared first. Variant names match case-insensitively. Other models
+      // always get code 0.
+      if (info.Model == StringTable.CachedString206())
+      {
+        if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
+        {
+          this.axt[55] = (byte) 0;
+        }
+        else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
+        {
+          this.axt[55] = (byte) 1;
+        }
+        else if (info.ModelVariant.Equals(StringTable.CachedString212(), StringComparison.OrdinalIgnoreCase))
+        {
+          this.axt[55] = (byte) 2;
+        }
+        else
+        {
+          // An unknown variant for this model is logged and written as code 0.
+          DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
+          this.axt[55] = (byte) 0;
+        }
+      }
+      else if (info.Model == StringTable.CachedString209())
+      {
+        if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
+        {
+          this.axt[55] = (byte) 0;
+        }
+        else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
+        {
+          this.axt[55] = (byte) 1;
+        }
+        else
+        {
+          DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
+          // An unknown variant for this model falls back to code 1 instead of 0.
+          this.axt[55] = (byte) 1;
+        }
+      }
+      else
+        this.axt[55] = (byte) 0;
+    }
+
+    /// <summary>
+    /// Get all data from this message.
+    /// </summary>
+    public DeviceInfo ReadDeviceInfo()
+    {
+      DeviceInfo deviceInfo = new DeviceInfo();
+      byte[] numArray1 = new byte[20];
+      Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray1, 0, 20);
+      // Each string field is decoded as UTF-8 from its fixed slot, and every occurrence of a table
+      // string is removed from it.
+      deviceInfo.acs = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] numArray2 = new byte[8];
+      Buffer.BlockCopy((Array) this.axt, 26, (Array) numArray2, 0, 8);
+      deviceInfo.a = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] numArray3 = new byte[8];
+      Buffer.BlockCopy((Array) this.axt, 34, (Array) numArray3, 0, 8);
+      deviceInfo.act = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] numArray4 = new byte[9];
+      Buffer.BlockCopy((Array) this.axt, 42, (Array) numArray4, 0, 9);
+      deviceInfo.C = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] numArray5 = new byte[4];
+      Buffer.BlockCopy((Array) this.axt, 51, (Array) numArray5, 0, 4);
+      deviceInfo.E = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
+      // Interpreted per model; unknown codes are logged and replaced with a default variant.
+      byte num = this.axt[55];
+      if (deviceInfo.Model == StringTable.CachedString206())
+      {
+        switch (num)
+        {
+          case 0:
+            deviceInfo.b = StringTable.CachedString210();
+            break;
+          case 1:
+            deviceInfo.b = StringTable.CachedString211();
+            break;
+          case 2:
+            deviceInfo.b = StringTable.CachedString212();
+            break;
+          default:
+            deviceInfo.b = StringTable.CachedString210();
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.b), false, false, false, StringTable.CachedString4(), false);
+            break;
+        }
+      }
+      else if (deviceInfo.Model == StringTable.CachedString209())
+      {
+        switch (num)
+        {
+          case 0:
+            deviceInfo.b = StringTable.GetString1049();
+            break;
+          case 1:
+            deviceInfo.b = StringTable.CachedString211();
+            break;
+          default:
+            // Any code other than 0 falls back to the code-1 variant.
+            deviceInfo.b = StringTable.CachedString211();
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.b), false, false, false, StringTable.CachedString4(), false);
+            break;
+        }
+      }
+      else if (deviceInfo.Model == StringTable.CachedString207())
+      {
+        // This model has a single fixed variant; the stored code is ignored.
+        deviceInfo.b = StringTable.GetString1051();
+      }
+      else
+      {
+        // Unrecognized models get an empty variant; the log entry is written only with debug
+        // logging on.
+        if (DeviceAPI.g_LogDebug)
+          DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num), false, false, false, StringTable.CachedString4(), false);
+        deviceInfo.b = string.Empty;
+      }
+      deviceInfo.acu = deviceInfo.A();
+      if (DeviceAPI.g_LogDebug)
+        DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), (object) deviceInfo.DeviceType, (object) deviceInfo.Serial, (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+      return deviceInfo;
+    }
+  }
+}

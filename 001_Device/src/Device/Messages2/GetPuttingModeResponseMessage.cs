@@ -1,0 +1,36 @@
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+  internal class GetPuttingModeResponseMessage : Message
+  {
+    public const Messages MessageKind = Messages.GetPuttingModeResponse;
+
+    /// <summary>
+    /// Constructor.  Uses the byte array containing the data to be sent.
+    /// </summary>
+    /// <param name="data">The byte array containing the data to be sent.</param>
+    public GetPuttingModeResponseMessage(byte[] data)
+      : base(data, 0)
+    {
+    }
+
+    public GetPuttingModeResponseMessage()
+      : this((byte[]) null)
+    {
+      this.Initialize(Messages.GetPuttingModeResponse, 1U);
+    }
+
+    public bool GetPuttingMode()
+    {
+      // The mode is one byte at offset 6; only exactly 1 reads as on.
+      return (int) this.axt[6] == 1;
+    }
+
+    public void SetPuttingMode(bool enabled)
+    {
+      // Writes 1 or 0 so the value round-trips through GetPuttingMode.
+      this.axt[6] = (byte) (enabled ? 1 : 0);
+    }
+  }
+}

@@ -1,0 +1,21 @@
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+    /// <summary>
+    /// Request with payload length 0, so the message is only its header.
+    /// </summary>
+    internal class HitZoneRequest : Message
+    {
+        public const Messages MessageId = Messages.GetHitZoneMessage;
+
+        public HitZoneRequest() : this(null)
+        {
+            Initialize(Messages.GetHitZoneMessage, 0u);
+        }
+
+        public HitZoneRequest(byte[] data) : base(data, 0)
+        {
+        }
+    }
+}

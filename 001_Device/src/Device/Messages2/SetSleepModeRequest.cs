@@ -1,0 +1,48 @@
+using PRIBEVIO.Messaging;
+using System;
+
+namespace Device.Messages2
+{
+    internal class SetSleepModeRequest : Message
+    {
+        public const Messages MessageId = Messages.SetSleepModeMessage;
+
+        public SetSleepModeRequest() : this(null)
+        {
+            Initialize(Messages.SetSleepModeMessage, 1u);
+        }
+
+        public SetSleepModeRequest(byte[] data) : base(data, 0)
+        {
+        }
+
+        public SleepMode SleepMode
+        {
+            get
+            {
+                // Only 1 and 2 map to a mode. Any other byte throws.
+                if (axt[6] == 1)
+                {
+                    return SleepMode.SleepModeOffAndPeripheralsPoweredOn;
+                }
+                if (axt[6] == 2)
+                {
+                    return SleepMode.SleepModeOnAndTrackerPoweredDown;
+                }
+                throw new Exception();
+            }
+            set
+            {
+                // Every value other than SleepModeOffAndPeripheralsPoweredOn is written as 2.
+                if (value == SleepMode.SleepModeOffAndPeripheralsPoweredOn)
+                {
+                    axt[6] = 1;
+                }
+                else
+                {
+                    axt[6] = 2;
+                }
+            }
+        }
+    }
+}

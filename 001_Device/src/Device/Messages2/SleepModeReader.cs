@@ -1,0 +1,31 @@
+using PRIBEVIO.Messaging;
+
+namespace Device.Messages2
+{
+  internal class SleepModeReader : Message
+  {
+    public const Messages MessageKind = Messages.GetSleepModeResponse;
+
+    /// <summary>
+    /// Constructor.  Uses the byte array containing the data to be sent.
+    /// </summary>
+    /// <param name="data">The byte array containing the data to be sent.</param>
+    public SleepModeReader(byte[] data)
+      : base(data, 0)
+    {
+    }
+
+    public SleepModeReader()
+      : this((byte[]) null)
+    {
+      this.Initialize(Messages.GetSleepModeResponse, 1U);
+    }
+
+    public SleepMode GetSleepMode()
+    {
+      // Only byte value 1 means sleep off. 0 and any other value read as sleep on, tracker powered
+      // down.
+      return this.axt[6] == (byte) 1 ? SleepMode.SleepModeOffAndPeripheralsPoweredOn : SleepMode.SleepModeOnAndTrackerPoweredDown;
+    }
+  }
+}

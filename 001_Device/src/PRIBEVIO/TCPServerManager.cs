@@ -1,0 +1,573 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+
+namespace PRIBEVIO
+{
+    using Discovery;
+    using Payloads;
+    using Signatures;
+    using App.Messaging;
+    using PRIBEVIO.Messaging;
+    using App.Text;
+
+    /// <summary>
+    /// Allows the client to start or stop responding to host queries and manage the TCP server.
+    /// The TCP server listens for messages from the host.
+    /// Generates <c cref="ConnectionsChanged"/> at most once every five seconds.
+    /// Generates <c cref="RequestEvent"/> messages.
+    /// Use the <c cref="Close()"/> method when through to release all server resources.
+    /// </summary>
+    public class TCPServerManager
+    {
+        /// <summary>
+        /// Channel to signal a change in the number of connections.
+        /// </summary>
+        public event EventHandler<EventArgs> ConnectionsChanged;
+
+        /// <summary>
+        /// Invoke <c cref="ConnectionsChanged" /> channel.
+        /// </summary>
+        /// <param name="e">Event argument for this channel.</param>
+        protected virtual void OnConnectionsChanged(EventArgs e)
+        {
+            // The delegate is copied to a local first, so a subscriber removed on another thread
+            // between the null check and the call cannot cause a null invocation.
+            EventHandler<EventArgs> handler = ConnectionsChanged;
+
+            // With no subscriber the change is only logged and dropped; nothing is queued for a
+            // later subscriber.
+            if (handler == null)
+            {
+                DeviceAPI.WriteLog(StringTable.StringAt674(), false, false, false, StringTable.CachedString4(), false); 
+                return;
+            }
+            handler(this, e);
+        }
+
+        /// <summary>
+        /// Channel to receive messages from host.
+        /// </summary>
+        public event EventHandler<ObjectArgs> RequestEvent;
+
+        /// <summary>
+        /// Invoke the <c cref="RequestEvent" /> channel.
+        /// </summary>
+        /// <param name="e">Event argument for this channel.</param>
+        protected virtual void OnRequestEvent(ObjectArgs e)
+        {
+            // Copied to a local for the same reason as in OnConnectionsChanged, since host
+            // messages arrive on the server's threads.
+            EventHandler<ObjectArgs> handler = RequestEvent;
+
+            // Requests arriving with no subscriber are logged and lost, so the host gets no reply
+            // to them.
+            if (handler == null) 
+            {
+                DeviceAPI.WriteLog(StringTable.StringAt675(), false, false, false, StringTable.CachedString4(), false);
+                return;
+            }
+
+            handler(this, e);
+        }
+
+        // Our manager
+        TcpMessageServer m = null;
+
+        // Flag to end threads
+        volatile bool runningstatus = false;
+
+        // Our info
+        DeviceInfo devinfo = null;
+
+        // Our UDP broadcaster when we are responding
+        DeviceDiscovery ubroad = null;
+
+        // Port to talk to hosts to find us
+        const int listenport = 9965;
+
+        // Port to respond on
+        const int respondport = 9970;
+
+        /// <summary>
+        /// Create a TCP server manager and start it listening to clients.
+        /// </summary>
+        /// <param name="timeoutms">Timeout in milliseconds passed to the server.</param>
+        /// <param name="ip">IP address passed to the server.</param>
+        /// <param name="port">Port passed to the server.</param>
+        public TCPServerManager(int timeoutms = 5000, string ip = "", int port = listenport)
+        {
+            // The server is built before the handler is attached and the monitor starts, and every
+            // Send method goes through it, so it must exist for the whole life of this object.
+            m = new TcpMessageServer(ip, port, timeoutms);
+            m.AddMessageReceivedHandler(new EventHandler<MessageEventArgs>(M_MessageReceived));
+            // The monitor thread starts straight from the constructor and is not a background
+            // thread, so the process stays alive until Close is called.
+            new Thread(ConnectionMonitor) { Name = StringTable.StringAt676() }.Start();
+        }
+
+        /// <summary>
+        /// Start responding to hosts.
+        /// </summary>
+        /// <param name="dev">Information about the device.</param>
+        public void StartResponding(DeviceInfo dev)
+        {
+            // devinfo is kept because every discovery reply built later is filled from this same
+            // object, including the TCP fields set below.
+            devinfo = dev;
+            // The endpoint and local fields are cleared so that a reply carries only the device
+            // address and port set here.
+            dev.TCPDeviceIPEndPoint = null;
+            dev.TCPDeviceIPString = m.MyIP();
+            // The APIPA field is chosen by the prefix of the device address, so it follows the
+            // address the server reports at this moment.
+            dev.TCPDeviceIPApipaString = dev.TCPDeviceIPString.StartsWith(StringTable.StringAt677()) ? StringTable.StringAt678() : StringTable.CachedString4();
+            // Only the fixed listen port is advertised, even when the constructor was given
+            // another port.
+            dev.TCPListPorts = new List<int>(new int[] { listenport });
+            dev.TCPLocalIPEndPoint = null;
+            dev.TCPLocalIPString = null; 
+            // A new discovery object is created on each call. Calling this twice without
+            // StopResponding replaces the reference to the old one without stopping it.
+            ubroad = new DeviceDiscovery();
+            ubroad.AddDeviceReceivedHandler(new EventHandler<MessageEventArgs>(UDPBroadcastMessageReceived));
+            ubroad.StartListening(MyIP());
+        }
+
+        // Reply to host pings with our info
+        void UDPBroadcastMessageReceived(object sender, MessageEventArgs e)
+        {
+            // if this is a Host Alive, reply with our info.
+            if (e.GetMessage().TypeFromHeader() == Messages.HostAliveMessage)
+            {
+                HostAliveResponseMessage u = new HostAliveResponseMessage();
+                // The reply uses devinfo as it stands when the ping arrives, so later changes to
+                // the same DeviceInfo object show up in later replies.
+                u.SetData(devinfo);
+                ubroad.SendMessage(u);
+            }
+        }
+
+        /// <summary>
+        /// Stop responding to hosts.
+        /// </summary>
+        public void StopResponding()
+        {
+            // Must follow StartResponding. With no discovery object running, ubroad is null and
+            // this call throws.
+            ubroad.StopListening();
+            // Cleared so that Close does not stop discovery a second time.
+            ubroad = null;
+        }
+
+        /// <summary>
+        /// Send the ball launch conditions to connected hosts.
+        /// </summary>
+        /// <param name="ball"><c cref="BallLaunch"/> struct containing the data to send.</param>
+        public void SendBallLaunch(BallLaunch ball)
+        {
+            BallLaunchMessage g = new BallLaunchMessage();
+            g.SetData(ball);
+            m.SendMessage(g);
+        }
+
+        /// <summary>
+        /// Send the putting ball strike conditions to hosts.
+        /// </summary>
+        /// <param name="ball"><c cref="PuttBallLaunch"/> struct containing the data to send.</param>
+        public void SendPuttBallLaunch(PuttBallLaunch ball)
+        {
+            PuttBallLaunchMessage2 i = new PuttBallLaunchMessage2();
+            i.SetData(ball);
+            m.SendMessage(i);
+        }
+
+        /// <summary>
+        /// Send the putting ball strike conditions to hosts.
+        /// </summary>
+        /// <param name="ball"><c cref="PuttBallData"/> struct containing the data to send.</param>
+        public void SendPuttBallData(PuttBallData ball)
+        {
+            PuttBallDataMessage2 p = new PuttBallDataMessage2();
+            p.SetData(ball);
+            m.SendMessage(p);
+        }
+
+        /// <summary>
+        /// Send the putting down swing data to hosts.
+        /// </summary>
+        /// <param name="data"><c cref="PuttDownSwingData"/> struct containing the data to send.</param>
+        public void SendPuttDownSwing(PuttDownSwingData data)
+        {
+            PuttDownSwingMessage a = new PuttDownSwingMessage();
+            a.SetData(data);
+            m.SendMessage(a);
+        }
+
+        /// <summary>
+        /// Send the altimeter readings to hosts.
+        /// </summary>
+        /// <param name="alt"><c cref="AltimeterData"/> struct containing the data to send.</param>
+        public void SendAltimeter(AltimeterData alt)
+        {
+            AltimeterMessage b = new AltimeterMessage();
+            b.SetData(alt);
+            m.SendMessage(b);
+        }
+
+        /// <summary>
+        /// Send the SwingTrackStatus object to hosts.
+        /// </summary>
+        /// <param name="data"><c cref="StatusData"/> struct containing the data to send.</param>
+        public void SendStatus(StatusData data)
+        {
+            StatusMessage t = new StatusMessage();
+            t.SetData(data);
+            m.SendMessage(t);
+        }
+
+        /// <summary>
+        /// Send the SwingTrackStatus object to hosts in response to a host request.
+        /// </summary>
+        /// <param name="data"><c cref="StatusData"/> struct containing the data to send.</param>
+        public void SendStatusResponse(StatusData data)
+        {
+            StatusResponseMessage u = new StatusResponseMessage();
+            u.SetData(data);
+            m.SendMessage(u);
+        }
+
+        /// <summary>
+        /// Send the firmware version to hosts.
+        /// </summary>
+        /// <param name="ver"><c cref="VersionData"/> object containing the data to send.</param>
+        public void SendVersion(PRIBEVIO.Messaging.VersionData ver)
+        {
+            VersionDataResponse k = new VersionDataResponse();
+            k.SetData(ver);
+            m.SendMessage(k);
+        }
+
+        /// <summary>
+        /// This message must be sent on connection whether the host needs it or not.
+        /// </summary>
+        /// <param name="info"><c cref="DeviceInfo"/> object containing the data to send.</param>
+        public void SendInfo(DeviceInfo info)
+        {
+            // Connection handling lives in the server, so the caller must call this when a host
+            // connects.
+            DeviceInfoMessage j = new DeviceInfoMessage();
+            j.SetData(info);
+            m.SendMessage(j);
+        }
+
+        /// <summary>
+        /// Send the spin data to hosts.
+        /// </summary>
+        /// <param name="data"><c cref="SpinData"/> object containing the data to send.</param>
+        public void SendSpinData(SpinData data)
+        {
+            SpinDataMessage2 w = new SpinDataMessage2();
+            w.SetData(data);
+            m.SendMessage(w);
+        }
+
+        /// <summary>
+        /// Send the club data to hosts.
+        /// </summary>
+        /// <param name="data"><c cref="ClubData"/> object containing the data to send.</param>
+        public void SendClubData(ClubData data)
+        {
+            ClubDataMessage2 f = new ClubDataMessage2();
+            f.SetData(data);
+            m.SendMessage(f);
+        }
+
+        /// <summary>
+        /// Returns the response to a GetHandedness message.
+        /// </summary>
+        /// <param name="right">Right = true, left = false.</param>
+        public void SendHandednessResponse(bool right)
+        {
+            HandednessReader x = new HandednessReader();
+            x.SetData(right);
+            m.SendMessage(x);
+        }
+
+        /// <summary>
+        /// Send the last ball launch to hosts.
+        /// </summary>
+        /// <param name="launch">Launch data to transfer over network</param>
+        public void SendLastBall(BallLaunch launch)
+        {
+            LastBallMessage c = new LastBallMessage();
+            c.SetData(launch);
+            m.SendMessage(c);
+        }
+
+        /// <summary>
+        /// Send changes in handedness to hosts.
+        /// </summary>
+        /// <param name="right">Right = true, left = false.</param>
+        public void SendHandednessChange(bool right)
+        {
+            HandednessChangeMessage y = new HandednessChangeMessage();
+            y.SetData(right);
+            m.SendMessage(y);
+        }
+
+        /// <summary>
+        /// How many hosts are connected?
+        /// </summary>
+        /// <returns>Number of hosts.</returns>
+        public int NumConnections()
+        {
+            return m.NumConnections();
+        }
+
+        /// <summary>
+        /// What local IP address is the server listening on?
+        /// </summary>
+        /// <returns>String containing our local IP address.</returns>
+        public string MyIP()
+        {
+            return m.MyIP();
+        }
+
+        /// <summary>
+        /// What local port is the server listening on?
+        /// </summary>
+        /// <returns>Integer containing our local port.</returns>
+        public int CurrentPort()
+        {
+            return m.Port();
+        }
+
+        /// <summary>
+        /// Release any resources so the server may be restarted with different parameters.
+        /// </summary>
+        public void Close()
+        {
+            // Setting the flag first lets the monitor loop leave on its next check. The server is
+            // closed while the monitor may still be sleeping, so its next ping and count read
+            // reach a closed server.
+            runningstatus = true;
+            m.Close();
+            // Discovery runs only between StartResponding and StopResponding, so it may be absent
+            // here.
+            if (ubroad != null)
+                ubroad.StopListening();
+        }
+
+        // Monitor the number of connections and send a message when a change happens
+        void ConnectionMonitor()
+        {
+            // Starts at zero, so the first cycle raises ConnectionsChanged only if a host is
+            // already connected.
+            int nc = 0;
+
+            // The loop runs until Close sets runningstatus to true; the flag is volatile so this
+            // thread sees the change without locking. Close does not wait for the loop, so one
+            // more ping and one more change check can follow Close.
+            while (runningstatus == false)
+            {
+                // A ping goes out every cycle, before the count is read, so the server can notice
+                // hosts that have gone away and the count read next reflects them.
+                m.SendMessage(new PingRequest2());
+                // The five-second sleep is what limits ConnectionsChanged to at most one event per
+                // interval, however many hosts connect or drop in between.
+                Thread.Sleep(5000);
+                // The count is read twice, once to compare and once to store. A change landing
+                // between the two reads is stored without an event and reported only if the count
+                // moves again.
+                if (m.NumConnections() != nc)
+                {
+                    OnConnectionsChanged(new EventArgs());
+                    nc = m.NumConnections();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Send a ping to the host.
+        /// </summary>
+        /// <param name="data">Just a 32-bit ID to keep track of messages.</param>
+        public void SendPing(uint data)
+        {
+            PingMessage q = new PingMessage();
+            q.SetData(data);
+            m.SendMessage(q);
+        }
+
+
+        /// <summary>
+        /// Set the firmware version on the device.
+        /// </summary>
+        /// <param name="major">Major revision of firmware.</param>
+        /// <param name="minor">Minor revision of firmware.</param>
+        /// <param name="release">Release revision of firmware</param>
+        /// <param name="build">Build number of firmware.</param>
+        public void SendVersion(uint major, uint minor, uint release, uint build)
+        {
+            VersionDataResponse k = new VersionDataResponse();
+            // The four zeros are overwritten at once by the initializer, so only the arguments
+            // reach the host.
+            VersionData vdata = new VersionData(0u, 0u, 0u, 0u) { FirmwareMajorNumber = major, FirmwareMinorNumber = minor, FirmwareReleaseNumber = release, FirmwareBuildNumber = build };
+            k.SetData(vdata);
+            m.SendMessage(k);
+        }
+
+        /// <summary>
+        /// Unlock command for host.
+        /// </summary>
+        /// <param name="appkey">true if the application may use the mat, false if the application is locked out.</param>
+        /// <param name="locale">true if the device is in a locale which is valid, false if the device may not be used.</param>
+        /// <param name="days">number of days remaining before device must connect to the internet.</param>
+        public void SendUnlock(bool appkey, bool locale, float days)
+        {
+            RawResponse v = new RawResponse();
+            v.SetData(appkey, locale, days);
+            m.SendMessage(v);
+        }
+
+        /// <summary>
+        /// Send the signature of the device to the host.
+        /// </summary>
+        /// <param name="sig">Signature bytes to send.</param>
+        public void SendSignature(byte[] sig)
+        {
+            ConnectResponse i = new ConnectResponse();
+            i.SetData(sig);
+            m.SendMessage(i);
+        }
+
+        /// <summary>
+        /// Send the hitting zone of the device to the host.
+        /// </summary>
+        /// <param name="hittingZone"><c cref="HitZoneData"/> object containing the data to send.</param>
+        public void SendHittingZone(HitZoneData hittingZone)
+        {
+            HitZoneReader q = new HitZoneReader();
+            q.SetData(hittingZone);
+            m.SendMessage(q);
+        }
+
+        /// <summary>
+        /// SendSetPuttingModeResponse
+        /// </summary>
+        /// <param name="result">Result code to send.</param>
+        public void SendSetPuttingModeResponse(uint result)
+        {
+            SetPuttingModeReader z = new SetPuttingModeReader();
+            z.SetData(result);
+            m.SendMessage(z);
+        }
+
+        /// <summary>
+        /// SendGetPuttingModeResponse
+        /// </summary>
+        /// <param name="isPuttingEnabled">true if putting mode is enabled.</param>
+        public void SendGetPuttingModeResponse(bool isPuttingEnabled)
+        {
+            GetPuttingModeResponseMessage j = new GetPuttingModeResponseMessage();
+            j.SetData(isPuttingEnabled);
+            m.SendMessage(j);
+        }
+
+        /// <summary>
+        /// SendSetClubModeResponse
+        /// </summary>
+        /// <param name="result">Result code to send.</param>
+        public void SendSetClubModeResponse(uint result)
+        {
+            SetClubModeReader l = new SetClubModeReader();
+            l.SetData(result);
+            m.SendMessage(l);
+        }
+
+        // Message Received Callback Handler
+        void M_MessageReceived(object sender, MessageEventArgs e)
+        {
+            Messages mt = e.GetMessage().TypeFromHeader();
+            // Message types not listed here fall through with no event and no reply.
+            switch (mt)
+            {
+                case Messages.GetHandednessMessage:
+                    // Handedness requests carry true as their argument; most other get requests
+                    // carry 0.
+                    OnRequestEvent(new ObjectArgs(RequestType.Handedness, true));
+                    break;
+                case Messages.PingRequest:
+                    // The ping ID is read from the payload and handed on, so a subscriber can echo
+                    // it back through SendPing.
+                    PingRequest2 r = new PingRequest2(e.GetMessage().Data());
+                    uint num = r.GetData();
+                    OnRequestEvent(new ObjectArgs(RequestType.Ping, num));
+                    break;
+                case Messages.GetLastShotMessage:
+                    BallLaunchRequest p = new BallLaunchRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.LastShot, 0));
+                    break;
+                case Messages.GetVersionMessage:
+                    OnRequestEvent(new ObjectArgs(RequestType.Version, 0));
+                    break;
+                case Messages.GetDeviceInfoMessage:
+                    OnRequestEvent(new ObjectArgs(RequestType.Info, 0));
+                    break;
+                case Messages.GetHitZoneMessage:               
+                    OnRequestEvent(new ObjectArgs(RequestType.HittingZone, 0));
+                    break;
+                case Messages.GetAltimeterMessage:
+                    OnRequestEvent(new ObjectArgs(RequestType.Altimeter, 0));
+                    break;
+                case Messages.GetDeviceSignatureMessage:
+                    BytesPayloadReader phex = new BytesPayloadReader(e.GetMessage().Data());
+                    byte[] pdata = phex.GetData();
+                    // The payload bytes are read as UTF-8 text before being passed on; bytes that
+                    // are not valid UTF-8 come out as replacement characters.
+                    string psig = Encoding.UTF8.GetString(pdata);
+                    OnRequestEvent(new ObjectArgs(RequestType.Signature, psig));
+                    break;
+                case Messages.UnlockDeviceMessage:
+                    BytesPayloadReader hex = new BytesPayloadReader(e.GetMessage().Data());
+                    byte[] data = hex.GetData();
+                    // Decoded the same way as the signature request, so the subscriber gets text
+                    // rather than raw bytes.
+                    string sig = Encoding.UTF8.GetString(data);
+                    OnRequestEvent(new ObjectArgs(RequestType.Unlock, sig));
+                    break;
+                case Messages.SetPuttingModeMessage:
+                    SetPuttingModeRequest k = new SetPuttingModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetPuttingMode, k.GetData()));
+                    break;
+                case Messages.GetPuttingModeMessage:
+                    OnRequestEvent(new ObjectArgs(RequestType.GetPuttingMode, 0));
+                    break;
+                case Messages.SetClubModeMessage:
+                    SetClubModeRequest j = new SetClubModeRequest(e.GetMessage().Data());
+                    bool rh = j.GetData();
+                    OnRequestEvent(new ObjectArgs(RequestType.SetClubMode, rh));
+                    break;
+                case Messages.SetTrackModeMessage:
+                    SetTrackingModeRequest s = new SetTrackingModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetTrackingMode, s.GetData()));
+                    break;
+                case Messages.GetTrackModeMessage:
+                    TrackModeMessage z = new TrackModeMessage(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.GetTrackingMode, 0));
+                    break;
+                case Messages.SetSleepModeMessage:
+                    SetSleepModeRequest s1 = new SetSleepModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetSleepMode, s1.GetData()));
+                    break;
+                case Messages.GetStatusMessage:
+                    GetStatusRequest aa = new GetStatusRequest(e.GetMessage().Data());
+                    // The parsed request object itself is passed on, not a value read from it.
+                    OnRequestEvent(new ObjectArgs(RequestType.GetStatusMessage, aa));
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,276 @@
+using System;
+
+namespace BallModels
+{
+    /// <summary>
+    /// Fixed-step Euler flight with drag, lift, gravity, constant wind and exponentially decaying
+    /// spin. Y is up and Z is downrange.
+    /// </summary>
+    internal class WindSpinModel : TrajectorySolver
+    {
+        private double _time;
+
+        private Vector4 _position = new Vector4(0.0, 0.0, 0.0, 0.0);
+
+        private Vector4 _velocity = new Vector4(0.0, 0.0, 0.0, 0.0);
+
+        private Vector4 _spinVector = new Vector4(0.0, 0.0, 0.0, 0.0);
+
+        private double _rho = 1.0;
+
+        private Vector4 _vnet = new Vector4(0.0, 0.0, 0.0, 0.0);
+
+        private double _cs = 0.000214573;
+
+        internal WindSpinModel(PRIBEVIO.FlightEnvironment flightEnvironment, BallParameters @params)
+            : base(flightEnvironment, @params)
+        {
+            _rho = AirDensity;
+            _cs = AirViscosity;
+            double num = Environment.WindDirDeg_ * Math.PI / 180.0;
+            // Degrees to radians. At 0°, 5 m/s gives (0,0,−5): air moving back toward the launch
+            // point, which raises the relative speed as a headwind.
+            _vnet = new Vector4(Math.Sin(num), 0.0, Math.Cos(num), 0.0) * -Environment.WindSpeedMetersPerSec_;
+        }
+
+        /// <summary>
+        /// Starts from the origin on every call and returns only the samples actually recorded.
+        /// </summary>
+        internal override PRIBEVIO.BallPosition[] Simulate(PRIBEVIO.BallLaunch ballLaunch, int maxPoints, double minYLow)
+        {
+            LowestHeight = minYLow;
+            SampleCount = maxPoints;
+            InitializeLaunch(ballLaunch);
+            Integrate();
+            return Samples;
+        }
+
+        internal override PRIBEVIO.BallPosition GetInitialPosition()
+        {
+            return InitialPosition;
+        }
+
+        private void InitializeLaunch(PRIBEVIO.BallLaunch launch)
+        {
+            _position = new Vector4(0.0, 0.0, 0.0, 0.0);
+            // mph to m/s, e.g. 150 mph ≈ 67.06 m/s. Total spin in rad/s, e.g. 3000 rpm back with
+            // no side ≈ 314.16 rad/s.
+            double num = (double)launch.BallSpeedMPH * 0.44704;
+            double num2 = (double)launch.LaunchAngleDeg * Math.PI / 180.0;
+            double num3 = (double)launch.AzimuthDeg * Math.PI / 180.0;
+            double num6 = (double)launch.RifleAxisDeg * Math.PI / 180.0;
+            double num4 = Math.Sqrt(launch.SideSpinRPM * launch.SideSpinRPM + launch.BackSpinRPM * launch.BackSpinRPM) * 2.0 * Math.PI / 60.0;
+            // Unit launch direction: X = sin(az)·cos(el), Y = sin(el), Z = cos(el)·cos(az).
+            Vector4 obj = new Vector4(Math.Sin(num3) * Math.Cos(num2), Math.Sin(num2), Math.Cos(num2) * Math.Cos(num3), 0.0);
+            _velocity = num * obj;
+            // The starting spin axis is horizontal and perpendicular to the launch direction.
+            _spinVector = -obj.Cross(new Vector4(0.0, 1.0, 0.0, 0.0)).Normalized();
+            // Zero backspin forces a tilt of 0, so pure sidespin keeps the horizontal axis. E.g.
+            // back 3000 and side 500 gives atan2(500, −3000) ≈ 2.976 rad.
+            double num5 = launch.BackSpinRPM == 0f ? 0.0 : Math.Atan2(launch.SideSpinRPM, -launch.BackSpinRPM);
+            _spinVector = RotateAroundAxis(obj, num5, _spinVector);
+            Vector4 obj2 = obj.Cross(_spinVector);
+            // The rifle angle turns the axis about the line perpendicular to both the flight
+            // direction and the spin axis.
+            _spinVector = RotateAroundAxis(obj2, -num6, _spinVector);
+            _spinVector *= num4;
+        }
+
+        /// <summary>
+        /// Rodrigues rotation of vector about the unit axis. The fourth row is never read by
+        /// Matrix4 × Vector4.
+        /// </summary>
+        private Vector4 RotateAroundAxis(Vector4 axis, double angle, Vector4 vector)
+        {
+            double num = Math.Cos(angle);
+            double val = 1.0 - num;
+            double num2 = Math.Sin(angle);
+            Vector4 obj = axis.Normalized();
+            double num3 = obj.X;
+            double num4 = obj.Y;
+            double num5 = obj.Z;
+            Matrix4 obj3 = new Matrix4(new Vector4(val * num3 * num3 + num, val * num3 * num4 - num5 * num2, val * num3 * num5 + num4 * num2, 0.0), new Vector4(val * num3 * num4 + num5 * num2, val * num4 * num4 + num, val * num4 * num5 - num3 * num2, 0.0), new Vector4(val * num3 * num5 - num4 * num2, val * num4 * num5 + num3 * num2, val * num5 * num5 + num, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0));
+            return obj3 * vector;
+        }
+
+        /// <summary>
+        /// Records a sample before each step and stops after recording one that is below the floor
+        /// and falling. maxPoints 0 yields an empty array, and a negative value throws when the
+        /// array is allocated.
+        /// </summary>
+        private void Integrate()
+        {
+            _time = 0.0;
+            Samples = new PRIBEVIO.BallPosition[SampleCount];
+            int num = -1;
+            double num2 = -1E+09;
+            for (int i = 0; i < SampleCount; i++)
+            {
+                Samples[i] = new PRIBEVIO.BallPosition();
+                Samples[i].X_meters = _position.X;
+                Samples[i].Y_meters = _position.Y;
+                Samples[i].Z_meters = _position.Z;
+                Samples[i].Vx_mps = _velocity.X;
+                Samples[i].Vy_mps = _velocity.Y;
+                Samples[i].Vz_mps = _velocity.Z;
+                Samples[i].Time_seconds = _time;
+                Samples[i].Spin_revminute = GetSpinRevMinute(_time);
+                Samples[i].Index = i;
+                num = i;
+                if (Samples[i].Y_meters > num2)
+                {
+                    InitialPosition = Samples[i];
+                    num2 = Samples[i].Y_meters;
+                }
+                // Vy_mps of zero stands for "not yet set", so only the first sample below the
+                // launch height is kept.
+                if (Samples[i].Y_meters < Samples[0].Y_meters && TargetPosition.Vy_mps == 0.0)
+                {
+                    TargetPosition = Samples[i];
+                }
+                if (_position.Y < LowestHeight && _velocity.Y < 0.0)
+                {
+                    break;
+                }
+                Step();
+            }
+            PRIBEVIO.BallPosition[] array = new PRIBEVIO.BallPosition[num + 1];
+            for (int j = 0; j <= num; j++)
+            {
+                array[j] = Samples[j];
+            }
+            Samples = array;
+        }
+
+        private Vector4 CurrentSpin()
+        {
+            // Decay over time in seconds, e.g. SpinDamp 20 leaves e^−0.25 ≈ 78 % of the spin after
+            // 5 s.
+            return _spinVector * Math.Exp(-_time / Ball.SpinDamp);
+        }
+
+        private void Step()
+        {
+            // Position moves with the old velocity before velocity is updated. Swapping these
+            // lines changes the integration scheme.
+            _position += _velocity * TimeStep;
+            _velocity += Force() * TimeStep;
+            _time += TimeStep;
+        }
+
+        private Vector4 Force()
+        {
+            // Every term is a force, including weight, so dividing by mass gives acceleration.
+            return Drag() / Ball.Mass;
+        }
+
+        private Vector4 Drag()
+        {
+            Vector4 obj = new Vector4(0.0, 0.0, 0.0, 0.0);
+            Vector4 obj2 = new Vector4(0.0, 0.0, 0.0, 0.0);
+            double num = 0.0;
+            double num2 = 0.0;
+            double num3 = 0.0;
+            CalculateComputedParameters(ref obj, ref obj2, ref num, ref num2, ref num3);
+            Vector4 obj3 = CalculateConstantDragTerm(obj, num2, num3);
+            Vector4 obj4 = CalculateSpinTerm(obj, obj2, num, num2, num3);
+            Vector4 obj5 = CalculateGravity();
+            return obj4 + obj3 + obj5;
+        }
+
+        /// <summary>
+        /// Uses the model's current time; Integrate passes that same value. E.g. 314.16 rad/s →
+        /// 3000 rpm.
+        /// </summary>
+        private double GetSpinRevMinute(double ms)
+        {
+            return CurrentSpin().Length * 60.0 / (Math.PI * 2.0);
+        }
+
+        private Vector4 RelativeVelocity()
+        {
+            return _velocity - _vnet;
+        }
+
+        /// <summary>
+        /// Outputs the unit airflow direction, unit spin axis, relative speed, its square, and spin
+        /// ratio S. Zero spin or zero speed yields zero vectors and S = 0 instead of dividing by
+        /// zero. E.g. 314 rad/s on a 0.0427 m ball at 67 m/s gives S ≈ 0.1.
+        /// </summary>
+        private void CalculateComputedParameters(ref Vector4 drag, ref Vector4 spin, ref double square, ref double Vmag2, ref double S)
+        {
+            spin = CurrentSpin();
+            double num = spin.Length * Ball.Diameter / 2.0;
+            if (num == 0.0)
+            {
+                spin = new Vector4(0.0, 0.0, 0.0, 0.0);
+            }
+            else
+            {
+                spin = spin.Normalized();
+            }
+            drag = RelativeVelocity();
+            Vmag2 = drag.SquaredLength;
+            square = Math.Sqrt(Vmag2);
+            if (square == 0.0)
+            {
+                drag = new Vector4(0.0, 0.0, 0.0, 0.0);
+                S = 0.0;
+            }
+            else
+            {
+                drag = drag.Normalized();
+                S = num / square;
+            }
+        }
+
+        /// <summary>
+        /// V here is the spin ratio. It is clamped because Log(0) is −∞; near zero, V·ln V
+        /// vanishes, so the factor ≈ D1·D2.
+        /// </summary>
+        protected override double ComputeSpinFactor(double V)
+        {
+            if (V <= 0.0)
+            {
+                V = 1E-06;
+            }
+            return Ball.DragParameter1 * (Ball.DragParameter2 - Ball.DragParameter3 * V * Math.Log(V) + Ball.DragParameter4 * V * V);
+        }
+
+        private Vector4 CalculateConstantDragTerm(Vector4 direction, double Vmag2, double S)
+        {
+            double rho = _rho;
+            double num = ComputeSpinFactor(S);
+            // Opposes the airflow: −½·Cd·ρ·A·v².
+            return -0.5 * num * rho * CrossSectionArea * Vmag2 * direction;
+        }
+
+        protected override double ComputeCoefficient(double R, double S)
+        {
+            // R is the relative speed.
+            double num = Math.Pow(Math.Log(Ball.Diameter * R / _cs * 0.0001), 2.0);
+            double num2 = Ball.LiftParameter1 - Ball.LiftParameter2 * num + Ball.LiftParameter3 * Math.Pow(S, Ball.LiftParameter4) + Ball.LiftParameter5 * Math.Log(S);
+            // Clamped at zero so lift never reverses. S > 0 is ensured by the caller, which keeps
+            // Log(S) finite.
+            return Math.Max(0.0, num2 * Ball.LiftParameter6);
+        }
+
+        private Vector4 CalculateSpinTerm(Vector4 drag, Vector4 sv, double square, double Vmag2, double S)
+        {
+            // Zero speed or zero spin gives no lift and keeps ComputeCoefficient away from Log(0).
+            if (square == 0.0 || S == 0.0 || (object)drag == (object)sv)
+            {
+                return new Vector4(0.0, 0.0, 0.0, 0.0);
+            }
+            double rho = _rho;
+            double num = ComputeCoefficient(square, S);
+            return 0.5 * num * rho * CrossSectionArea * Vmag2 * sv.Cross(drag);
+        }
+
+        private Vector4 CalculateGravity()
+        {
+            // Weight uses standard gravity, 9.80665 m/s², and points down Y.
+            return new Vector4(0.0, (0.0 - Ball.Mass) * 9.80665, 0.0, 0.0);
+        }
+    }
+}
