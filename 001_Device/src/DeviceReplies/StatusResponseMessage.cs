@@ -1,4 +1,4 @@
-using Device.Messages2;
+using Payloads;
 using PRIBEVIO.Messaging;
 
 namespace DeviceReplies

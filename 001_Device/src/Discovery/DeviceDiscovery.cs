@@ -21,6 +21,11 @@ namespace Discovery
 	{
 		private EventHandler<MessageEventArgs> deviceReceived;
 		internal const string MulticastGroupAddress = "239.0.0.100";
+		/// <summary>
+		/// The group that discovery queries are sent to and listened for. A loopback address keeps
+		/// discovery on this machine: queries go out from loopback and no group is joined.
+		/// </summary>
+		internal static string MulticastGroup = MulticastGroupAddress;
 		internal const int DiscoveryPort = 9965;
 		internal const string LocalSubnetPrefix = "192.168.100.";
 		internal const string LoopbackAddress = "127.0.0.1";
@@ -53,10 +58,13 @@ namespace Discovery
 		{
 			// Binding to a given local address on 9965 limits the listener to traffic reaching
 			// that interface.
-			IPAddress address = IPAddress.Parse(StringTable.StringAt680());
+			IPAddress address = IPAddress.Parse(MulticastGroup);
 			IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(localAddress), 9965);
 			listener = new UdpClient(localEP);
-			listener.JoinMulticastGroup(address);
+			if (!IPAddress.IsLoopback(address))
+			{
+				listener.JoinMulticastGroup(address);
+			}
 			new Thread(ListenLoop)
 			{
 				Name = StringTable.StringAt681()
@@ -143,7 +151,7 @@ namespace Discovery
 					if (messages == Messages.DeviceAliveMessage)
 					{
 						HostAliveResponseMessage response = new HostAliveResponseMessage(array);
-						DeviceInfo deviceInfo = response.A();
+						DeviceInfo deviceInfo = response.ReadDeviceInfo();
 						deviceInfo.TCPLocalIPEndPoint = localEndPoint;
 						deviceInfo.TCPLocalIPString = localAddress;
 						// The device address is kept and the port is switched to the first listed
@@ -187,7 +195,7 @@ namespace Discovery
 			{
 				DeviceAPI.WriteLog(string.Format(StringTable.GetString1007(), timeoutMs));
 			}
-			List<string> list = GetLocalIPv4Addresses(DeviceAPI.g_LogNetwork);
+			List<string> list = IPAddress.IsLoopback(IPAddress.Parse(MulticastGroup)) ? new List<string> { LoopbackAddress } : GetLocalIPv4Addresses(DeviceAPI.g_LogNetwork);
 			if (DeviceAPI.g_LogUDP)
 			{
 				string text = string.Format(StringTable.GetString1008(), list.Count);
@@ -197,7 +205,7 @@ namespace Discovery
 				}
 				DeviceAPI.WriteLog(text);
 			}
-			IPAddress iPAddress = IPAddress.Parse(StringTable.StringAt680());
+			IPAddress iPAddress = IPAddress.Parse(MulticastGroup);
 			IPEndPoint iPEndPoint = new IPEndPoint(iPAddress, 9965);
 			List<Task<List<DeviceInfo>>> list2 = new List<Task<List<DeviceInfo>>>();
 			foreach (string item2 in list)
@@ -227,7 +235,10 @@ namespace Discovery
 					try
 					{
 						text2 = string.Format(StringTable.GetString1013(), iPAddress);
-						udpClient.JoinMulticastGroup(iPAddress);
+						if (!IPAddress.IsLoopback(iPAddress))
+						{
+							udpClient.JoinMulticastGroup(iPAddress);
+						}
 						if (DeviceAPI.g_LogUDP)
 						{
 							DeviceAPI.WriteLog(StringTable.GetString1014() + item2);
@@ -246,13 +257,16 @@ namespace Discovery
 					{
 						if (DeviceAPI.g_LogNetwork)
 						{
-							DeviceAPI.WriteLog(StringTable.GetString1017() + text2 + StringTable.CachedString119() + Tools.A(ex));
+							DeviceAPI.WriteLog(StringTable.GetString1017() + text2 + StringTable.CachedString119() + Tools.getExceptionInformation(ex));
 						}
 					}
 				}
 				finally
 				{
-					udpClient.DropMulticastGroup(iPAddress);
+					if (!IPAddress.IsLoopback(iPAddress))
+					{
+						udpClient.DropMulticastGroup(iPAddress);
+					}
 					udpClient.Client.Shutdown(SocketShutdown.Receive);
 					udpClient.Close();
 				}
@@ -265,7 +279,7 @@ namespace Discovery
 			}
 			catch (Exception ex2)
 			{
-				DeviceAPI.WriteLog(StringTable.GetString1018() + Tools.A(ex2));
+				DeviceAPI.WriteLog(StringTable.GetString1018() + Tools.getExceptionInformation(ex2));
 			}
 			List<DeviceInfo> list3 = new List<DeviceInfo>();
 			List<DeviceInfo>[] array2 = array;
@@ -290,7 +304,7 @@ namespace Discovery
 				}
 				catch (Exception ex3)
 				{
-					DeviceAPI.WriteLog(StringTable.GetString1020() + Tools.A(ex3));
+					DeviceAPI.WriteLog(StringTable.GetString1020() + Tools.getExceptionInformation(ex3));
 				}
 			}
 			if (DeviceAPI.g_LogUDP)
@@ -415,7 +429,7 @@ namespace Discovery
 				{
 					if (logDetails)
 					{
-						DeviceAPI.WriteLog(string.Format(StringTable.StringAt695(), i, addrFamily, ipAddr, text, networkInterface.Name, networkInterface.Description, value, Tools.A(ex)));
+						DeviceAPI.WriteLog(string.Format(StringTable.StringAt695(), i, addrFamily, ipAddr, text, networkInterface.Name, networkInterface.Description, value, Tools.getExceptionInformation(ex)));
 					}
 				}
 			}

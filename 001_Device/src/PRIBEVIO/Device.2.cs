@@ -84,7 +84,7 @@ namespace PRIBEVIO
 
 				// With ReversedZoneOrder, each point is inserted at the front, so the output is in
 				// reverse order of the input.
-				if (Info.CheckBit(DeviceInfo.DeviceFeature.ReversedZoneOrder))
+				if (Info.HasFeature(DeviceInfo.DeviceFeature.ReversedZoneOrder))
 				{
 					new_shotTypeHitZone.Insert(0, curHZP_GC3_XC3);
 				}
@@ -174,7 +174,7 @@ namespace PRIBEVIO
 		{
 			// Both branches return true, so any message is always processed. A length failure on
 			// extended-firmware devices is only logged.
-			if (!context.flag && Info.CheckBit(DeviceInfo.DeviceFeature.ExtendedFirmware))
+			if (!context.flag && Info.HasFeature(DeviceInfo.DeviceFeature.ExtendedFirmware))
 			{
 				DeviceAPI.WriteLog(StringTable.StringAt441() + context.message.ToString() + StringTable.CachedString119() + ToString(false), false, false, false, StringTable.CachedString4(), false);
 				return true;
@@ -224,7 +224,7 @@ namespace PRIBEVIO
 						App.Messaging.TrackModeReader at = new(context.message.txBytes);
 						DeviceAssertData dadata = at.GetData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt380(), dadata)}", false, false, false, StringTable.CachedString4(), false);
-						QueueEvent(EventHandlerType.DeviceAssert, new DeviceAssertDataArgs(dadata));
+						QueueEvent(EventHandlerType.OnDeviceAssertData, new DeviceAssertDataArgs(dadata));
 					}
 					break;
 
@@ -233,7 +233,7 @@ namespace PRIBEVIO
 					if (CheckReplyAllowed(ref context))
 					{
 						Payloads.BallLaunchMessage ac = new(context.message.Data());
-						BallLaunch ball_data = ac.GetData();
+						BallLaunch ball_data = ac.ReadBallLaunch();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt381(), ball_data)}", false, false, false, StringTable.CachedString4(), false);
 
 						// Ball and club data are not raised or forwarded while isStatusReceived is
@@ -241,7 +241,7 @@ namespace PRIBEVIO
 						// messages. Spin and putt data are not gated this way.
 						if (!isStatusReceived)
 						{
-							QueueEvent(EventHandlerType.BallLaunch, new BallLaunchArgs(ball_data));
+							QueueEvent(EventHandlerType.OnBallLaunch, new BallLaunchArgs(ball_data));
 							if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(ball_data, this, Info.CurrentVersion);
 						}
 					}
@@ -252,9 +252,9 @@ namespace PRIBEVIO
 					if (CheckReplyAllowed(ref context))
 					{
 						Payloads.SpinDataMessage2 sp = new(context.message.Data());
-						SpinData spin_data = sp.GetAData();
+						SpinData spin_data = sp.ReadSpinData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt382(), spin_data)}", false, false, false, StringTable.CachedString4(), false);
-						QueueEvent(EventHandlerType.SpinData, new SpinDataArgs(spin_data));
+						QueueEvent(EventHandlerType.OnSpinData, new SpinDataArgs(spin_data));
 						if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(spin_data, this, Info.CurrentVersion);
 					}
 					break;
@@ -264,12 +264,12 @@ namespace PRIBEVIO
 					if (CheckReplyAllowed(ref context))
 					{
 						Payloads.ClubDataMessage2 eo = new(context.message.Data());
-						ClubData club_data = eo.GetData();
+						ClubData club_data = eo.ReadClubData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt383(), club_data)}", false, false, false, StringTable.CachedString4(), false);
 
 						if (!isStatusReceived)
 						{
-							QueueEvent(EventHandlerType.ClubData, new ClubDataArgs(club_data));
+							QueueEvent(EventHandlerType.OnClubData, new ClubDataArgs(club_data));
 							if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(club_data, this, Info.CurrentVersion);
 						}
 					}
@@ -277,31 +277,31 @@ namespace PRIBEVIO
 
 				case Messages.PuttBallLaunchMessage:
 					Payloads.PuttBallLaunchMessage2 aa = new(context.message.Data());
-					PuttBallLaunch putt_data = aa.GetData();
+					PuttBallLaunch putt_data = aa.ReadPuttBallLaunch();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt384(), putt_data)}", false, false, false, StringTable.CachedString4(), false);
-					QueueEvent(EventHandlerType.PuttLaunch, new PuttBallLaunchArgs(putt_data));
+					QueueEvent(EventHandlerType.OnPuttBallLaunch, new PuttBallLaunchArgs(putt_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.PuttBallDataMessage:
 					Payloads.PuttBallDataMessage2 cc = new(context.message.Data());
-					PuttBallData putt_ball_data = cc.GetData();
+					PuttBallData putt_ball_data = cc.ReadPuttBallData();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt385(), putt_ball_data)}", false, false, false, StringTable.CachedString4(), false);
-					QueueEvent(EventHandlerType.PuttBall, new PuttBallDataArgs(putt_ball_data));
+					QueueEvent(EventHandlerType.OnPuttBallData, new PuttBallDataArgs(putt_ball_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_ball_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.PuttDownSwingDataMessage:
 					Payloads.PuttDownSwingMessage ad = new(context.message.Data());
-					PuttDownSwingData putt_down_data = ad.GetData();
+					PuttDownSwingData putt_down_data = ad.ReadSwingData();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt386(), putt_down_data)}", false, false, false, StringTable.CachedString4(), false);
-					QueueEvent(EventHandlerType.PuttDownSwing, new PuttDownSwingDataArgs(putt_down_data));
+					QueueEvent(EventHandlerType.OnPuttDownSwingData, new PuttDownSwingDataArgs(putt_down_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_down_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.GetAltimeterResponse:
 					Payloads.AltimeterMessage qa = new(context.message.Data());
-					altimeterData = qa.GetData();
+					altimeterData = qa.ReadAltimeterData();
 					DeviceAPI.WriteLog($"{StringTable.StringAt387()}{altimeterData.ToString()}", false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, qa, ref context);
@@ -309,7 +309,7 @@ namespace PRIBEVIO
 
 				case Messages.GetHitZoneResponse:
 					Payloads.HitZoneReader bc = new(context.message.Data());
-					hitZoneInfo = bc.GetData();
+					hitZoneInfo = bc.GetHitZone();
 					DeviceAPI.WriteLog($"{StringTable.StringAt388()}{hitZoneInfo.ToString()}", false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, bc, ref context);
@@ -318,9 +318,9 @@ namespace PRIBEVIO
 				case Messages.GetVersionResponse:
 
 					Payloads.VersionDataResponse ee = new(context.message.Data(), 0);
-					Info.CurrentVersion = ee.GetData();
+					Info.CurrentVersion = ee.ReadVersion();
 
-					bool ggc = Info.CheckBit(DeviceInfo.DeviceFeature.ExtendedFirmware);
+					bool ggc = Info.HasFeature(DeviceInfo.DeviceFeature.ExtendedFirmware);
 
 					Info.Firmware = Info.CurrentVersion.ToString(false, ggc);
 					Info.FirmwareLong = Info.CurrentVersion.ToString(true, ggc);
@@ -333,7 +333,7 @@ namespace PRIBEVIO
 				case Messages.GetLastShotResponse:
 
 					Payloads.LastBallMessage dd = new(context.message.Data());
-					lastBallLaunch = dd.GetData();
+					lastBallLaunch = dd.ReadBallLaunch();
 					DeviceAPI.WriteLog(StringTable.StringAt391() + lastBallLaunch.ToString(), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, lastBallLaunch, ref context);
@@ -344,25 +344,25 @@ namespace PRIBEVIO
 					Payloads.PingRequest2 ao = new(context.message.Data());
 					// The reply value is the bitwise NOT of the request value, so for example
 					// 0x00000001 becomes 0xFFFFFFFE.
-					UInt32 ping_ret = ~ao.GetData();
+					UInt32 ping_ret = ~ao.ReadPingToken();
 
 					// Write back a ping response with a 4-byte payload equal to the inverse of the ping request
 					Payloads.PingMessage x = new();
-					x.PingResponse(ping_ret);
+					x.WriteToken(ping_ret);
 					Send(x);
 					break;
 
 				case Messages.PingResponse:
 
 					Payloads.PingMessage ab = new(context.message.Data());
-					isDataEnabled = ab.GetData();
+					isDataEnabled = ab.IsPingValid();
 					isAutoReconnect = true;
 					NotifyListeners(msgType, ab, ref context);
 					break;
 
 				case Messages.ResetDeviceResponse:
 
-					resetResult = new Payloads.ResetDeviceReader(context.message.Data()).GetData();
+					resetResult = new Payloads.ResetDeviceReader(context.message.Data()).GetResult();
 					DeviceAPI.WriteLog(StringTable.StringAt392() + (resetResult == 1u).ToString(), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, resetResult, ref context);
@@ -371,7 +371,7 @@ namespace PRIBEVIO
 				case Messages.GetHandednessResponse:
 
 					Payloads.HandednessReader br = new(context.message.Data());
-					isKeepAlive = br.GetData();
+					isKeepAlive = br.GetHandedness();
 					DeviceAPI.WriteLog(StringTable.StringAt393() + (isKeepAlive ? StringTable.StringAt395() : StringTable.StringAt394()), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, isKeepAlive, ref context);
@@ -389,7 +389,7 @@ namespace PRIBEVIO
 				case Messages.HandednessChangedMessage:
 
 					Payloads.HandednessChangeMessage hand = new(context.message.Data());
-					isKeepAlive = hand.GetData();
+					isKeepAlive = hand.GetHandedness();
 					DeviceAPI.WriteLog(hand.ToString(), false, false, false, StringTable.CachedString4(), false);
 					break;
 
@@ -398,8 +398,8 @@ namespace PRIBEVIO
 					bool clubOld = clubModeOn;
 					bool trainingOld = isStatusReceived;
 					App.Messaging.ClubModeReader changed = new(context.message.Data());
-					bool club = changed.GetDataA();
-					bool mass = changed.GetDataB(); // indicates speed training mode
+					bool club = changed.IsClubMode();
+					bool mass = changed.IsSpeedTraining(); // indicates speed training mode
 
 					bool clubChanged = false;
 					// In speed training mode the reported club flag is ignored and the previous
@@ -424,26 +424,26 @@ namespace PRIBEVIO
 					// Only GC3 devices at or below gc3MinimumVersion get a Status event queued on
 					// a club mode change. Other devices are expected to follow up with a status
 					// message that raises it.
-					if (clubChanged && (gc3 && Info.VersionData <= gc3MinimumVersion))
+					if (clubChanged && (gc3 && Info.CurrentVersion <= gc3MinimumVersion))
 					{
 						DeviceAPI.WriteLog(StringTable.StringAt400(), false, false, false, StringTable.CachedString4(), false);
-						QueueEvent(EventHandlerType.Status, new StatusDataArgs(statusData));
+						QueueEvent(EventHandlerType.OnStatusData, new StatusDataArgs(statusData));
 					}
 					break;
 
 				case Messages.GetPuttingModeResponse:
 
 					Payloads.GetPuttingModeResponseMessage putt = new(context.message.Data());
-					isHitZoneReady = putt.GetData();
+					isHitZoneReady = putt.GetPuttingMode();
 					DeviceAPI.WriteLog(StringTable.StringAt401() + isHitZoneReady.ToString(), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
-					NotifyListeners(msgType, putt.GetData(), ref context);
+					NotifyListeners(msgType, putt.GetPuttingMode(), ref context);
 					break;
 
 				case Messages.SetClubModeResponse:
 
 					Payloads.SetClubModeReader cm2 = new(context.message.Data());
-					clubModeSet = cm2.GetData();
+					clubModeSet = cm2.IsSuccess();
 					DeviceAPI.WriteLog(StringTable.StringAt402() + (clubModeSet ? StringTable.StringAt398() : StringTable.StringAt403()), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, clubModeSet, ref context);
@@ -452,7 +452,7 @@ namespace PRIBEVIO
 				case Messages.SetPuttingModeResponse:
 
 					Payloads.SetPuttingModeReader set_putt = new(context.message.Data());
-					protocolVersion = set_putt.GetData();
+					protocolVersion = set_putt.GetResponseCode();
 					DeviceAPI.WriteLog(StringTable.StringAt404() + protocolVersion.ToString(), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, set_putt, ref context);
@@ -467,9 +467,9 @@ namespace PRIBEVIO
 					bool last_vol = isStatusReceived;
 
 					Payloads.StatusMessage gsd = new(context.message.Data());
-					statusData = gsd.GetData();
+					statusData = gsd.GetStatus();
 
-					if (Info.CheckBit(DeviceInfo.DeviceFeature.StatusHandedness))
+					if (Info.HasFeature(DeviceInfo.DeviceFeature.StatusHandedness))
 					{
 						isKeepAlive = statusData.Handedness == StatusData.ShotDirection.RightHanded;
 					}
@@ -502,7 +502,7 @@ namespace PRIBEVIO
 					// one event.
 					if (!(isStatusReceived && last_vol))
 					{
-						QueueEvent(EventHandlerType.Status, new StatusDataArgs(statusData));
+						QueueEvent(EventHandlerType.OnStatusData, new StatusDataArgs(statusData));
 					}
 
 					if (msgType == Messages.GetStatusResponse)
@@ -522,9 +522,9 @@ namespace PRIBEVIO
 
 				case Messages.UnlockDeviceResponse:
 					Payloads.RawResponse et = new(context.message.Data());
-					isInitialized = et.GetData();
-					isClosing = et.Get();
-					timeOffset = et.GetStrikes();
+					isInitialized = et.Accepted();
+					isClosing = et.Confirmed();
+					timeOffset = et.Angle();
 					DeviceAPI.WriteLog(String.Format(StringTable.StringAt407(), isInitialized, isClosing, timeOffset), false, false, false, StringTable.CachedString4(), false);
 					isAutoReconnect = true;
 					NotifyListeners(msgType, et, ref context);
@@ -537,7 +537,7 @@ namespace PRIBEVIO
 
 				case Messages.NotSupportedMessage:
 					Payloads.NotSupportedReader po = new(context.message.Data());
-					Messages failed = (Messages)po.GetData();
+					Messages failed = (Messages)po.GetErrorCode();
 					DeviceAPI.WriteLog($"{StringTable.StringAt409()}{Message.ToString(failed)}{StringTable.CachedString119()}{ToString(false)}", false, false, false, StringTable.CachedString4(), false);
 
 					// When the device does not support the time request, an empty DeviceTimeData
@@ -559,56 +559,56 @@ namespace PRIBEVIO
 				case Messages.GetTrackModeResponse:
 					{
 						Payloads.TrackingStatusReader ts = new(context.message.Data());
-						trackingStatus = ts.GetABC();
+						trackingStatus = ts.GetTrackingStatus();
 						isAutoReconnect = true;
 						try
 						{
-							NotifyListeners(msgType, ts.GetABC(), ref context);
+							NotifyListeners(msgType, ts.GetTrackingStatus(), ref context);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
-						DeviceAPI.WriteLog(String.Format(StringTable.StringAt412(), ts.GetABC()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(String.Format(StringTable.StringAt412(), ts.GetTrackingStatus()), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.SetTrackModeResponse:
 					{
-						Payloads.SetTrackModeReader stms = new(context.message.Data());
-						isRunning = stms.GetData();
+						Payloads.TrackModeResponse stms = new(context.message.Data());
+						isRunning = stms.Applied;
 						isAutoReconnect = true;
 						try
 						{
-							NotifyListeners(msgType, stms.GetABC(), ref context);
+							NotifyListeners(msgType, stms.ResponseCode, ref context);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
-						DeviceAPI.WriteLog(String.Format(StringTable.StringAt413(), stms.GetABC(), stms.GetData()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(String.Format(StringTable.StringAt413(), stms.ResponseCode, stms.Applied), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.SetSleepModeResponse:
 					{
-						Payloads.SetSleepModeReader stms = new(context.message.Data());
-						sleepModeResponse = stms.GetData();
+						Payloads.SetSleepModeResponseMessage stms = new(context.message.Data());
+						sleepModeResponse = stms.GetResult();
 						isAutoReconnect = true;
 						try
 						{
-							NotifyListeners(msgType, stms.GetData(), ref context);
+							NotifyListeners(msgType, stms.GetResult(), ref context);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
 
-						DeviceAPI.WriteLog(string.Format(StringTable.StringAt414(), stms.GetData()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(string.Format(StringTable.StringAt414(), stms.GetResult()), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.GetSleepModeResponse:
 					{
 						Payloads.SleepModeReader stms = new(context.message.Data());
-						sleepMode = stms.GetData();
+						sleepMode = stms.GetSleepMode();
 						isAutoReconnect = true;
 						try
 						{
@@ -619,7 +619,7 @@ namespace PRIBEVIO
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
 
-						DeviceAPI.WriteLog(string.Format(StringTable.StringAt415(), stms.GetData()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(string.Format(StringTable.StringAt415(), stms.GetSleepMode()), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.GetDeviceInfoResponse:
@@ -654,9 +654,9 @@ namespace PRIBEVIO
 				case Messages.UnlockDeviceDHResponse:
 					{
 						App.Messaging.RawDataResponse udndh = new(context.message.Data());
-						isInitialized = udndh.GetData();
-						isClosing = udndh.Get();
-						timeOffset = udndh.GetStrikes();
+						isInitialized = udndh.Accepted();
+						isClosing = udndh.Confirmed();
+						timeOffset = udndh.Angle();
 						DeviceAPI.WriteLog(String.Format(StringTable.StringAt416(), isInitialized, isClosing, timeOffset), false, false, false, StringTable.CachedString4(), false);
 						isAutoReconnect = true;
 						try
@@ -706,7 +706,7 @@ namespace PRIBEVIO
 						isAutoReconnect = true;
 						try
 						{
-							sessionKey = hpk.GetData();
+							sessionKey = hpk.GetHostPublicKey();
 							DeviceAPI.WriteLog(StringTable.StringAt417(), false, false, false, StringTable.CachedString4(), false);
 
 							//Can be used in callback

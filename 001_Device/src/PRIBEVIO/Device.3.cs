@@ -137,7 +137,7 @@ namespace PRIBEVIO
         /// </summary>
         protected internal async Task<bool> SetHandednessAsync(bool rightHanded)
         {
-            if (!Info.Supports(DeviceInfo.DeviceFeature.Handedness))
+            if (!Info.HasFeature(DeviceInfo.DeviceFeature.Handedness))
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString857(), Info.DeviceType), false, false, false, StringTable.CachedString4(), false);
                 return false;
@@ -155,8 +155,8 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString859(), DeviceType, previous, rightHanded, note), false, false, false, StringTable.CachedString4(), false);
             }
             App.Messaging.HandednessMessage request = new App.Messaging.HandednessMessage();
-            request.RightHanded(rightHanded);
-            bool success = await EnqueueMessageWithTimeoutAndRetry<bool>(request, Messages.HandednessSetResponse).ConfigureAwait(false);
+            request.RightHanded = rightHanded;
+            bool success = await EnqueueMessageWithTimeoutAndRetry<bool>(request, Messages.SetHandednessResponse).ConfigureAwait(false);
             if (success)
             {
                 // The cache and the status data change only after the device confirms, so a failed
@@ -181,8 +181,8 @@ namespace PRIBEVIO
             {
                 return previous;
             }
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString862(), Info.VersionData), false, false, false, StringTable.CachedString4(), false);
-            bool rightHanded = await EnqueueMessageWithTimeoutAndRetry<bool>(new Payloads.HandednessRequest(), Messages.HandednessResponse).ConfigureAwait(false);
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString862(), Info.CurrentVersion), false, false, false, StringTable.CachedString4(), false);
+            bool rightHanded = await EnqueueMessageWithTimeoutAndRetry<bool>(new Payloads.HandednessRequest(), Messages.GetHandednessResponse).ConfigureAwait(false);
             // A mismatch is logged but the cache is not updated from the device's answer.
             if (previous != rightHanded || rightHanded != isKeepAlive)
             {
@@ -207,7 +207,7 @@ namespace PRIBEVIO
             Payloads.PingMessage response = await EnqueueMessageWithTimeoutAndRetry<Payloads.PingMessage>(new Payloads.PingRequest2(), Messages.PingResponse).ConfigureAwait(false);
             // A null reply from the retry helper throws here rather than reporting an invalid
             // ping.
-            bool valid = response.IsValid();
+            bool valid = response.IsPingValid();
             if (!valid)
             {
                 DeviceAPI.WriteLog(StringTable.GetString866(), false, false, false, StringTable.CachedString4(), false);
@@ -219,13 +219,13 @@ namespace PRIBEVIO
             return valid;
         }
 
-        protected internal async Task<BallLaunch> GetBallData()
+        public async Task<BallLaunch> GetLatestShotAsync()
         {
             if (DeviceAPI.g_LogAPI)
             {
                 DeviceAPI.WriteLog(StringTable.GetString868(), false, false, false, StringTable.CachedString4(), false);
             }
-            BallLaunch launch = await EnqueueMessageWithTimeoutAndRetry<BallLaunch>(new Payloads.BallLaunchRequest(), Messages.BallLaunchResponse).ConfigureAwait(false);
+            BallLaunch launch = await EnqueueMessageWithTimeoutAndRetry<BallLaunch>(new Payloads.BallLaunchRequest(), Messages.GetLastShotResponse).ConfigureAwait(false);
             if (DeviceAPI.g_LogAPI)
             {
                 DeviceAPI.WriteLog(StringTable.GetString869(), false, false, false, StringTable.CachedString4(), false);
@@ -233,7 +233,7 @@ namespace PRIBEVIO
             return launch;
         }
 
-        protected internal async Task<VersionData> GetFirmwareVersion()
+        public async Task<PRIBEVIO.Messaging.VersionData> GetVersionAsync()
         {
             if (DeviceAPI.g_LogAPI)
             {
@@ -241,12 +241,12 @@ namespace PRIBEVIO
             }
             string source;
             // A missing version or a 0.0 firmware number means no version has been read yet, so
-            // the device is queried. The reply itself is discarded and Info.VersionData is
+            // the device is queried. The reply itself is discarded and Info.CurrentVersion is
             // returned, so it must be filled in while the reply is handled.
-            if (Info.VersionData == null || (Info.VersionData.FirmwareMajorNumber == 0u && Info.VersionData.FirmwareMinorNumber == 0u))
+            if (Info.CurrentVersion == null || (Info.CurrentVersion.FirmwareMajorNumber == 0u && Info.CurrentVersion.FirmwareMinorNumber == 0u))
             {
                 source = StringTable.GetString871();
-                await EnqueueMessageWithTimeoutAndRetry<Payloads.VersionDataResponse>(new Payloads.VersionDataRequest(), Messages.VersionDataResponse).ConfigureAwait(false);
+                await EnqueueMessageWithTimeoutAndRetry<Payloads.VersionDataResponse>(new Payloads.VersionDataRequest(), Messages.GetVersionResponse).ConfigureAwait(false);
             }
             else
             {
@@ -256,7 +256,7 @@ namespace PRIBEVIO
             {
                 DeviceAPI.WriteLog(StringTable.GetString873() + source, false, false, false, StringTable.CachedString4(), false);
             }
-            return Info.VersionData;
+            return Info.CurrentVersion;
         }
     }
 }

@@ -19,12 +19,12 @@ namespace PRIBEVIO
 		/// Obtains device information from the device and copies it into this device's info.
 		/// </summary>
 		/// <returns>The device information read from the device.</returns>
-		public async Task<DeviceInfo> DeviceInfoAsync()
+		public async Task<DeviceInfo> GetDeviceInfoAsync()
 		{
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString874(), false, false, false, StringTable.CachedString4(), false);
-			var Query = await this.QueryAsync<DeviceInfoMessage>(new InfoRequest(), Messages.DeviceInfoGet).ConfigureAwait(false);
+			var Query = await this.EnqueueMessageWithTimeoutAndRetry<DeviceInfoMessage>(new InfoRequest(), Messages.GetDeviceInfoResponse).ConfigureAwait(false);
 
-			var infoOther = Query.Info();
+			var infoOther = Query.ReadDeviceInfo();
 			// Fields are copied one by one into the existing Info instead of replacing it, so code
 			// already holding Info sees the new values.
 			Info.Name = infoOther.Name;
@@ -45,7 +45,7 @@ namespace PRIBEVIO
 		/// Gets hotspot and zone data from the device as a whole.
 		/// </summary>
 		/// <returns>The hit zone data.</returns>
-		public async Task<HitZoneData> HitZoneDataAsync(bool client_configured, bool config)
+		public async Task<HitZoneData> GetHitZoneDataAsync(bool client_configured = false, bool config = false)
 		{
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString876(), isKeepAlive, client_configured, config, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 
@@ -66,7 +66,7 @@ namespace PRIBEVIO
 				else
 				{
 					var query = await GetHitZoneResponseAsync().ConfigureAwait(false);
-					tempData = query.Info();
+					tempData = query.GetHitZone();
 
 					if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString878(), tempData), false, false, false, StringTable.CachedString4(), false);
 				}
@@ -151,7 +151,7 @@ namespace PRIBEVIO
 		private async Task<HitZoneReader> GetHitZoneResponseAsync()
 		{
 			var request = new HitZoneRequest();
-			return await this.QueryAsync<HitZoneReader>(request, Messages.HitZoneDataGet).ConfigureAwait(false);
+			return await this.EnqueueMessageWithTimeoutAndRetry<HitZoneReader>(request, Messages.GetHitZoneResponse).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace PRIBEVIO
 		{
 			var message = new UnlockDeviceDhMessage();
 			message.SetPayload(payload);
-			return await this.QueryAsync<RawDataResponse>(message, Messages.UnlockDeviceDh).ConfigureAwait(false);
+			return await this.EnqueueMessageWithTimeoutAndRetry<RawDataResponse>(message, Messages.UnlockDeviceDHResponse).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -174,8 +174,8 @@ namespace PRIBEVIO
 		private async Task<ByteArrayResponse> SendByteArrayAsync(byte[] payload)
 		{
 			var request = new ByteArrayRequest();
-			request.SetPayload(payload);
-			return await this.QueryAsync<ByteArrayResponse>(request, Messages.ByteArray).ConfigureAwait(false);
+			request.SetHostPublicKeyPayload(payload);
+			return await this.EnqueueMessageWithTimeoutAndRetry<ByteArrayResponse>(request, Messages.HostPublicKeyResponse).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -195,14 +195,14 @@ namespace PRIBEVIO
 		}
 
 		/// <summary>
-		/// Gets the device's battery level.
+		/// Gets whether putting mode is on.
 		/// </summary>
-		/// <returns>The device's battery level.</returns>
-		public async Task<byte> BatteryLevelAsync()
+		/// <returns>True when putting mode is on.</returns>
+		public async Task<bool> GetPuttingModeAsync()
 		{
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString892(), false, false, false, StringTable.CachedString4(), false);
 
-			byte Battery = (await this.QueryAsync<byte>(new ByteRequest(), Messages.BatteryLevelGet).ConfigureAwait(false));
+			bool Battery = (await this.EnqueueMessageWithTimeoutAndRetry<bool>(new ByteRequest(), Messages.GetPuttingModeResponse).ConfigureAwait(false));
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString893(), false, false, false, StringTable.CachedString4(), false);
 
@@ -213,16 +213,16 @@ namespace PRIBEVIO
 		/// Gets altimeter data from the device.
 		/// </summary>
 		/// <returns>The current altimeter data.</returns>
-		public async Task<AltimeterData> AltimeterDataAsync()
+		public async Task<AltimeterData> GetAltimeterAsync()
 		{
 			// Within the cache window the last reading is returned without a device query; it may
 			// still be null if no reading has been stored yet.
 			if (IsCacheValid(StringTable.GetString889())) return altimeterReading;
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString890(), false, false, false, StringTable.CachedString4(), false);
 
-			var query = await this.QueryAsync<AltimeterMessage>(new AltimeterRequest(), Messages.AltimeterDataGet).ConfigureAwait(false);
+			var query = await this.EnqueueMessageWithTimeoutAndRetry<AltimeterMessage>(new AltimeterRequest(), Messages.GetAltimeterResponse).ConfigureAwait(false);
 
-			altimeterReading = query.Info();
+			altimeterReading = query.ReadAltimeterData();
 			// The cache timestamp is taken after the reply is stored, so a failed query leaves
 			// both the old reading and its age unchanged.
 			lastStatusTime = DateTime.Now;
@@ -242,7 +242,7 @@ namespace PRIBEVIO
 			DeviceAPI.WriteLog(StringTable.GetString894(), false, false, false, StringTable.CachedString4(), false);
 			// Only a reply of exactly 1 means calibration is running; any other value reads as
 			// finished.
-			var query = await this.QueryAsync<uint>(new FlagRequest(), Messages.GyroscopeInProgress).ConfigureAwait(false) == 1;
+			var query = await this.EnqueueMessageWithTimeoutAndRetry<uint>(new FlagRequest(), Messages.ResetDeviceResponse).ConfigureAwait(false) == 1;
 			DeviceAPI.WriteLog(StringTable.GetString895(), false, false, false, StringTable.CachedString4(), false);
 			return query;
 		}
@@ -252,7 +252,7 @@ namespace PRIBEVIO
 		/// Gets current system status from GC2's.
 		/// </summary>
 		/// <returns>The current status of the device.</returns>
-		public async Task<StatusData> StatusAsync(bool Actual)
+		public async Task<StatusData> GetStatusAsync(bool Actual = true)
 		{
 			// With Actual false the stored status is returned as it stands, with no device query,
 			// and may be null or stale.
@@ -267,7 +267,7 @@ namespace PRIBEVIO
 
 			// The queried status is returned but not stored in statusData, so a later call with
 			// Actual false still sees the earlier value.
-			var status = await this.QueryAsync<StatusData>(new GetStatusRequest(), Messages.StatusGet).ConfigureAwait(false);
+			var status = await this.EnqueueMessageWithTimeoutAndRetry<StatusData>(new GetStatusRequest(), Messages.GetStatusResponse).ConfigureAwait(false);
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString897(), status), false, false, false, StringTable.CachedString4(), false);
 
@@ -278,7 +278,7 @@ namespace PRIBEVIO
 		/// Gets the number of clock ticks since the device was powered on from GC2's.
 		/// </summary>
 		/// <returns>The number of clock ticks since device power on.</returns>
-		public async Task<DeviceTimeData> DeviceTimeSinceBootAsync()
+		public async Task<DeviceTimeData> GetDeviceTimeAsync()
 		{
 			// Devices without the DeviceTime feature get a default DeviceTimeData instead of a
 			// query; this is logged even when API logging is off.
@@ -289,7 +289,7 @@ namespace PRIBEVIO
 			}
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString899(), false, false, false, StringTable.CachedString4(), false);
 
-			var query = await this.QueryAsync<DeviceTimeData>(new DeviceTimeMessage(), Messages.DeviceTimeGet).ConfigureAwait(false);
+			var query = await this.EnqueueMessageWithTimeoutAndRetry<DeviceTimeData>(new DeviceTimeMessage(), Messages.GetDeviceTimeResponse).ConfigureAwait(false);
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString900(), false, false, false, StringTable.CachedString4(), false);
 			return query;
@@ -299,13 +299,13 @@ namespace PRIBEVIO
 		/// Gets the current power down time.
 		/// </summary>
 		/// <returns>The current power down time.</returns>
-		public async Task<SleepMode> SleepTimeAsync()
+		public async Task<SleepMode> GetSleepModeAsync()
 		{
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString901(), false, false, false, StringTable.CachedString4(), false);
 
-			var query = await this.QueryAsync<SleepModeReader>(new SleepModeMessage(), Messages.GetSleepMode).ConfigureAwait(false);
+			var query = await this.EnqueueMessageWithTimeoutAndRetry<SleepModeReader>(new SleepModeMessage(), Messages.GetSleepModeResponse).ConfigureAwait(false);
 
-			SleepMode mode = query.Info();
+			SleepMode mode = query.GetSleepMode();
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString902(), mode), false, false, false, StringTable.CachedString4(), false);
 

@@ -33,10 +33,10 @@ namespace PRIBEVIO
 			}
 
 			var message = new Payloads.SetClubModeRequest();
-			message.SetMode(isTrackMode_ON);
+			message.SetClubMode(isTrackMode_ON);
 			// The returned bool is the method's result; a reply of true does not by itself prove
 			// the mode changed.
-			var response = await Set<bool>(message, Messages.CheckTrackModeResponse).ConfigureAwait(false);
+			var response = await EnqueueMessageWithTimeoutAndRetry<bool>(message, Messages.SetClubModeResponse).ConfigureAwait(false);
 
 			// Re-read after the await so the comparison uses whatever status the reply left in
 			// statusData.
@@ -68,8 +68,8 @@ namespace PRIBEVIO
 				DeviceAPI.WriteLog(StringTable.GetString908(), false, false, false, StringTable.CachedString4(), false);
 			}
 			var data = new Payloads.SetSleepModeRequest();
-			data.SetMode(mode);
-			var result = await Set<SetSleepModeResponseResult>(data, Messages.SetSleepModeResponse).ConfigureAwait(false);
+			data.SleepMode = mode;
+			var result = await EnqueueMessageWithTimeoutAndRetry<SetSleepModeResponseResult>(data, Messages.SetSleepModeResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString909(), false, false, false, StringTable.CachedString4(), false);
@@ -88,14 +88,14 @@ namespace PRIBEVIO
 				DeviceAPI.WriteLog(StringTable.GetString910(), false, false, false, StringTable.CachedString4(), false);
 			}
 			var data = new Payloads.SetPuttingModeRequest();
-			data.SetEnabled(enabled);
-			var result = await Set<Payloads.SetPuttingModeReader>(data, Messages.SetPuttingModeResponse).ConfigureAwait(false);
+			data.SetPuttingMode(enabled);
+			var result = await EnqueueMessageWithTimeoutAndRetry<Payloads.SetPuttingModeReader>(data, Messages.SetPuttingModeResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString911(), false, false, false, StringTable.CachedString4(), false);
 			}
 			// The raw numeric value from the reply is returned without interpretation.
-			return result.GetValue();
+			return result.GetResponseCode();
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace PRIBEVIO
 		internal async Task<TrackModeResponse> TrackingMode(TrackingMode newTrackMode)
 		{
 			// Devices without the tracking feature get InvalidParam here and no request is sent.
-			if (Info.IsAvailable(DeviceInfo.DeviceFeature.TRACKING_MODE) == false)
+			if (Info.HasFeature(DeviceInfo.DeviceFeature.TRACKING_MODE) == false)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString912() + ToString(false), false, false, false, StringTable.CachedString4(), false);
 				return TrackModeResponse.InvalidParam;
@@ -116,8 +116,8 @@ namespace PRIBEVIO
 				DeviceAPI.WriteLog(string.Format(StringTable.GetString913(), newTrackMode), false, false, false, StringTable.CachedString4(), false);
 			}
 			var data = new Payloads.SetTrackingModeRequest();
-			data.SetMode(newTrackMode);
-			var result = await Set<TrackModeResponse>(data, Messages.TrackModeResponse).ConfigureAwait(false);
+			data.TrackingMode = newTrackMode;
+			var result = await EnqueueMessageWithTimeoutAndRetry<TrackModeResponse>(data, Messages.SetTrackModeResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(string.Format(StringTable.GetString914(), result), false, false, false, StringTable.CachedString4(), false);
@@ -128,11 +128,11 @@ namespace PRIBEVIO
 		/// <summary>
 		/// トラッキング状態を取得
 		/// </summary>
-		internal async Task<TrackingStatus> GetTrackingData()
+		public async Task<TrackingStatus> GetTrackModeAsync()
 		{
 			// Without the tracking feature a default TrackingStatus is returned instead of
 			// querying the device, so callers cannot tell this from a real empty status.
-			if (Info.IsAvailable(DeviceInfo.DeviceFeature.TRACKING_MODE) == false)
+			if (Info.HasFeature(DeviceInfo.DeviceFeature.TRACKING_MODE) == false)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString915() + ToString(false), false, false, false, StringTable.CachedString4(), false);
 				return new TrackingStatus();
@@ -142,7 +142,7 @@ namespace PRIBEVIO
 			{
 				DeviceAPI.WriteLog(StringTable.GetString916(), false, false, false, StringTable.CachedString4(), false);
 			}
-			var result = await Set<TrackingStatus>(new TrackModeMessage(), Messages.GetTrackingDataResponse).ConfigureAwait(false);
+			var result = await EnqueueMessageWithTimeoutAndRetry<TrackingStatus>(new TrackModeMessage(), Messages.GetTrackModeResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(string.Format(StringTable.GetString917(), result), false, false, false, StringTable.CachedString4(), false);
@@ -153,11 +153,11 @@ namespace PRIBEVIO
 		/// <summary>
 		/// サブスクリプション情報を取得
 		/// </summary>
-		internal async Task<SubscriptionInfo> GetSubscriptionInfo()
+		public async Task<SubscriptionInfo> GetSubscriptionInfoAsync()
 		{
 			// Without the subscription feature this returns an info built from null, but a null
 			// reply below returns null itself; callers must handle both.
-			if (Info.IsAvailable(DeviceInfo.DeviceFeature.GET_SUBSCRIPTION) == false)
+			if (Info.HasFeature(DeviceInfo.DeviceFeature.GET_SUBSCRIPTION) == false)
 			{
 				return new SubscriptionInfo(null);
 			}
@@ -166,7 +166,7 @@ namespace PRIBEVIO
 			{
 				DeviceAPI.WriteLog(StringTable.GetString918(), false, false, false, StringTable.CachedString4(), false);
 			}
-			var sub = await Set<SubscriptionReader>(new SubscriptionInfoMessage(), Messages.LicenseGetResponse).ConfigureAwait(false);
+			var sub = await EnqueueMessageWithTimeoutAndRetry<SubscriptionReader>(new SubscriptionInfoMessage(), Messages.GetSubscriptionInfoResponse).ConfigureAwait(false);
 			if (sub == null)
 			{
 				return null;
@@ -208,7 +208,7 @@ namespace PRIBEVIO
 			// The network settings, including the password, are only sent in encrypted form; if
 			// encryption yields null the call throws before anything is sent.
 			var message = EncryptMessage(data) ?? throw new Exception(StringTable.GetString922());
-			var result = await Set<SetNetworkInfoResponse>(message, Messages.SetNetworkInfoResponse).ConfigureAwait(false);
+			var result = await EnqueueMessageWithTimeoutAndRetry<SetNetworkInfoResponse>(message, Messages.SetNetworkInfoResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString923(), false, false, false, StringTable.CachedString4(), false);
@@ -226,15 +226,15 @@ namespace PRIBEVIO
 			{
 				DeviceAPI.WriteLog(StringTable.GetString924(), false, false, false, StringTable.CachedString4(), false);
 			}
-			var request = new Payloads.RawDataRequest();
+			var request = new Payloads.UnlockDeviceRequest();
 			// The byte array is handed to the request as given; no length or null check is done
 			// here.
-			request.SetData(data);
+			request.WriteUnlockKey(data);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString925(), false, false, false, StringTable.CachedString4(), false);
 			}
-			var result = await Set<Payloads.RawResponse>(request, Messages.RawDataResponse).ConfigureAwait(false);
+			var result = await EnqueueMessageWithTimeoutAndRetry<Payloads.RawResponse>(request, Messages.UnlockDeviceResponse).ConfigureAwait(false);
 			if (DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString926(), false, false, false, StringTable.CachedString4(), false);

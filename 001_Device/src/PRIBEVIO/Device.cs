@@ -43,7 +43,7 @@ namespace PRIBEVIO
         ~Device()
         {
             // Close our device if the application is being closed without closing devices
-            if (state_ != State.NotValid && state_ != State.Closed)
+            if (state_ != State.Initial && state_ != State.Closed)
             {
                 // The finalizer logs only when the device was left open. It then disconnects and
                 // closes the protocol in every state, on the finalizer thread.
@@ -561,7 +561,7 @@ namespace PRIBEVIO
             {
                 // The key exchange is exposed only when the app key is managed offline. Otherwise
                 // the getter returns null even when an exchange was stored.
-                if (LicenseAPI.IsOfflineAppKeyManaged(global::Discovery.AppIdentity.AppKey))
+                if (LicenseAPI.IsOfflineAppKeyManaged(DeviceFetcher.g_appKey))
                 {
                     DeviceAPI.WriteLog(StringTable.CachedString265(), false, false, false, StringTable.CachedString4(), false);
 
@@ -755,7 +755,7 @@ namespace PRIBEVIO
         /// of the device, then starts pinging the device
         /// </summary>
         /// <returns>True if the device is connected, otherwise false</returns>
-        public virtual bool Connect()
+        private bool ConnectProtocol()
         {
             ConnectContext context = new ConnectContext();
             context.device = this;
@@ -801,7 +801,7 @@ namespace PRIBEVIO
 
             // A missing response leaves sessionKey null. The flow continues and passes it as is to
             // EncryptGCQ.
-            sessionKey = keyResponse?.GetBytes();
+            sessionKey = keyResponse?.GetHostPublicKey();
 
             if (sessionKey == null)
             {
@@ -814,7 +814,7 @@ namespace PRIBEVIO
             }
 
             // ASCII encoding turns any non-ASCII character of the app key into '?'.
-            byte[] appKeyBytes = Encoding.ASCII.GetBytes(global::Discovery.AppIdentity.AppKey);
+            byte[] appKeyBytes = Encoding.ASCII.GetBytes(DeviceFetcher.g_appKey);
             byte[] encryptedKey = KeyExchange.EncryptGCQ(sessionKey, appKeyBytes, 0, -1);
             string licenseToken = string.Empty;
             DeviceTimeData deviceTimeData;
@@ -829,15 +829,15 @@ namespace PRIBEVIO
 
                 // The device key exchange is stored before the licence service call, so it is kept
                 // even if that call fails.
-                keyExchange = new DeviceKeyExchange(exchange.ReadPublicKey(), exchange.ReadSecret(), exchange.ReadCertificate());
+                keyExchange = new DeviceKeyExchange(exchange.PublicKey, exchange.SessionKey, exchange.JsonPayload);
 
                 LicenseAPI licenseApi = new LicenseAPI();
                 bool exchanged = false;
 
                 try
                 {
-                    exchanged = licenseApi.DeviceKeyExchange(exchange.ReadPublicKey(), exchange.ReadSignature(),
-                        exchange.ReadCertificate(), ref licenseToken);
+                    exchanged = licenseApi.DeviceKeyExchange(exchange.PublicKey, exchange.Signature,
+                        exchange.JsonPayload, ref licenseToken);
                 }
                 catch (Exception x)
                 {
@@ -871,7 +871,7 @@ namespace PRIBEVIO
             }
             else
             {
-                payload = response.GetBytes();
+                payload = response.GetSignature();
                 payloadText = Encoding.UTF8.GetString(payload);
             }
 
@@ -879,7 +879,7 @@ namespace PRIBEVIO
             // managed offline. In that case it continues to the handshake without validation.
             if (payload == null || payload.Length == 0)
             {
-                if (!LicenseAPI.IsOfflineAppKeyManaged(global::Discovery.AppIdentity.AppKey))
+                if (!LicenseAPI.IsOfflineAppKeyManaged(DeviceFetcher.g_appKey))
                 {
                     CloseProtocol();
 
@@ -921,7 +921,7 @@ namespace PRIBEVIO
                 }
                 else
                 {
-                    validation = licenseApi.ValidateDevice(payload, global::Discovery.AppIdentity.AppKey, Info.Name);
+                    validation = licenseApi.ValidateDevice(payload, DeviceFetcher.g_appKey, Info.Name);
                     validationText = Encoding.ASCII.GetString(validation);
 
                     if (validationText.Contains(StringTable.CachedString283()) ||
@@ -950,7 +950,7 @@ namespace PRIBEVIO
 
             try
             {
-                StatusData status = GetStatus(true);
+                StatusData status = GetStatusAsync(true).ConfigureAwait(false).GetAwaiter().GetResult();
 
                 DeviceAPI.WriteLog(string.Format(StringTable.CachedString287(), status), false, false, false, StringTable.CachedString4(), false);
 
@@ -992,7 +992,7 @@ namespace PRIBEVIO
 
             // The device time is read only after a successful connection and is used only for the
             // final log.
-            deviceTimeData = GetDeviceTime();
+            deviceTimeData = GetDeviceTimeAsync().ConfigureAwait(false).GetAwaiter().GetResult();
 
             DeviceAPI.WriteLog(string.Format(StringTable.CachedString291(), ToString(true), deviceTimeData),
                 false, false, true, StringTable.CachedString4(), false);

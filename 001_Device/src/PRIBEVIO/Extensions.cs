@@ -46,7 +46,7 @@ namespace PRIBEVIO
         // Switches on a hash of the text first, then compares the full string, so two names with
         // the same hash still resolve correctly. Null text, or text matching no known name,
         // returns Unknown.
-        switch (global::A.j.A(str))
+        switch (global::Discovery.FnvHasher.ComputeHash(str))
         {
           case 913892040:
             if (str == nx.rf.Dz())

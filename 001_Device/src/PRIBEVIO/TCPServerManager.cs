@@ -9,6 +9,7 @@ namespace PRIBEVIO
     using Discovery;
     using Payloads;
     using Signatures;
+    using DeviceReplies;
     using App.Messaging;
     using PRIBEVIO.Messaging;
     using App.Text;
@@ -145,7 +146,7 @@ namespace PRIBEVIO
                 HostAliveResponseMessage u = new HostAliveResponseMessage();
                 // The reply uses devinfo as it stands when the ping arrives, so later changes to
                 // the same DeviceInfo object show up in later replies.
-                u.SetData(devinfo);
+                u.WriteDeviceInfo(devinfo);
                 ubroad.SendMessage(u);
             }
         }
@@ -169,7 +170,7 @@ namespace PRIBEVIO
         public void SendBallLaunch(BallLaunch ball)
         {
             BallLaunchMessage g = new BallLaunchMessage();
-            g.SetData(ball);
+            g.WriteBallLaunch(ball);
             m.SendMessage(g);
         }
 
@@ -180,7 +181,7 @@ namespace PRIBEVIO
         public void SendPuttBallLaunch(PuttBallLaunch ball)
         {
             PuttBallLaunchMessage2 i = new PuttBallLaunchMessage2();
-            i.SetData(ball);
+            i.WritePuttBallLaunch(ball);
             m.SendMessage(i);
         }
 
@@ -191,7 +192,7 @@ namespace PRIBEVIO
         public void SendPuttBallData(PuttBallData ball)
         {
             PuttBallDataMessage2 p = new PuttBallDataMessage2();
-            p.SetData(ball);
+            p.WritePuttBallData(ball);
             m.SendMessage(p);
         }
 
@@ -202,7 +203,7 @@ namespace PRIBEVIO
         public void SendPuttDownSwing(PuttDownSwingData data)
         {
             PuttDownSwingMessage a = new PuttDownSwingMessage();
-            a.SetData(data);
+            a.WriteSwingData(data);
             m.SendMessage(a);
         }
 
@@ -213,7 +214,7 @@ namespace PRIBEVIO
         public void SendAltimeter(AltimeterData alt)
         {
             AltimeterMessage b = new AltimeterMessage();
-            b.SetData(alt);
+            b.WriteAltimeterData(alt);
             m.SendMessage(b);
         }
 
@@ -224,7 +225,7 @@ namespace PRIBEVIO
         public void SendStatus(StatusData data)
         {
             StatusMessage t = new StatusMessage();
-            t.SetData(data);
+            t.WriteStatus(data);
             m.SendMessage(t);
         }
 
@@ -235,7 +236,7 @@ namespace PRIBEVIO
         public void SendStatusResponse(StatusData data)
         {
             StatusResponseMessage u = new StatusResponseMessage();
-            u.SetData(data);
+            u.WriteStatus(data);
             m.SendMessage(u);
         }
 
@@ -246,7 +247,7 @@ namespace PRIBEVIO
         public void SendVersion(PRIBEVIO.Messaging.VersionData ver)
         {
             VersionDataResponse k = new VersionDataResponse();
-            k.SetData(ver);
+            k.WriteVersion(ver);
             m.SendMessage(k);
         }
 
@@ -259,7 +260,7 @@ namespace PRIBEVIO
             // Connection handling lives in the server, so the caller must call this when a host
             // connects.
             DeviceInfoMessage j = new DeviceInfoMessage();
-            j.SetData(info);
+            j.WriteDeviceInfo(info);
             m.SendMessage(j);
         }
 
@@ -270,7 +271,7 @@ namespace PRIBEVIO
         public void SendSpinData(SpinData data)
         {
             SpinDataMessage2 w = new SpinDataMessage2();
-            w.SetData(data);
+            w.WriteSpinData(data);
             m.SendMessage(w);
         }
 
@@ -281,7 +282,7 @@ namespace PRIBEVIO
         public void SendClubData(ClubData data)
         {
             ClubDataMessage2 f = new ClubDataMessage2();
-            f.SetData(data);
+            f.WriteClubData(data);
             m.SendMessage(f);
         }
 
@@ -292,7 +293,7 @@ namespace PRIBEVIO
         public void SendHandednessResponse(bool right)
         {
             HandednessReader x = new HandednessReader();
-            x.SetData(right);
+            x.SetHandedness(right);
             m.SendMessage(x);
         }
 
@@ -303,7 +304,7 @@ namespace PRIBEVIO
         public void SendLastBall(BallLaunch launch)
         {
             LastBallMessage c = new LastBallMessage();
-            c.SetData(launch);
+            c.WriteBallLaunch(launch);
             m.SendMessage(c);
         }
 
@@ -314,7 +315,7 @@ namespace PRIBEVIO
         public void SendHandednessChange(bool right)
         {
             HandednessChangeMessage y = new HandednessChangeMessage();
-            y.SetData(right);
+            y.SetHandedness(right);
             m.SendMessage(y);
         }
 
@@ -397,7 +398,7 @@ namespace PRIBEVIO
         public void SendPing(uint data)
         {
             PingMessage q = new PingMessage();
-            q.SetData(data);
+            q.WriteToken(data);
             m.SendMessage(q);
         }
 
@@ -414,8 +415,8 @@ namespace PRIBEVIO
             VersionDataResponse k = new VersionDataResponse();
             // The four zeros are overwritten at once by the initializer, so only the arguments
             // reach the host.
-            VersionData vdata = new VersionData(0u, 0u, 0u, 0u) { FirmwareMajorNumber = major, FirmwareMinorNumber = minor, FirmwareReleaseNumber = release, FirmwareBuildNumber = build };
-            k.SetData(vdata);
+            PRIBEVIO.Messaging.VersionData vdata = new PRIBEVIO.Messaging.VersionData(0u, 0u, 0u, 0u) { FirmwareMajorNumber = major, FirmwareMinorNumber = minor, FirmwareReleaseNumber = release, FirmwareBuildNumber = build };
+            k.WriteVersion(vdata);
             m.SendMessage(k);
         }
 
@@ -428,7 +429,7 @@ namespace PRIBEVIO
         public void SendUnlock(bool appkey, bool locale, float days)
         {
             RawResponse v = new RawResponse();
-            v.SetData(appkey, locale, days);
+            v.WriteState(appkey, locale, days);
             m.SendMessage(v);
         }
 
@@ -439,7 +440,7 @@ namespace PRIBEVIO
         public void SendSignature(byte[] sig)
         {
             ConnectResponse i = new ConnectResponse();
-            i.SetData(sig);
+            i.SetSignature(sig);
             m.SendMessage(i);
         }
 
@@ -450,7 +451,7 @@ namespace PRIBEVIO
         public void SendHittingZone(HitZoneData hittingZone)
         {
             HitZoneReader q = new HitZoneReader();
-            q.SetData(hittingZone);
+            q.SetHitZone(hittingZone);
             m.SendMessage(q);
         }
 
@@ -461,7 +462,7 @@ namespace PRIBEVIO
         public void SendSetPuttingModeResponse(uint result)
         {
             SetPuttingModeReader z = new SetPuttingModeReader();
-            z.SetData(result);
+            z.SetResponseCode(result);
             m.SendMessage(z);
         }
 
@@ -472,7 +473,7 @@ namespace PRIBEVIO
         public void SendGetPuttingModeResponse(bool isPuttingEnabled)
         {
             GetPuttingModeResponseMessage j = new GetPuttingModeResponseMessage();
-            j.SetData(isPuttingEnabled);
+            j.SetPuttingMode(isPuttingEnabled);
             m.SendMessage(j);
         }
 
@@ -483,7 +484,7 @@ namespace PRIBEVIO
         public void SendSetClubModeResponse(uint result)
         {
             SetClubModeReader l = new SetClubModeReader();
-            l.SetData(result);
+            l.SetResponseCode(result);
             m.SendMessage(l);
         }
 
@@ -503,7 +504,7 @@ namespace PRIBEVIO
                     // The ping ID is read from the payload and handed on, so a subscriber can echo
                     // it back through SendPing.
                     PingRequest2 r = new PingRequest2(e.GetMessage().Data());
-                    uint num = r.GetData();
+                    uint num = r.ReadPingToken();
                     OnRequestEvent(new ObjectArgs(RequestType.Ping, num));
                     break;
                 case Messages.GetLastShotMessage:
@@ -524,7 +525,7 @@ namespace PRIBEVIO
                     break;
                 case Messages.GetDeviceSignatureMessage:
                     BytesPayloadReader phex = new BytesPayloadReader(e.GetMessage().Data());
-                    byte[] pdata = phex.GetData();
+                    byte[] pdata = phex.GetChallenge();
                     // The payload bytes are read as UTF-8 text before being passed on; bytes that
                     // are not valid UTF-8 come out as replacement characters.
                     string psig = Encoding.UTF8.GetString(pdata);
@@ -532,7 +533,7 @@ namespace PRIBEVIO
                     break;
                 case Messages.UnlockDeviceMessage:
                     BytesPayloadReader hex = new BytesPayloadReader(e.GetMessage().Data());
-                    byte[] data = hex.GetData();
+                    byte[] data = hex.GetChallenge();
                     // Decoded the same way as the signature request, so the subscriber gets text
                     // rather than raw bytes.
                     string sig = Encoding.UTF8.GetString(data);
@@ -540,19 +541,19 @@ namespace PRIBEVIO
                     break;
                 case Messages.SetPuttingModeMessage:
                     SetPuttingModeRequest k = new SetPuttingModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetPuttingMode, k.GetData()));
+                    OnRequestEvent(new ObjectArgs(RequestType.SetPuttingMode, k.GetPuttingMode()));
                     break;
                 case Messages.GetPuttingModeMessage:
                     OnRequestEvent(new ObjectArgs(RequestType.GetPuttingMode, 0));
                     break;
                 case Messages.SetClubModeMessage:
                     SetClubModeRequest j = new SetClubModeRequest(e.GetMessage().Data());
-                    bool rh = j.GetData();
+                    bool rh = j.GetClubMode();
                     OnRequestEvent(new ObjectArgs(RequestType.SetClubMode, rh));
                     break;
                 case Messages.SetTrackModeMessage:
                     SetTrackingModeRequest s = new SetTrackingModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetTrackingMode, s.GetData()));
+                    OnRequestEvent(new ObjectArgs(RequestType.SetTrackingMode, s.TrackingMode));
                     break;
                 case Messages.GetTrackModeMessage:
                     TrackModeMessage z = new TrackModeMessage(e.GetMessage().Data());
@@ -560,7 +561,7 @@ namespace PRIBEVIO
                     break;
                 case Messages.SetSleepModeMessage:
                     SetSleepModeRequest s1 = new SetSleepModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetSleepMode, s1.GetData()));
+                    OnRequestEvent(new ObjectArgs(RequestType.SetSleepMode, s1.SleepMode));
                     break;
                 case Messages.GetStatusMessage:
                     GetStatusRequest aa = new GetStatusRequest(e.GetMessage().Data());

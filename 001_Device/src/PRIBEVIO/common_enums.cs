@@ -112,5 +112,12 @@ namespace PRIBEVIO
         Soccer = 1,
         BiDirectionalSoccer = 2,
         NotSupported = 3,
+
+        /// <summary>
+        /// The Gen4 tracking states, in the 8 to 10 byte range of SetTrackingMode.
+        /// </summary>
+        Seek = 8,
+        Reacquire = 9,
+        Track = 10,
     }
 }

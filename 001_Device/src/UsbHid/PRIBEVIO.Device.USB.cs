@@ -69,7 +69,7 @@ namespace UsbHid
         {
             // Finalizing an instance that is still open is logged. After that, the instance is
             // always disconnected and its stream closed.
-            if (state_ != State.State_Uninitialized && state_ != State.Closed)
+            if (state_ != State.Initial && state_ != State.Closed)
             {
                 PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString758(), state_, ToString(false)), false, false, false, StringTable.CachedString4(), false);
             }
@@ -636,12 +636,12 @@ namespace UsbHid
                         // The buffer holds two 63-byte payloads, so ReadResponseAsync can put
                         // together a reply of up to two fragments.
                         Byte[] result = new Byte[126];
-                        await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoRequest).ConfigureAwait(false);
+                        await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoMessage).ConfigureAwait(false);
                         var tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse, 10, result).ConfigureAwait(false);
                         if (tcs == PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse)
                         {
                             Payloads.DeviceInfoMessage deviceReport = new Payloads.DeviceInfoMessage(result);
-                            var enum_device = deviceReport.GetDeviceInfo();
+                            var enum_device = deviceReport.ReadDeviceInfo();
                             enum_device.ConnectionType = PRIBEVIO.ConnectionType.USB;
                             enum_device.UsbHidDevice = device;
                             enum_device.UsbHidStream = stream;
@@ -654,11 +654,11 @@ namespace UsbHid
                             }
 
                             // Get the firmware version
-                            await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionRequest).ConfigureAwait(false);
+                            await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionMessage).ConfigureAwait(false);
                             tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionResponse, 10, result).ConfigureAwait(false);
                             if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                             {
-                                PRIBEVIO.Messaging.VersionData version = new Payloads.VersionDataResponse(result, 0).GetVersionData();
+                                PRIBEVIO.Messaging.VersionData version = new Payloads.VersionDataResponse(result, 0).ReadVersion();
                                 enum_device.Firmware = version.ToString(false, false);
                                 enum_device.FirmwareLong = version.ToString(true, false);
                                 PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1102(), enum_device.ToString(true),
@@ -840,8 +840,8 @@ namespace UsbHid
 
                     if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                     {
-                        Payloads.VersionDataResponse parse = new Payloads.VersionDataResponse(read, 0);
-                        PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1119() + parse.GetVersion(true), false, false, false, StringTable.CachedString4(), false);
+                        Payloads.VersionDataResponse parse = new Payloads.VersionDataResponse(read, 1);
+                        PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1119() + parse.FormatVersion(true), false, false, false, StringTable.CachedString4(), false);
                     }
                 }
             }

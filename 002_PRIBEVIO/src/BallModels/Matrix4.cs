@@ -88,9 +88,9 @@ namespace BallModels
             Vector4 result = new Vector4(0.0, 0.0, 0.0, 0.0);
             for (int i = 0; i < 4; i++)
             {
-                result.X = result.X + matrix[0].Component(i) * vector.Component(i);
-                result.Y = result.Y + matrix[1].Component(i) * vector.Component(i);
-                result.Z = result.Z + matrix[2].Component(i) * vector.Component(i);
+                result.X = result.X + matrix[0][i] * vector[i];
+                result.Y = result.Y + matrix[1][i] * vector[i];
+                result.Z = result.Z + matrix[2][i] * vector[i];
             }
             result.W = vector.W;
             return result;
@@ -110,9 +110,9 @@ namespace BallModels
                     double sum = 0.0;
                     for (int k = 0; k <= 2; k++)
                     {
-                        sum += m1[row].Component(k) * m2[k].Component(column);
+                        sum += m1[row][k] * m2[k][column];
                     }
-                    result[row].Component(column, sum);
+                    result[row][column] = sum;
                 }
             }
             return result;
@@ -128,7 +128,7 @@ namespace BallModels
             {
                 for (int column = 0; column < 4; column++)
                 {
-                    result[column].Component(row, this[row].Component(column));
+                    result[column][row] = this[row][column];
                 }
             }
             return result;

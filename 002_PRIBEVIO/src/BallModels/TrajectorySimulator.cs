@@ -29,7 +29,7 @@ namespace BallModels
         {
             get
             {
-                return base.Ball.a() * 2.20462;
+                return base.Ball.Mass * 2.20462;
             }
         }
 
@@ -37,7 +37,7 @@ namespace BallModels
         {
             get
             {
-                double diameter = base.Ball.aw() * FeetPerMeter;
+                double diameter = base.Ball.Diameter * FeetPerMeter;
                 return Pi * (diameter * diameter) / 4.0;
             }
         }
@@ -46,7 +46,7 @@ namespace BallModels
         {
             get
             {
-                return 0.4 * base.Ball.a() * base.Ball.aw() * base.Ball.aw() / 4.0;
+                return 0.4 * base.Ball.Mass * base.Ball.Diameter * base.Ball.Diameter / 4.0;
             }
         }
 
@@ -72,7 +72,7 @@ namespace BallModels
 
         private double GetAirDensityImperial()
         {
-            return base.AirDensity * 0.062427961;
+            return base.AirDensity() * 0.062427961;
         }
 
         private void RotateAboutVertical(double angle, ref double first, ref double second, ref double third)
@@ -160,7 +160,7 @@ namespace BallModels
             windZ = Environment.WindSpeedMetersPerSec_ * Math.Sin(Environment.WindDirDeg_ * Pi / 180) * FeetPerMeter;
 
             // Dividing by 2 and multiplying by 2 cancel, so this is just the diameter in feet.
-            diameterFeet = base.Ball.aw() / 2.0 * 2.0 * FeetPerMeter;
+            diameterFeet = base.Ball.Diameter / 2.0 * 2.0 * FeetPerMeter;
 
             spinRps = spinRpm / 60.0;
             // The surface speed of the spinning ball is pi times diameter times revolutions per
@@ -194,7 +194,7 @@ namespace BallModels
             // state[7] accumulates the distance travelled through the air, since its rate in
             // Derivatives is the airspeed; spin decays exponentially with that distance.
             state[7] = 0;
-            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.aw() / 2.00));
+            spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.Diameter / 2.00));
 
             time = 0;
             sampleIndex = 0;
@@ -247,9 +247,9 @@ namespace BallModels
                     previousState[i] = state[i];
                 }
 
-                Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.G(), MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
+                Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.SpinDamp, MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
 
-                spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.aw() / 2.00));
+                spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.Diameter / 2.00));
 
                 // Only the displacement from the origin is rotated, so the start point stays fixed
                 // while the path swings about the vertical through it.
@@ -360,10 +360,10 @@ namespace BallModels
                         state[i] = previousState[i];
                     }
 
-                    Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.G(), MassPounds, sinAxis, cosAxis, windX, windZ, remaining, time, ref state);
+                    Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.SpinDamp, MassPounds, sinAxis, cosAxis, windX, windZ, remaining, time, ref state);
                 }
 
-                spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.aw() / 2.00));
+                spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.Diameter / 2.00));
 
                 first = state[4];
                 second = state[5];
@@ -563,25 +563,25 @@ namespace BallModels
 
             double heading = Math.Atan(velocity[2] / velocity[0]);
 
-            B tilt = new B(new Vector4(Math.Cos(impactAngle), Math.Sin(impactAngle), 0, 0), new Vector4(-Math.Sin(impactAngle), Math.Cos(impactAngle), 0, 0), new Vector4(0, 0, 1, 0), null);
-            B turn = new B(new Vector4(Math.Cos(heading), 0, Math.Sin(heading), 0), new Vector4(0, 1, 0, 0), new Vector4(-Math.Sin(heading), 0, Math.Cos(heading), 0), null);
+            Matrix4 tilt = new Matrix4(new Vector4(Math.Cos(impactAngle), Math.Sin(impactAngle), 0, 0), new Vector4(-Math.Sin(impactAngle), Math.Cos(impactAngle), 0, 0), new Vector4(0, 0, 1, 0), null);
+            Matrix4 turn = new Matrix4(new Vector4(Math.Cos(heading), 0, Math.Sin(heading), 0), new Vector4(0, 1, 0, 0), new Vector4(-Math.Sin(heading), 0, Math.Cos(heading), 0), null);
 
-            B tiltInverse = tilt.a();
-            B turnInverse = turn.a();
+            Matrix4 tiltInverse = tilt.Transposed();
+            Matrix4 turnInverse = turn.Transposed();
 
             Vector4 localVelocity = tiltInverse * turnInverse * velocity;
 
             // The rebound models rolling contact: 5/7 of the tangential speed plus 2/7 of the spin
             // times radius, with the normal speed scaled by −restitution.
-            Vector4 reboundVelocity = new Vector4(-(2.0 / 7.0) * (base.Ball.aw() / 2.00) * spin[2] + (5.0 / 7.0) * localVelocity[0], -restitution * localVelocity[1], 0, 0);
+            Vector4 reboundVelocity = new Vector4(-(2.0 / 7.0) * (base.Ball.Diameter / 2.00) * spin[2] + (5.0 / 7.0) * localVelocity[0], -restitution * localVelocity[1], 0, 0);
 
-            B toWorld = turn * tilt;
+            Matrix4 toWorld = turn * tilt;
 
             velocity = toWorld * reboundVelocity;
 
             // After impact the spin is set to the rolling-without-slip value v/r around the side
             // axis.
-            Vector4 rollSpin = new Vector4(0, 0, -velocity[0] / (base.Ball.aw() / 2.00), 0);
+            Vector4 rollSpin = new Vector4(0, 0, -velocity[0] / (base.Ball.Diameter / 2.00), 0);
 
             spin = toWorld * rollSpin;
             // Height is reset to zero at each impact so the loop below starts at ground level.
@@ -626,8 +626,8 @@ namespace BallModels
 
             double airSpeed = airVelocity.Length();
 
-            double reynolds = 2.0 * airSpeed * (base.Ball.aw() / 2.0) / viscosity;
-            double spinRatio = spin.Length() * (base.Ball.aw() / 2.0) / airSpeed;
+            double reynolds = 2.0 * airSpeed * (base.Ball.Diameter / 2.0) / viscosity;
+            double spinRatio = spin.Length() * (base.Ball.Diameter / 2.0) / airSpeed;
 
             double drag = 0;
             double lift = 0;
@@ -668,11 +668,11 @@ namespace BallModels
             Vector4 liftDirection = spinDirection.Cross(airDirection);
             double speedSquared = airVelocity.Dot(airVelocity);
 
-            Vector4 liftForce = liftDirection * lift * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball.aw() / 2.00, 2);
-            Vector4 dragForce = airDirection * -1.0 * drag * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball.aw() / 2.00, 2);
+            Vector4 liftForce = liftDirection * lift * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball.Diameter / 2.00, 2);
+            Vector4 dragForce = airDirection * -1.0 * drag * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball.Diameter / 2.00, 2);
 
-            Vector4 liftAcceleration = liftForce / base.Ball.a();
-            Vector4 dragAcceleration = (dragForce / base.Ball.a()) + gravityVector;
+            Vector4 liftAcceleration = liftForce / base.Ball.Mass;
+            Vector4 dragAcceleration = (dragForce / base.Ball.Mass) + gravityVector;
             Vector4 acceleration = liftAcceleration + dragAcceleration;
 
             Vector4 deltaVelocity = timeStep * acceleration;
@@ -699,7 +699,7 @@ namespace BallModels
                     // Spin decay from aerodynamic torque: a constant −0.0125 times spin ratio
                     // times dynamic pressure times frontal area times diameter, divided by the
                     // moment of inertia, applied along the current spin axis.
-                    double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentAirVelocity.Dot(currentAirVelocity) * Pi * Math.Pow(base.Ball.aw() / 2.00, 2) * 2 * (base.Ball.aw() / 2.00) / MomentOfInertia;
+                    double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentAirVelocity.Dot(currentAirVelocity) * Pi * Math.Pow(base.Ball.Diameter / 2.00, 2) * 2 * (base.Ball.Diameter / 2.00) / MomentOfInertia;
 
                     spin = spin + (spinTorque * timeStep * spinDirection);
                     break;
@@ -732,23 +732,23 @@ namespace BallModels
 
         private double SpinRatioAtDistance(double distance, double spin, double speed)
         {
-            return spin * Math.Exp(-0.5 * Math.Pow(10, -5) * distance / (base.Ball.aw() / 2.00)) * (base.Ball.aw() / 2.00) / speed;
+            return spin * Math.Exp(-0.5 * Math.Pow(10, -5) * distance / (base.Ball.Diameter / 2.00)) * (base.Ball.Diameter / 2.00) / speed;
         }
 
         protected override double ComputeCoefficient(double spinRatio, double speed)
         {
             // The log term uses the Reynolds number (diameter × speed / kinematic viscosity)
             // scaled by 10⁻⁵; its square enters the lift fit.
-            double reynoldsTerm = Math.Pow(Math.Log(base.Ball.aw() / 2.0 * 2.0 * FeetPerMeter * speed / kinematicViscosity * Math.Pow(10, -5)), 2);
+            double reynoldsTerm = Math.Pow(Math.Log(base.Ball.Diameter / 2.0 * 2.0 * FeetPerMeter * speed / kinematicViscosity * Math.Pow(10, -5)), 2);
 
             // Math.Log(spinRatio) requires a positive spin ratio, which the 1 rpm floor in
             // RunFlight provides.
-            return (base.Ball.B() - base.Ball.b() * reynoldsTerm + base.Ball.C() * Math.Pow(spinRatio, base.Ball.c()) + base.Ball.D() * Math.Log(spinRatio)) * base.Ball.d();
+            return (base.Ball.LiftParameter1 - base.Ball.LiftParameter2 * reynoldsTerm + base.Ball.LiftParameter3 * Math.Pow(spinRatio, base.Ball.LiftParameter4) + base.Ball.LiftParameter5 * Math.Log(spinRatio)) * base.Ball.LiftParameter6;
         }
 
         protected override double ComputeSpinFactor(double spinRatio)
         {
-            return base.Ball.E() * (base.Ball.e() - base.Ball.F() * spinRatio * Math.Log(spinRatio) + base.Ball.f() * spinRatio * spinRatio);
+            return base.Ball.DragParameter1 * (base.Ball.DragParameter2 - base.Ball.DragParameter3 * spinRatio * Math.Log(spinRatio) + base.Ball.DragParameter4 * spinRatio * spinRatio);
         }
 
         private void RunSimulation()

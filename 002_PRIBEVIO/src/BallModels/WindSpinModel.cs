@@ -25,8 +25,8 @@ namespace BallModels
         internal WindSpinModel(PRIBEVIO.FlightEnvironment flightEnvironment, BallParameters @params)
             : base(flightEnvironment, @params)
         {
-            _rho = AirDensity;
-            _cs = AirViscosity;
+            _rho = AirDensity();
+            _cs = AirViscosity();
             double num = Environment.WindDirDeg_ * Math.PI / 180.0;
             // Degrees to radians. At 0°, 5 m/s gives (0,0,−5): air moving back toward the launch
             // point, which raises the relative speed as a headwind.
@@ -184,7 +184,7 @@ namespace BallModels
         /// </summary>
         private double GetSpinRevMinute(double ms)
         {
-            return CurrentSpin().Length * 60.0 / (Math.PI * 2.0);
+            return CurrentSpin().Length() * 60.0 / (Math.PI * 2.0);
         }
 
         private Vector4 RelativeVelocity()
@@ -200,7 +200,7 @@ namespace BallModels
         private void CalculateComputedParameters(ref Vector4 drag, ref Vector4 spin, ref double square, ref double Vmag2, ref double S)
         {
             spin = CurrentSpin();
-            double num = spin.Length * Ball.Diameter / 2.0;
+            double num = spin.Length() * Ball.Diameter / 2.0;
             if (num == 0.0)
             {
                 spin = new Vector4(0.0, 0.0, 0.0, 0.0);
@@ -210,7 +210,7 @@ namespace BallModels
                 spin = spin.Normalized();
             }
             drag = RelativeVelocity();
-            Vmag2 = drag.SquaredLength;
+            Vmag2 = drag.SquaredLength();
             square = Math.Sqrt(Vmag2);
             if (square == 0.0)
             {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using BallModels;
 using Text.Strings;
+using Logging = PRIBEVIO.DeviceAPI;
 
 namespace PRIBEVIO
 {
@@ -532,11 +533,11 @@ namespace PRIBEVIO
             RequireReady(true);
             if (_ballFlightMechanicsWithSpin != null)
             {
-                return _ballFlightMechanicsWithSpin.DistanceToTarget;
+                return _ballFlightMechanicsWithSpin.DistanceToTarget();
             }
             if (_ballFlightMechanicsSpinLess != null)
             {
-                return _ballFlightMechanicsSpinLess.DistanceToTarget;
+                return _ballFlightMechanicsSpinLess.DistanceToTarget();
             }
             return 0.0;
         }

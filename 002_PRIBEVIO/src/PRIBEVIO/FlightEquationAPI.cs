@@ -14,7 +14,7 @@ namespace PRIBEVIO
         public static void Initialize(string appKey)
         {
             // The key is passed through unchanged.
-            FlightEquation.A(appKey, false);
+            FlightEquation.InitializeDevice(appKey, false);
         }
     }
 }

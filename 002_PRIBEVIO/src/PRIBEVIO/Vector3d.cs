@@ -1,4 +1,5 @@
 using System;
+using Logging = PRIBEVIO.DeviceAPI;
 
 namespace PRIBEVIO
 {

@@ -1,7 +1,7 @@
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   internal class AltimeterMessage : Message
   {

@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Header-only request for an altimeter reading; it carries no payload fields.

@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The payload is eleven 4-byte fields from offset 6 (11 x 4 = 44): contact time, shot number,

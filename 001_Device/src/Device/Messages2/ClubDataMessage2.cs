@@ -1,7 +1,7 @@
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Full-swing club data: fourteen 4-byte fields from offset 6, two uint32 counters then twelve

@@ -4,7 +4,7 @@ using App.Text;
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Device details in a 57-byte payload. Fixed-width strings Name (offset 6, 20 bytes), Serial
@@ -95,19 +95,19 @@ namespace Device.Messages2
       Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray1, 0, 20);
       // Each string field is decoded as UTF-8 from its fixed slot, and every occurrence of a table
       // string is removed from it.
-      deviceInfo.acs = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Name = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray2 = new byte[8];
       Buffer.BlockCopy((Array) this.axt, 26, (Array) numArray2, 0, 8);
-      deviceInfo.a = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Serial = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray3 = new byte[8];
       Buffer.BlockCopy((Array) this.axt, 34, (Array) numArray3, 0, 8);
-      deviceInfo.act = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Model = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray4 = new byte[9];
       Buffer.BlockCopy((Array) this.axt, 42, (Array) numArray4, 0, 9);
-      deviceInfo.C = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Date = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray5 = new byte[4];
       Buffer.BlockCopy((Array) this.axt, 51, (Array) numArray5, 0, 4);
-      deviceInfo.E = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Hardware = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
       // Interpreted per model; unknown codes are logged and replaced with a default variant.
       byte num = this.axt[55];
       if (deviceInfo.Model == StringTable.CachedString206())
@@ -115,17 +115,17 @@ namespace Device.Messages2
         switch (num)
         {
           case 0:
-            deviceInfo.b = StringTable.CachedString210();
+            deviceInfo.ModelVariant = StringTable.CachedString210();
             break;
           case 1:
-            deviceInfo.b = StringTable.CachedString211();
+            deviceInfo.ModelVariant = StringTable.CachedString211();
             break;
           case 2:
-            deviceInfo.b = StringTable.CachedString212();
+            deviceInfo.ModelVariant = StringTable.CachedString212();
             break;
           default:
-            deviceInfo.b = StringTable.CachedString210();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.b), false, false, false, StringTable.CachedString4(), false);
+            deviceInfo.ModelVariant = StringTable.CachedString210();
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
@@ -134,22 +134,22 @@ namespace Device.Messages2
         switch (num)
         {
           case 0:
-            deviceInfo.b = StringTable.GetString1049();
+            deviceInfo.ModelVariant = StringTable.GetString1049();
             break;
           case 1:
-            deviceInfo.b = StringTable.CachedString211();
+            deviceInfo.ModelVariant = StringTable.CachedString211();
             break;
           default:
             // Any code other than 0 falls back to the code-1 variant.
-            deviceInfo.b = StringTable.CachedString211();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.b), false, false, false, StringTable.CachedString4(), false);
+            deviceInfo.ModelVariant = StringTable.CachedString211();
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
       else if (deviceInfo.Model == StringTable.CachedString207())
       {
         // This model has a single fixed variant; the stored code is ignored.
-        deviceInfo.b = StringTable.GetString1051();
+        deviceInfo.ModelVariant = StringTable.GetString1051();
       }
       else
       {
@@ -157,9 +157,9 @@ namespace Device.Messages2
         // logging on.
         if (DeviceAPI.g_LogDebug)
           DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num), false, false, false, StringTable.CachedString4(), false);
-        deviceInfo.b = string.Empty;
+        deviceInfo.ModelVariant = string.Empty;
       }
-      deviceInfo.acu = deviceInfo.A();
+      deviceInfo.DeviceType = deviceInfo.Model.ParseDeviceType();
       if (DeviceAPI.g_LogDebug)
         DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), (object) deviceInfo.DeviceType, (object) deviceInfo.Serial, (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
       return deviceInfo;

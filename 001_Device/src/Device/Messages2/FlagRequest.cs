@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Header-only request with no payload; the message kind alone asks the device to reset.

@@ -2,7 +2,7 @@ using App.Text;
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     internal class HandednessChangeMessage : Message
     {
@@ -31,7 +31,7 @@ namespace Device.Messages2
             bool flag = raw == 0;
             if (raw != 0 && raw != 1)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1062(), raw, flag ? StringTable.StringAt395() : StringTable.StringAt394()), just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1062(), raw, flag ? StringTable.StringAt395() : StringTable.StringAt394()), false, false, false, StringTable.CachedString4(), false);
             }
             return flag;
         }

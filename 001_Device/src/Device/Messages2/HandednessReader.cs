@@ -2,7 +2,7 @@ using App.Text;
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// Reads and writes the one-byte handedness payload at offset 6, just after the six-byte
@@ -46,7 +46,7 @@ namespace Device.Messages2
                 {
                     text = $"{string.Format(StringTable.GetString1057(), raw, sideText)}{StringTable.GetString1058()}";
                 }
-                DeviceAPI.WriteLog(text, just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(text, false, false, false, StringTable.CachedString4(), false);
             }
             return result;
         }

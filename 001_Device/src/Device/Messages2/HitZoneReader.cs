@@ -2,7 +2,7 @@ using PRIBEVIO;
 using PRIBEVIO.Messaging;
 using System.Collections.Generic;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The payload is two 30-byte zone blocks. Each holds a byte, a point count, two 16-bit fields,

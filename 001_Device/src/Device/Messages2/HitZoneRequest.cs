@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// Request with payload length 0, so the message is only its header.

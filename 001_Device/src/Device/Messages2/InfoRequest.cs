@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Header-only request asking for device details; it carries no payload fields.

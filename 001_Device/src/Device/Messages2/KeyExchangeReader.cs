@@ -4,7 +4,7 @@ using PRIBEVIO.Messaging;
 using Newtonsoft.Json.Linq;
 using System;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The layout from offset 6 is a 2-byte JSON length, a 32-byte public key, a 64-byte label and
@@ -119,7 +119,7 @@ namespace Device.Messages2
             // declared length larger than the buffer therefore never reads past it.
             if (PayloadLength != fieldSize)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1064(), PayloadLength, fieldSize), just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1064(), PayloadLength, fieldSize), false, false, false, StringTable.CachedString4(), false);
                 if (PayloadLength < fieldSize)
                 {
                     fieldSize = PayloadLength;
@@ -136,7 +136,7 @@ namespace Device.Messages2
             }
             catch (Exception ex)
             {
-                DeviceAPI.WriteLog(StringTable.CachedString1066() + ex, just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(StringTable.CachedString1066() + ex, false, false, false, StringTable.CachedString4(), false);
                 // On any failure the error is logged and Token gets the fallback string.
                 Token = StringTable.CachedString4();
             }

@@ -1,7 +1,7 @@
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The payload is seven 4-byte fields from offset 6 (7 x 4 = 28): shot number, five floats,

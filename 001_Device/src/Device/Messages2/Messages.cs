@@ -1,4 +1,4 @@
-namespace Device.Messages2
+namespace Payloads
 {
     using System;
     using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace Device.Messages2
 
         public TrackingStatusReader() : this((byte[])null)
         {
-            Initialize(TrackModeResponseType, 4 + 4 * 2);
+            Initialize(TrackModeResponseType, 1 + 4 * 3);
         }
 
         public TrackingStatusReader(byte[] data) : base(data, 0)

@@ -1,7 +1,7 @@
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   /// <summary>
   /// Putting swing layout. The payload starts at offset 6 with eleven 4-byte fields (two uint32

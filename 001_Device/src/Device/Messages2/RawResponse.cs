@@ -2,7 +2,7 @@ using App.Text;
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The payload is an accepted byte, a confirmed byte, then a 4-byte float angle (1 + 1 + 4 =
@@ -46,7 +46,7 @@ namespace Device.Messages2
             // values are kept as read either way.
             if (!accepted || !confirmed || angle <= 0.0 || angle > 45.0)
             {
-                DeviceAPI.WriteLog(text, just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(text, false, false, false, StringTable.CachedString4(), false);
             }
         }
 

@@ -2,7 +2,7 @@ using App.Text;
 using PRIBEVIO;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   internal class SetClubModeReader : Message
   {
@@ -25,7 +25,7 @@ namespace Device.Messages2
     public SetClubModeReader()
       : this((byte[]) null)
     {
-      this.Initialize(Messages.SetClubModeResponse, 1U);
+      this.Initialize(Messages.SetClubModeResponse, 4U);
     }
 
     public void EvaluateResponse()

@@ -1,7 +1,7 @@
 using System;
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
   internal class SetPuttingModeRequest : Message
   {

@@ -1,7 +1,7 @@
 using PRIBEVIO.Messaging;
 using System;
 
-namespace Device.Messages2
+namespace Payloads
 {
     internal class SetSleepModeRequest : Message
     {

@@ -3,7 +3,7 @@ using PRIBEVIO;
 using PRIBEVIO.Messaging;
 using System.Collections.Generic;
 
-namespace Device.Messages2
+namespace Payloads
 {
     /// <summary>
     /// The payload starts with one byte each for status, handedness, mode and ball count at offsets
@@ -40,7 +40,7 @@ namespace Device.Messages2
             // only the low bit.
             if (mode == 2)
             {
-                DeviceAPI.WriteLog(StringTable.CachedString1060(), just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(StringTable.CachedString1060(), false, false, false, StringTable.CachedString4(), false);
                 status.BallClubMode = StatusData.ClubMode.BallOnly;
                 status.SpeedTrainingMode = true;
             }
@@ -80,7 +80,7 @@ namespace Device.Messages2
             // Counts above five are logged and clamped so reads stay within the five slots.
             if (count > 5)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1061(), count), just_exit: false, is_warning: false, show_message_box: false, StringTable.CachedString4(), bypass_message_delay: false);
+                DeviceAPI.WriteLog(string.Format(StringTable.CachedString1061(), count), false, false, false, StringTable.CachedString4(), false);
                 count = 5u;
             }
             for (int i = 0; i < count; i++)

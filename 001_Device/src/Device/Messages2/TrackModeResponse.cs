@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     internal class TrackModeResponse : Message
     {
@@ -10,7 +10,7 @@ namespace Device.Messages2
 
         public TrackModeResponse() : this(null)
         {
-            Initialize(Messages.SetTrackModeResponse, 0u);
+            Initialize(Messages.SetTrackModeResponse, 4u);
         }
 
         /// <summary>

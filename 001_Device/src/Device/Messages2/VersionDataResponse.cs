@@ -1,6 +1,6 @@
 using PRIBEVIO.Messaging;
 
-namespace Device.Messages2
+namespace Payloads
 {
     internal class VersionDataResponse : Message
     {
@@ -47,7 +47,7 @@ namespace Device.Messages2
 
         public string FormatVersion(bool detailed = false)
         {
-            return ReadVersion().ToString(detailed, verbose: false);
+            return ReadVersion().ToString(detailed, isNewFormat: false);
         }
     }
 }

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using PRIBEVIO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Device.Tests
+{
+    /// <summary>
+    /// The SDK keeps its state in statics: one DeviceAPI serves every test, logging into its own
+    /// folder, and is shut down when the tests are done.
+    /// </summary>
+    public sealed class SdkFixture : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "device-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        public readonly DeviceAPI Api;
+
+        public SdkFixture()
+        {
+            Api = new DeviceAPI(Folder);
+            Discovery.DeviceDiscovery.MulticastGroup = "127.0.0.1";
+        }
+
+        public void Dispose()
+        {
+            Api.Shutdown();
+        }
+    }
+
+    [CollectionDefinition("SDK")]
+    public class SdkCollection : ICollectionFixture<SdkFixture>
+    {
+    }
+}
