@@ -47,8 +47,8 @@ namespace KeyExchangeAndAesWrapper
         }
 
         /// <summary>
-        /// Reverses EncryptGCQ for length bytes of data from offset (-1: to the end). Throws when
-        /// the data was not encrypted for this key pair or was changed.
+        /// Reverses EncryptGCQ for length bytes of data from offset (-1: to the end). Data that
+        /// was not encrypted for this key pair, or was changed, gives an empty array.
         /// </summary>
         public byte[] DecryptGCQ(byte[] peerPublicKey, byte[] data, int offset, int length)
         {
@@ -56,10 +56,21 @@ namespace KeyExchangeAndAesWrapper
             {
                 length = data.Length - offset;
             }
-            byte[] result = new byte[length - NonceLength - TagLength];
-            using (AesGcm aes = new AesGcm(SharedKey(peerPublicKey), TagLength))
+            if (length < NonceLength + TagLength)
             {
-                aes.Decrypt(data.AsSpan(offset, NonceLength), data.AsSpan(offset + NonceLength + TagLength, result.Length), data.AsSpan(offset + NonceLength, TagLength), result);
+                return new byte[0];
+            }
+            byte[] result = new byte[length - NonceLength - TagLength];
+            try
+            {
+                using (AesGcm aes = new AesGcm(SharedKey(peerPublicKey), TagLength))
+                {
+                    aes.Decrypt(data.AsSpan(offset, NonceLength), data.AsSpan(offset + NonceLength + TagLength, result.Length), data.AsSpan(offset + NonceLength, TagLength), result);
+                }
+            }
+            catch (AuthenticationTagMismatchException)
+            {
+                return new byte[0];
             }
             return result;
         }
