@@ -1,5 +1,5 @@
 using TORTELIO.Middleware.Models;
-using static TORTELIO.Middleware.Models.TrajectoryModel;
+using TORTELIO.Middleware.Models.TrajectoryModel;
 using static TORTELIO.Middleware.Models.TrajectoryModelStructs;
 using System;
 using System.Collections.Generic;

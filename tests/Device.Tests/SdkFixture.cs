@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using PRIBEVIO;
 using Xunit;
 
@@ -22,9 +24,15 @@ namespace Device.Tests
             Discovery.DeviceDiscovery.MulticastGroup = "127.0.0.1";
         }
 
+        /// <summary>
+        /// Shutdown ends the watchdog, so the process can exit.
+        /// </summary>
         public void Dispose()
         {
             Api.Shutdown();
+            FieldInfo watchdog = typeof(DeviceAPI).GetField("g_hformwatchdog", BindingFlags.Static | BindingFlags.NonPublic);
+            SpinWait.SpinUntil(() => !(bool)watchdog.GetValue(null), 5000);
+            Assert.False((bool)watchdog.GetValue(null));
         }
     }
 

@@ -267,7 +267,6 @@ namespace Discovery
 					{
 						udpClient.DropMulticastGroup(iPAddress);
 					}
-					udpClient.Client.Shutdown(SocketShutdown.Receive);
 					udpClient.Close();
 				}
 			}

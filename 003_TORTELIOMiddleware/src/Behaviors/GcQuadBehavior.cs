@@ -15,6 +15,8 @@ using TORTELIO.Middleware.Responses;
 using Newtonsoft.Json;
 using WebSocketSharp;
 using WebSocketSharp.Server;
+using LogLevel = TORTELIO.Middleware.Constants.LogLevel;
+using VersionData = PRIBEVIO.Messaging.VersionData;
 
 namespace TORTELIO.Middleware.Behaviors
 {
@@ -37,7 +39,7 @@ namespace TORTELIO.Middleware.Behaviors
                 {
                     Action = MessageConst.Connection.Open,
                     IsSuccess = true,
-                    Data = Sessions.ActiveIDs.FirstOrDefault()
+                    Data = ID
                 }));
                 InvokeState(() =>
                 {
@@ -727,7 +729,7 @@ namespace TORTELIO.Middleware.Behaviors
                 {
                     Action = MessageConst.Device.PuttingMode,
                     IsSuccess = true,
-                    Data = puttingMode != 0
+                    Data = puttingMode
                 }));
                 LogHelper.Write(
                     $"Putting mode of device {connection.SelectedDevice.Serial} - {connection.SelectedDevice.Model} - {connection.SelectedDevice.ConnectionType}:");
@@ -976,7 +978,7 @@ namespace TORTELIO.Middleware.Behaviors
                 var selectedDevice = AppState.MainState.Devices.FirstOrDefault(x =>x.Serial == device.Serial && x.Model == device.Model &&x.ConnectionType == device.ConnectionType&& x.Type == device.DeviceType);
                 selectedDevice.DeviceInfo = device;
                 var connection = AppState.MainState.Connections.FirstOrDefault(x => x.Id == ID);
-                if (connection == null || connection.SelectedDevice == null)
+                if (connection != null && connection.SelectedDevice == null)
                 {
                     InvokeState(() =>
                     {
@@ -1275,7 +1277,7 @@ namespace TORTELIO.Middleware.Behaviors
             {
                 LogHelper.Write($"Device {device.Serial} - {device.Model} - {device.ConnectionType} has received event OnStatusData");
                 var status = JsonConvert.SerializeObject(e.Data);
-                var hitZoneData = device.GetHitZoneData(false);
+                var hitZoneData = device.GetHitZoneDataAsync(false).GetAwaiter().GetResult();
                 var hitZoneReady = JsonConvert.SerializeObject(hitZoneData);
                 var response = new DeviceStatusReponse
                 {
