@@ -25,11 +25,13 @@ namespace Device.Tests
         }
 
         /// <summary>
-        /// Shutdown ends the watchdog, so the process can exit.
+        /// Shutdown stops the fetcher and ends the watchdog, so the process can exit.
         /// </summary>
         public void Dispose()
         {
             Api.Shutdown();
+            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("niceAPI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.ThrowsAsync<ObjectDisposedException>(() => fetcher.getDevicesBlockAsync(10)).GetAwaiter().GetResult();
             FieldInfo watchdog = typeof(DeviceAPI).GetField("g_hformwatchdog", BindingFlags.Static | BindingFlags.NonPublic);
             SpinWait.SpinUntil(() => !(bool)watchdog.GetValue(null), 5000);
             Assert.False((bool)watchdog.GetValue(null));
