@@ -73,8 +73,6 @@ namespace Stubs
             return alive.Data();
         }
 
-        public int Connections => server.NumConnections();
-
         public List<Messages> ReceivedTypes()
         {
             lock (Received)
