@@ -110,6 +110,12 @@ namespace Device.Tests
                 standIn.Unanswered.Add(Messages.GetLastShotMessage);
                 Assert.Null(await device.GetLatestShotAsync());
                 Assert.Equal(3, standIn.ReceivedTypes().Count(t => t == Messages.GetLastShotMessage));
+
+                // A value-type or a checked reply that never comes reads as a failure.
+                standIn.Unanswered.Add(Messages.SetHandednessMessage);
+                Assert.False(await device.SetHandednessAsync(false));
+                standIn.Unanswered.Add(Messages.PingRequest);
+                Assert.False(await device.PingResponseAsync());
                 device.Disconnect("done");
             }
             finally
@@ -198,7 +204,12 @@ namespace Device.Tests
             standIn.Push(hand);
             WaitFor(() => device.Hand == StatusData.ShotDirection.LeftHanded);
 
-            // In speed training mode, ball launches are not raised.
+            // A handler that throws does not stop the events that follow.
+            device.OnClubData += (s, e) => throw new InvalidOperationException("handler fault");
+            standIn.Push(club);
+            await Behind.Event<SpinDataArgs>(h => device.OnSpinData += h, () => standIn.Push(spin));
+
+            // In speed training mode, ball launches are not raised; once it ends, they are again.
             status.WriteStatus(new StatusData { SpeedTrainingMode = true, Balls = new List<HitZoneData.PixelPoint>() });
             await Behind.Event<StatusDataArgs>(h => device.OnStatusData += h, () => standIn.Push(status));
             int launches = 0;
@@ -206,6 +217,9 @@ namespace Device.Tests
             standIn.Push(launch);
             await Behind.Event<SpinDataArgs>(h => device.OnSpinData += h, () => standIn.Push(spin));
             Assert.Equal(0, launches);
+            status.WriteStatus(new StatusData { SpeedTrainingMode = false, Balls = new List<HitZoneData.PixelPoint>() });
+            await Behind.Event<StatusDataArgs>(h => device.OnStatusData += h, () => standIn.Push(status));
+            await Behind.Event<BallLaunchArgs>(h => device.OnBallLaunch += h, () => standIn.Push(launch));
             device.Disconnect("done");
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -40,7 +41,7 @@ namespace Device.Tests
         [Fact]
         public async Task GetDevicesFindsTheDeviceSideByDiscoveryAndItsDeviceConnects()
         {
-            var manager = new TCPServerManager(2000, "127.0.0.1");
+            var manager = new TCPServerManager(2000, "127.0.0.1", 9975);
             manager.RequestEvent += (s, e) =>
             {
                 if (e.Type == RequestType.Info)
@@ -54,7 +55,7 @@ namespace Device.Tests
             {
                 manager.StartResponding(info);
                 var device = Assert.IsType<TcpConnection>(Assert.Single(await sdk.Api.GetDevicesAsync(1500)));
-                Assert.Equal(("SN000042", ConnectionType.Wifi, new IPEndPoint(IPAddress.Loopback, 9965)), (device.Serial, device.ConnectionType, device.Info.TCPDeviceIPEndPoint));
+                Assert.Equal(("SN000042", ConnectionType.Wifi, new IPEndPoint(IPAddress.Loopback, 9975)), (device.Serial, device.ConnectionType, device.Info.TCPDeviceIPEndPoint));
                 Assert.Single(sdk.Api.GetDevicesBlock(1500));
 
                 DeviceAPI.MessageTimeout = 200;
@@ -74,7 +75,17 @@ namespace Device.Tests
         public async Task DiscoverySkipsMalformedRepliesKeepsDuplicatesOnceAndEndsWhenNoneAnswer()
         {
             var query = new Message(Messages.HostAliveMessage, 0);
+            // A device side that stopped listening and started again still hears the query.
+            var heard = new BlockingCollection<Messages>();
+            var listener = new DeviceDiscovery();
+            listener.AddDeviceReceivedHandler((s, e) => heard.Add(e.GetMessage().TypeFromHeader()));
+            listener.StartListening("127.0.0.1");
+            listener.StopListening();
+            listener.StartListening("127.0.0.1");
             Assert.Empty(await new DeviceDiscovery().DiscoverAsync(query, 300));
+            Assert.True(heard.TryTake(out Messages type, 2000));
+            Assert.Equal(Messages.HostAliveMessage, type);
+            listener.StopListening();
 
             var alive = new HostAliveResponseMessage();
             info.TCPListPorts = new List<int> { 9000 };

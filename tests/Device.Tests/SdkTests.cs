@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using PRIBEVIO;
 using Xunit;
@@ -22,6 +24,43 @@ namespace Device.Tests
             string[] files = Directory.GetFiles(sdk.Folder);
             Assert.Single(files);
             Assert.NotEqual(0, new FileInfo(files[0]).Length);
+        }
+
+        [Fact]
+        public async Task ADiscardedSecondInstanceLeavesTheSharedFetcherRunning()
+        {
+            Discard();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("niceAPI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.Empty(await fetcher.getDevicesBlockAsync(100));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void Discard()
+        {
+            new DeviceAPI();
+        }
+
+        [Fact]
+        public void PruningDeletesArchivesWhileTheFolderIsAboveItsMaximum()
+        {
+            FieldInfo maximum = typeof(DeviceAPI).GetField("g_LogFileStorageMaxMB", BindingFlags.Static | BindingFlags.NonPublic);
+            object saved = maximum.GetValue(null);
+            // The archive pattern is a hidden string, so the archive is named by its placeholder.
+            string archive = Path.Combine(sdk.Folder, "[606]");
+            File.WriteAllText(archive, "old log");
+            try
+            {
+                maximum.SetValue(null, 0u);
+                typeof(DeviceAPI).GetMethod("StorageMaximumExceeded", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+                Assert.False(File.Exists(archive));
+            }
+            finally
+            {
+                maximum.SetValue(null, saved);
+                File.Delete(archive);
+            }
         }
 
         [Fact]

@@ -60,7 +60,9 @@ namespace Discovery
 			// that interface.
 			IPAddress address = IPAddress.Parse(MulticastGroup);
 			IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(localAddress), 9965);
+			listener.Close();
 			listener = new UdpClient(localEP);
+			stopRequested = false;
 			if (!IPAddress.IsLoopback(address))
 			{
 				listener.JoinMulticastGroup(address);
@@ -68,25 +70,30 @@ namespace Discovery
 			new Thread(ListenLoop)
 			{
 				Name = StringTable.StringAt681()
-			}.Start();
+			}.Start(listener);
 		}
-		private void ListenLoop()
+		private void ListenLoop(object state)
 		{
+			UdpClient client = (UdpClient)state;
 			try
 			{
 				while (!stopRequested)
 				{
 					// remoteEndPoint is overwritten by each receive, so SendMessage and
 					// GetLocalAddress always refer to the last sender.
-					OnDeviceReceived(new MessageEventArgs(new Message(listener.Receive(ref remoteEndPoint), 0)));
+					OnDeviceReceived(new MessageEventArgs(new Message(client.Receive(ref remoteEndPoint), 0)));
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				if (!stopRequested)
+				{
+					DeviceAPI.WriteLog("Discovery listening ended: " + Tools.getExceptionInformation(ex));
+				}
 			}
 			// The loop ends only when Receive throws, for example after StopListening closes the
-			// socket, or when a handler throws. Either way the listener is closed.
-			StopListening();
+			// socket, or when a handler throws. Either way the listener of this loop is closed.
+			client.Close();
 		}
 		public void SendMessage(Message message)
 		{
@@ -263,9 +270,16 @@ namespace Discovery
 				}
 				finally
 				{
-					if (!IPAddress.IsLoopback(iPAddress))
+					try
 					{
-						udpClient.DropMulticastGroup(iPAddress);
+						if (!IPAddress.IsLoopback(iPAddress))
+						{
+							udpClient.DropMulticastGroup(iPAddress);
+						}
+					}
+					catch (SocketException)
+					{
+						// The group was not joined on this interface.
 					}
 					udpClient.Close();
 				}

@@ -485,6 +485,7 @@ namespace PRIBEVIO
 					{
 						// Track club mode changes received only from status messages...
 						clubModeOn = (statusData.BallClubMode == StatusData.ClubMode.BallAndClub);
+						isStatusReceived = false;
 					}
 
 					// This compares the handedness, club mode and training flags from before and
@@ -901,6 +902,8 @@ namespace PRIBEVIO
 		{
 			//Error values
 			string caseStr = string.Empty;
+			// The states are copied inside the lock, so the log and the result are this call's.
+			State before, after;
 			//Try for critical region
 			lock (queueLock)
 			{
@@ -1086,6 +1089,8 @@ namespace PRIBEVIO
 						caseStr = DescribeState(action, caller);
 						break;
 				}
+				before = prevState_;
+				after = state_;
 			}
 
 			// The log is written after the lock is released, so other threads waiting on queueLock
@@ -1097,12 +1102,12 @@ namespace PRIBEVIO
 
 			// Transitions from Initial or Closed that end in Closed are not logged, so repeated
 			// disconnects or errors on a closed device do not flood the log.
-			if (DeviceAPI.g_LogState && !((prevState_ == State.Initial || prevState_ == State.Closed) && (state_ == State.Closed)))
+			if (DeviceAPI.g_LogState && !((before == State.Initial || before == State.Closed) && (after == State.Closed)))
 			{
-				DeviceAPI.WriteLog(String.Format(StringTable.StringAt423(), prevState_, action, state_, caller, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(String.Format(StringTable.StringAt423(), before, action, after, caller, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 			}
 
-			return state_;
+			return after;
 		}
 
 		private string DescribeState(Action act, string caller)

@@ -10,7 +10,7 @@ namespace PRIBEVIO
         /// <summary>
         /// Sends one message on the protocol worker and waits for the given reply, trying the
         /// exchange up to three times. The result is cast to T, so the reply handler must produce a
-        /// T or null; a null result for a value type T throws on the cast.
+        /// T or null; a null result gives default(T), e.g. false for a bool.
         /// </summary>
         protected internal async Task<T> EnqueueMessageWithTimeoutAndRetry<T>(Message message, Messages reply)
         {
@@ -43,7 +43,7 @@ namespace PRIBEVIO
                 }
                 // The outer completion is completed by RunWithAttempts on the worker: with the
                 // reply value on success, or with null after all three attempts fail.
-                result = (T)await completion.Task.ConfigureAwait(false);
+                result = await completion.Task.ConfigureAwait(false);
                 if (DeviceAPI.logWarnings)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString854(), false, false, false, StringTable.CachedString4(), false);
@@ -54,15 +54,15 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString855(), ex), false, false, false, StringTable.CachedString4(), false);
                 // Rethrows nothing; a failed wait is logged, the completion is faulted if not
                 // already completed, and the method falls through with a null result.
-                completion.SetException(ex);
+                completion.TrySetException(ex);
             }
             if (DeviceAPI.logWarnings)
             {
                 DeviceAPI.WriteLog(StringTable.GetString856(), false, false, false, StringTable.CachedString4(), false);
             }
-            // With result still null, a value type T throws here, while a reference type T returns
-            // null to the caller.
-            return (T)result;
+            // With result still null, a value type T gives its default and a reference type T
+            // gives null to the caller.
+            return result == null ? default(T) : (T)result;
 
             // Runs on the protocol worker. Each attempt gets its own fresh completion source so a
             // late reply to an earlier attempt cannot complete a later one.
@@ -205,9 +205,8 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog(StringTable.GetString865(), false, false, false, StringTable.CachedString4(), false);
             }
             Payloads.PingMessage response = await EnqueueMessageWithTimeoutAndRetry<Payloads.PingMessage>(new Payloads.PingRequest2(), Messages.PingResponse).ConfigureAwait(false);
-            // A null reply from the retry helper throws here rather than reporting an invalid
-            // ping.
-            bool valid = response.IsPingValid();
+            // A null reply from the retry helper reports an invalid ping.
+            bool valid = response != null && response.IsPingValid();
             if (!valid)
             {
                 DeviceAPI.WriteLog(StringTable.GetString866(), false, false, false, StringTable.CachedString4(), false);

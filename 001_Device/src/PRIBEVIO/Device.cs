@@ -130,7 +130,15 @@ namespace PRIBEVIO
                 // it can end once adding is completed and the queue has drained.
                 if (eventQueue.TryTake(out (EventHandlerType eventHandlerType, object eventArgs) item, 500))
                 {
-                    DispatchEvent(item.eventHandlerType, item.eventArgs);
+                    try
+                    {
+                        DispatchEvent(item.eventHandlerType, item.eventArgs);
+                    }
+                    catch (Exception)
+                    {
+                        // A handler's exception was logged by DispatchEvent; the next event is
+                        // still delivered.
+                    }
                 }
             }
 
@@ -212,7 +220,7 @@ namespace PRIBEVIO
 
                         // A handler exception is rethrown as a plain Exception whose message
                         // carries the original text; the original is not the InnerException.
-                        // ProcessEventQueue does not catch it, so it leaves the event thread.
+                        // ProcessEventQueue catches it and goes on with the next event.
                         throw new Exception(xMsg);
                     }
 
@@ -944,12 +952,11 @@ namespace PRIBEVIO
                 }
             }
 
-            // The handshake runs outside the try below, so its exceptions reach the caller with
-            // the worker still running.
-            CompleteHandshakeAsync(encryptedKey).GetAwaiter().GetResult();
-
             try
             {
+                // The handshake runs inside the try, so its failure also closes the protocol.
+                CompleteHandshakeAsync(encryptedKey).GetAwaiter().GetResult();
+
                 StatusData status = GetStatusAsync(true).ConfigureAwait(false).GetAwaiter().GetResult();
 
                 DeviceAPI.WriteLog(string.Format(StringTable.CachedString287(), status), false, false, false, StringTable.CachedString4(), false);
@@ -973,9 +980,10 @@ namespace PRIBEVIO
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.CachedString289(), x), false, false, false, StringTable.CachedString4(), false);
 
-                // Any failure in these steps stops the worker and returns false. The state is not
-                // changed here, even if Connected was already set.
-                protocolWorker?.Stop();
+                // Any failure in these steps closes the protocol and returns false. The error
+                // also leaves Connected, so a later Connect runs the whole handshake again.
+                StateTransition(Action.Error, "Error: Connect failed");
+                CloseProtocol();
 
                 return false;
             }

@@ -67,6 +67,10 @@ namespace PRIBEVIO
         private static volatile bool g_BounceBackShutdown = false;
         private static volatile bool g_hformwatchdog = false;
         private static bool g_LogAPIInstantiated = false;
+        /// <summary>
+        /// True on the instance that set up the shared state; only its finalizer shuts it down.
+        /// </summary>
+        private readonly bool ownsSharedState;
         private static readonly object g_LogFileLock = new object();
         /// <summary>
         /// One permit, so only one request holds the limiter at a time.
@@ -149,9 +153,8 @@ namespace PRIBEVIO
         {
             get
             {
-                // The path is plain string concatenation, so the folder value must end with a path
-                // separator.
-                return g_ConfigFileFolder + StringTable.StringAt519();
+                // The folder is joined with a separator where it ends without one.
+                return Path.Combine(g_ConfigFileFolder, StringTable.StringAt519());
             }
         }
 
@@ -160,7 +163,7 @@ namespace PRIBEVIO
         /// </summary>
         internal static string GetLogFilePath()
         {
-            return g_ConfigFileFolder + StringTable.StringAt520();
+            return Path.Combine(g_ConfigFileFolder, StringTable.StringAt520());
         }
 
         private static string logConfiguration()
@@ -532,7 +535,7 @@ namespace PRIBEVIO
         {
             string FileName;
             string s = DateTime.Now.ToString(StringTable.StringAt599());
-            FileName = g_ConfigFileFolder + StringTable.StringAt600() + s + StringTable.StringAt601();
+            FileName = Path.Combine(g_ConfigFileFolder, StringTable.StringAt600() + s + StringTable.StringAt601());
             if (!File.Exists(FileName))
             {
                 return FileName;
@@ -638,17 +641,19 @@ namespace PRIBEVIO
                     // would have been removed, not what is left on disk.
                     if (bFirstDelete)
                     {
+                        // The length is read before the delete, after which the file is gone.
+                        var FileSizeBytes = (uint)File.Length;
                         try
                         {
                             File.Delete();
-                            FolderSizeBytes -= (uint)File.Length;
+                            FolderSizeBytes -= FileSizeBytes;
                             var FolderSizeTmp = SizeEngUnits(FolderSizeBytes);
                             ApiMessageStorageMaximumExceededString += StringTable.StringAt615() + FolderSizeTmp;
                         }
                         catch (Exception ex)
                         {
                             ApiMessageStorageMaximumExceededString += String.Format(StringTable.StringAt616(), ex);
-                            FolderSizeBytes -= (uint)File.Length;
+                            FolderSizeBytes -= FileSizeBytes;
                             bFirstDelete = false;
                         }
                     }
@@ -791,6 +796,7 @@ namespace PRIBEVIO
             else
             {
                 g_LogAPIInstantiated = true;
+                ownsSharedState = true;
                 if (setConfigFileFolder != null)
                 {
                     ConfigFileFolder = setConfigFileFolder;
@@ -802,9 +808,9 @@ namespace PRIBEVIO
                     WriteLog(StringTable.StringAt632(), true, true, true, StringTable.CachedString4(), false) +
                     WriteLog(getLogDLL(), false, false, true, StringTable.CachedString4(), false));
 
-                // The watchdog thread is a foreground thread with no name, and it runs until
-                // shutdown is signalled.
-                Thread thread = new Thread(new ThreadStart(watchdog));
+                // The watchdog thread is a background thread with no name, and it runs until
+                // shutdown is signalled or the process ends.
+                Thread thread = new Thread(new ThreadStart(watchdog)) { IsBackground = true };
                 thread.Start();
 
                 InitializeODM();
@@ -828,13 +834,16 @@ namespace PRIBEVIO
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread and stops the shared fetcher and the watchdog
-        /// for all instances, not only this one.
+        /// The finalizer runs on the finalizer thread. On the instance that set up the shared
+        /// fetcher and watchdog, it stops them for all instances.
         /// </summary>
         ~DeviceAPI()
         {
             WriteLog(StringTable.StringAt634(), true, true, false, StringTable.CachedString4(), false);
-            Shutdown_();
+            if (ownsSharedState)
+            {
+                Shutdown_();
+            }
         }
 
         /// <summary>

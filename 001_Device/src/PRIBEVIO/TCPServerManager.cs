@@ -125,13 +125,14 @@ namespace PRIBEVIO
             // The APIPA field is chosen by the prefix of the device address, so it follows the
             // address the server reports at this moment.
             dev.TCPDeviceIPApipaString = dev.TCPDeviceIPString.StartsWith(StringTable.StringAt677()) ? StringTable.StringAt678() : StringTable.CachedString4();
-            // Only the fixed listen port is advertised, even when the constructor was given
-            // another port.
-            dev.TCPListPorts = new List<int>(new int[] { listenport });
+            // The port the server listens on is advertised.
+            dev.TCPListPorts = new List<int>(new int[] { m.Port() });
             dev.TCPLocalIPEndPoint = null;
             dev.TCPLocalIPString = null; 
             // A new discovery object is created on each call. Calling this twice without
-            // StopResponding replaces the reference to the old one without stopping it.
+            // StopResponding stops the old one first.
+            if (ubroad != null)
+                ubroad.StopListening();
             ubroad = new DeviceDiscovery();
             ubroad.AddDeviceReceivedHandler(new EventHandler<MessageEventArgs>(UDPBroadcastMessageReceived));
             ubroad.StartListening(MyIP());
@@ -380,13 +381,12 @@ namespace PRIBEVIO
                 // The five-second sleep is what limits ConnectionsChanged to at most one event per
                 // interval, however many hosts connect or drop in between.
                 Thread.Sleep(5000);
-                // The count is read twice, once to compare and once to store. A change landing
-                // between the two reads is stored without an event and reported only if the count
-                // moves again.
-                if (m.NumConnections() != nc)
+                // The count is read once, so the count stored is the one the event reported.
+                int count = m.NumConnections();
+                if (count != nc)
                 {
                     OnConnectionsChanged(new EventArgs());
-                    nc = m.NumConnections();
+                    nc = count;
                 }
             }
         }

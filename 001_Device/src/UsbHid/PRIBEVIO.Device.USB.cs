@@ -117,6 +117,10 @@ namespace UsbHid
                                 return false;
                             }
                         }
+                        // isValid must be true before the writer and the first read start, because
+                        // IsHardwareReady gates Send, the writer loop and the read callback, and
+                        // base.Connect may need to exchange messages with the device.
+                        isValid = true; // early declaration of being valid, so that we can for sure send messages on stream
                         Thread writer = new Thread(WriterThreadExecute) {Name = String.Format(StringTable.GetString766(), DeviceType, Serial, ConnectionType)};
                         writer.Start();
 
@@ -124,10 +128,6 @@ namespace UsbHid
                         // read is chained from ReceiveCallback.
                         Info.UsbHidStream.BeginRead(readBuffer, 0, HidReportLength, ReceiveCallback, null);
 
-                        // isValid must be true before base.Connect, because IsHardwareReady gates
-                        // Send, the writer loop and the read callback, and base.Connect may need
-                        // to exchange messages with the device.
-                        isValid = true; // early declaration of being valid, so that we can for sure send messages on stream
                         PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString767() + ToString(false), false, false, false, StringTable.CachedString4(), false);
                         // If base.Connect fails, isValid becomes false, and that stops the writer
                         // thread and the read loop.
@@ -198,7 +198,8 @@ namespace UsbHid
                     }
                 }
 
-                // start worker thread + async read
+                // start worker thread + async read, valid first so that both keep running
+                isValid = true;
                 new Thread(WriterThreadExecute)
                     {
                         Name = String.Format(StringTable.GetString766(), DeviceType, Serial, ConnectionType)
@@ -206,8 +207,6 @@ namespace UsbHid
                     .Start();
 
                 Info.UsbHidStream.BeginRead(readBuffer, 0, HidReportLength, ReceiveCallback, null);
-
-                isValid = true;
 
                 PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1089() + ToString(false), false, false, false, StringTable.CachedString4(), false);
 
@@ -496,11 +495,8 @@ namespace UsbHid
                 {
                     loc++;
                     PRIBEVIO.DeviceAPI.WriteLog(string.Format(StringTable.GetString788(), Serial, ConnectionType), false, false, false, StringTable.CachedString4(), false);
-                    return;
                 }
-
-                loc++;
-                if (type == PRIBEVIO.Messaging.Messages.MultiPacket) // This packet is too long, it arrives fragmented
+                else if (type == PRIBEVIO.Messaging.Messages.MultiPacket) // This packet is too long, it arrives fragmented
                 {
                     loc++;
                     // For a MultiPacket frame, the size field carries the fragment index, not a
@@ -557,8 +553,9 @@ namespace UsbHid
                     loc++;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                PRIBEVIO.DeviceAPI.WriteLog(string.Format("USB report not handled at step {0} {1}: {2}", loc, ToString(false), ex), false, false, false, StringTable.CachedString4(), false);
             }
 
             try

@@ -23,9 +23,8 @@ namespace Payloads
     }
 
     public SetClubModeReader()
-      : this((byte[]) null)
+      : base(Messages.SetClubModeResponse, 4U)
     {
-      this.Initialize(Messages.SetClubModeResponse, 4U);
     }
 
     public void EvaluateResponse()
