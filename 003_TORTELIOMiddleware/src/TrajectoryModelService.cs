@@ -205,6 +205,7 @@ namespace TORTELIO.Middleware
                 else
                 {
                     Console.WriteLine("Unable to display trajectory points - one or more data arrays is null or empty");
+                    SafeCleanup(ref trajTable_data);
                     return new TrajectoryResult();
                 }
 

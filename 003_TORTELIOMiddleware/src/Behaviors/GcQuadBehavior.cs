@@ -71,10 +71,12 @@ namespace TORTELIO.Middleware.Behaviors
         protected override void OnClose(CloseEventArgs e)
         {
             LogHelper.Write($"{ID} has closed the connection due to {e.Reason}.");
+            _timer?.Dispose();
             var connection = AppState.MainState.Connections.FirstOrDefault(x => x.Id == ID);
             if (connection != null)
             {
                 connection.SelectedDevice?.DeviceInfo.Disconnect(nameof(OnClose));
+                InvokeState(() => { AppState.MainState.Connections.Remove(connection); });
             }
 
             base.OnClose(e);
@@ -188,7 +190,7 @@ namespace TORTELIO.Middleware.Behaviors
                     break;
                 case MessageConst.Common.Trajectory:
                 {
-                    if (messageRequest.Body != "")
+                    if (!string.IsNullOrEmpty(messageRequest.Body))
                     {
                         var trajectoryParameters =
                             JsonConvert.DeserializeObject<TrajectoryModelParameters>(messageRequest.Body);
@@ -215,6 +217,15 @@ namespace TORTELIO.Middleware.Behaviors
                                 Data = ""
                             }));
                         }
+                    }
+                    else
+                    {
+                        SendMessage(JsonConvert.SerializeObject(new ResponseBase<string>
+                        {
+                            Action = MessageConst.Common.Trajectory,
+                            IsSuccess = false,
+                            Data = ""
+                        }));
                     }
 
                     break;
@@ -322,12 +333,13 @@ namespace TORTELIO.Middleware.Behaviors
                     return;
                 }
 
+                _timer?.Dispose();
                 _timer = new Timer();
                 //set timer is 1.5 minute when connect to device during 1.5 minute
                 _timer = new Timer(90000);
                 // Hook up the Elapsed event for the timer.
                 _timer.Elapsed += (s,e) => { ConnectionTimeOut();};
-                _timer.AutoReset = true;
+                _timer.AutoReset = false;
                 _timer.Start();
                 selectedDevice.DeviceInfo.OnConnect -= OnDeviceConnect;
                 selectedDevice.DeviceInfo.OnConnect += OnDeviceConnect;
@@ -335,6 +347,7 @@ namespace TORTELIO.Middleware.Behaviors
             }
             catch (Exception ex)
             {
+                _timer?.Dispose();
                 LogHelper.Write("Unable to connect to device due to:", LogLevel.Error);
                 LogHelper.Write(ex.Message, LogLevel.Error);
                 LogHelper.Write("Stack Trace: " + ex.StackTrace);
@@ -978,7 +991,7 @@ namespace TORTELIO.Middleware.Behaviors
                 var selectedDevice = AppState.MainState.Devices.FirstOrDefault(x =>x.Serial == device.Serial && x.Model == device.Model &&x.ConnectionType == device.ConnectionType&& x.Type == device.DeviceType);
                 selectedDevice.DeviceInfo = device;
                 var connection = AppState.MainState.Connections.FirstOrDefault(x => x.Id == ID);
-                if (connection != null && connection.SelectedDevice == null)
+                if (connection != null)
                 {
                     InvokeState(() =>
                     {
