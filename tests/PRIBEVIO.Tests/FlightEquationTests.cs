@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using PRIBEVIO;
 using Xunit;
 using Path = PRIBEVIO.FlightEquation.PathType;
@@ -23,6 +25,8 @@ namespace PRIBEVIO.Tests
         }
 
         static BallPosition Landing(BallPosition[] path) => path.First(p => p.Time_seconds > 0.1 && p.Y_meters < 0);
+
+        static double Speed(BallPosition p) => Math.Sqrt(p.Vx_mps * p.Vx_mps + p.Vy_mps * p.Vy_mps + p.Vz_mps * p.Vz_mps);
 
         [Fact]
         public void LicenceRefusesTheModuleAndTheJobsWaitForIt()
@@ -100,6 +104,13 @@ namespace PRIBEVIO.Tests
             fe.SetEnvironment(10.0, 0.0);
             fe.GetTrajectorySynchronous(Drive());
             Assert.True(fe.GetCarry() < calm - 10.0);
+            // Water vapour is lighter than dry air, so humid air carries the ball further.
+            fe.SetEnvironment(humidityPCNT: 0.0);
+            fe.GetTrajectorySynchronous(Drive());
+            double dry = fe.GetCarry();
+            fe.SetEnvironment(humidityPCNT: 100.0);
+            fe.GetTrajectorySynchronous(Drive());
+            Assert.True(fe.GetCarry() > dry);
 
             fe.SetEnvironment();
             // The consumer ball's own numbers, handed in in the tuning call's order, fly the same ball.
@@ -125,6 +136,70 @@ namespace PRIBEVIO.Tests
             // Side spin turns the spin axis (a rotation matrix in WindSpinModel); both solvers curve the ball the same way.
             foreach (BallType type in new[] { BallType.ConsumerGradeGolfball, BallType.RangeShortFlightGolfball })
                 Assert.InRange(Landing(Ready(type).GetTrajectorySynchronous(new BallLaunch { BallSpeedMPH = 150f, LaunchAngleDeg = 12f, BackSpinRPM = 2700f, SideSpinRPM = 800f })).X_meters, 10.0, 40.0);
+            // Sidespin alone tilts the axis upright and curves the ball, rather than pressing it down like topspin.
+            Assert.InRange(Landing(Ready().GetTrajectorySynchronous(new BallLaunch { BallSpeedMPH = 150f, LaunchAngleDeg = 12f, SideSpinRPM = 800f })).X_meters, 10.0, 40.0);
+        }
+
+        [Fact]
+        public void TrajectoryCsvHasALinePerSampleAndAWindowsFileName()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fe-csv-" + Guid.NewGuid().ToString("N")) + System.IO.Path.DirectorySeparatorChar, old = DeviceAPI.ConfigFileFolder;
+            Directory.CreateDirectory(folder);
+            // Both are set from the log settings file, whose element names are hidden strings.
+            PropertyInfo csv = typeof(DeviceAPI).GetProperty(nameof(DeviceAPI.g_LogFETrajectoryCSV)), where = typeof(DeviceAPI).GetProperty(nameof(DeviceAPI.ConfigFileFolder));
+            try
+            {
+                where.SetValue(null, folder);
+                csv.SetValue(null, true);
+                BallPosition[] path = Ready().GetTrajectorySynchronous(Drive());
+                string file = Assert.Single(Directory.GetFiles(folder, "Trajectory_*.csv"));
+                Assert.DoesNotContain(':', System.IO.Path.GetFileName(file));
+                Assert.Equal(path.Length + 1, File.ReadAllLines(file).Length);
+            }
+            finally
+            {
+                csv.SetValue(null, false);
+                where.SetValue(null, old);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void RollAfterLandingFollowsOnFromTheFlight()
+        {
+            // Nothing runs the range ball's roll yet (its Simulate flies without it), so the samples are set up as Simulate
+            // sets them up and RunFlight is called with the roll on.
+            BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+            var sim = new BallModels.TrajectorySimulator(new FlightEnvironment(0.0, 0.0, 80.0, 14.696, 70.0), BallModels.BallParameters.ForBallType(BallType.RangeShortFlightGolfball));
+            typeof(BallModels.TrajectorySolver).GetField("SampleCount", own).SetValue(sim, 2000);
+            typeof(BallModels.TrajectorySolver).GetField("Samples", own).SetValue(sim, Enumerable.Range(0, 2000).Select(i => new BallPosition()).ToArray());
+            object[] args = { 0.0, 0.0, 0.0, 150.0, 12.0, 0.0, 2700.0, 0.0, true, 0.0, 0.0 };
+            typeof(BallModels.TrajectorySimulator).GetMethod("RunFlight", own).Invoke(sim, args);
+            BallPosition[] path = sim.GetSamples();
+
+            // The flight samples stay in front, and every sample is a number, in time order.
+            Assert.Equal(0.0, path[0].Time_seconds);
+            Assert.Equal(path.OrderBy(p => p.Time_seconds), path);
+            Assert.DoesNotContain(path, p => double.IsNaN(p.Z_meters + p.Vz_mps + p.Vx_mps));
+            // After the first sample below ground comes the ground contact, and the roll goes on from it in metres.
+            int below = Array.IndexOf(path, Landing(path));
+            BallPosition contact = path[below + 1], roll = path[below + 2];
+            Assert.Equal(0.0, contact.Y_meters, 3);
+            Assert.InRange(roll.Z_meters - contact.Z_meters, 0.0, 0.5);
+            // Rolling contact keeps at most 5/7 of the landing speed.
+            Assert.InRange(Speed(roll) / Speed(contact), 0.4, 5.0 / 7.0);
+            // The total is the downrange distance where the roll ends.
+            Assert.Equal(path[^1].Z_meters, (double)args[10], 6);
+            Assert.True((double)args[10] > (double)args[9]);
+        }
+
+        [Fact]
+        public void VectorsAreUnequalToNullAndOtherTypes()
+        {
+            Assert.True(new Vector2(1, 2).Equals(new Vector2(1, 2)));
+            Assert.False(new Vector2(1, 2).Equals(null));
+            Assert.False(new Vector2(1, 2).Equals("(1, 2)"));
+            Assert.False(new BallModels.Vector4(1, 2, 3).Equals(null));
         }
     }
 }

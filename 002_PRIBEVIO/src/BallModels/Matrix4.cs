@@ -64,7 +64,7 @@ namespace BallModels
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Rows[0].GetHashCode() ^ Rows[1].GetHashCode() ^ Rows[2].GetHashCode() ^ Rows[3].GetHashCode();
         }
 
         public Vector4 this[int i]

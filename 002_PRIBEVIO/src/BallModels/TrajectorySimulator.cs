@@ -321,7 +321,9 @@ namespace BallModels
             // before the sample cap.
             if (withRoll && sampleIndex < maxSamples)
             {
-                double endTime = time;
+                // time is the start of the last step, as passed to Step, and lastHeight the height
+                // then; state[5] is the height one step later.
+                double endTime = time + 0.01;
                 double endHeight = state[5];
                 // The height at the last three times is fitted to h = constant + linear·t +
                 // quadratic·t²; this denominator is the determinant of that 3×3 system and is zero
@@ -343,7 +345,7 @@ namespace BallModels
                 {
                     double linear = (((previousHeight - lastHeight) * ((lastTime * lastTime) - (endTime * endTime))) - ((lastHeight - endHeight) * ((previousTime * previousTime) - (lastTime * lastTime)))) / denominator;
                     double quadratic = (((lastHeight - endHeight) * (previousTime - lastTime)) - ((previousHeight - lastHeight) * (lastTime - endTime))) / denominator;
-                    double constant = state[5] - (linear * time) - (quadratic * time * time);
+                    double constant = state[5] - (linear * endTime) - (quadratic * endTime * endTime);
 
                     time = stepStartTime;
 
@@ -389,9 +391,8 @@ namespace BallModels
                 carry = MetersPerFoot * state[4];
 
                 position = new Vector4(state[4], state[5], state[6], 0) * MetersPerFoot;
-                // This multiplies the ft/s velocity by the mph-to-m/s factor; Integrate later
-                // multiplies velocities by the same factor again when writing samples.
-                velocity = new Vector4(state[1], state[2], state[3], 0) * MetersPerSecondPerMph;
+                // The ft/s velocity is turned into m/s, the units Integrate works in.
+                velocity = new Vector4(state[1], state[2], state[3], 0) * MetersPerFoot;
                 spinVector = new Vector4(0, 0, spin, 0) * RadiansPerSecondPerRpm;
 
                 // settings[0] = 99 chooses the fixed drag and lift fit in Integrate, and
@@ -401,12 +402,11 @@ namespace BallModels
                 weather = new Vector4(50, 30, 72, 0);
                 wind = new Vector4(0, 0, 0, 0);
 
-                // Bounce writes its samples from index 0 upward into Samples, overwriting the
-                // flight samples there; the loop below copies them, rotated, to the positions
-                // after the flight samples.
-                rollCount = Bounce(ref time, ref position, ref velocity, ref spinVector, ref settings, ref weather, ref wind, true, maxSamples, 0);
+                // Bounce writes its samples into Samples after the flight samples and returns the
+                // index after its last one; the loop below rotates them in place.
+                rollCount = Bounce(ref time, ref position, ref velocity, ref spinVector, ref settings, ref weather, ref wind, true, maxSamples, sampleIndex);
 
-                for (int i = 0; sampleIndex < maxSamples && i < rollCount; i++)
+                for (int i = sampleIndex; sampleIndex < maxSamples && i < rollCount; i++)
                 {
                     first = Samples[i].X_meters;
                     second = Samples[i].Y_meters;
@@ -420,7 +420,7 @@ namespace BallModels
                     sampleIndex++;
                 }
 
-                total = Samples[sampleIndex - 1].X_meters;
+                total = Samples[sampleIndex - 1].Z_meters;
 
                 // Carry or total outside 0 to 500 meters is reported as 0 rather than passed on.
                 if (carry < 0.0 || carry > 500.0)
@@ -529,8 +529,8 @@ namespace BallModels
         /// <summary>
         /// Each call handles one impact: it reflects the vertical speed, applies an impact model
         /// rotated into a tilted and turned local frame, then integrates until the ball returns to
-        /// ground. It recurses until maxSamples samples have been written, because only index and
-        /// maxSamples stop the recursion.
+        /// ground. It recurses until maxSamples samples have been written or 20 s of simulated time
+        /// have passed.
         /// </summary>
         private int Bounce(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, ref Vector4 settings, ref Vector4 weather, ref Vector4 wind, bool firstBounce, int maxSamples, int index = 0)
         {
@@ -539,19 +539,19 @@ namespace BallModels
             double impactAngle = 0;
             double restitution = 0;
 
-            // Horizontal velocity is dropped here; only half the upward-reflected vertical speed
+            // The horizontal velocity is kept; only half the upward-reflected vertical speed
             // survives into the rebound.
             Vector4 reflected = new Vector4(0, -velocity[1] * 0.5, 0, 0);
-            Vector4 surface = new Vector4(0, 0, 0, 0);
+            Vector4 surface = new Vector4(velocity[0], 0, velocity[2], 0);
 
             velocity = reflected + surface;
 
             if (firstBounce)
             {
                 velocity = reflected + surface;
-                // surface has zero length, so velocity[1] / surface.Length() is ±infinity and Atan
-                // gives ±π/2. The impact angle and restitution are linear fits in speed around 75
-                // and 54.5.
+                // velocity[1] / surface.Length() is vertical over horizontal speed, so the cosine
+                // and sine terms give the horizontal and vertical speed. The impact angle and
+                // restitution are linear fits in those speeds around 75 and 54.5.
                 impactAngle = RadiansPerDegree * (26.7 + 0.3 * ((velocity.Length() * Math.Cos(Math.Atan(velocity[1] / surface.Length()))) - 75.0));
                 restitution = 0.24 - 0.003 * ((velocity.Length() * Math.Sin(Math.Atan(velocity[1] / surface.Length()))) - 54.5);
             }
@@ -595,7 +595,7 @@ namespace BallModels
                 time = time + timeStep;
             }
 
-            if (index >= maxSamples)
+            if (index >= maxSamples || time >= 20)
             {
                 return index;
             }
@@ -710,15 +710,15 @@ namespace BallModels
             }
 
             Samples[index].Time_seconds = time;
-            // Positions are multiplied by yards per meter and velocities by m/s per mph even
-            // though the integration here is in SI units.
-            Samples[index].X_meters = YardsPerMeter * position[0];
-            Samples[index].Y_meters = YardsPerMeter * position[1];
-            Samples[index].Z_meters = YardsPerMeter * position[2];
+            // The integration here is in SI units, so positions and velocities are written as
+            // they are.
+            Samples[index].X_meters = position[0];
+            Samples[index].Y_meters = position[1];
+            Samples[index].Z_meters = position[2];
 
-            Samples[index].Vx_mps = MetersPerSecondPerMph * velocity[0];
-            Samples[index].Vy_mps = MetersPerSecondPerMph * velocity[1];
-            Samples[index].Vz_mps = MetersPerSecondPerMph * velocity[2];
+            Samples[index].Vx_mps = velocity[0];
+            Samples[index].Vy_mps = velocity[1];
+            Samples[index].Vz_mps = velocity[2];
 
             Samples[index].Index = index;
         }
@@ -883,9 +883,8 @@ namespace BallModels
         public override bool Equals(object obj)
         {
             Vector4 other = (obj as Vector4);
-            // Equality ignores W; comparing against null or a non-Vector4 throws because other is
-            // then null.
-            return X == other.X && Y == other.Y && Z == other.Z;
+            // Equality ignores W; null or a non-Vector4 makes other null, and is then unequal.
+            return other != null && X == other.X && Y == other.Y && Z == other.Z;
         }
 
         public override int GetHashCode()

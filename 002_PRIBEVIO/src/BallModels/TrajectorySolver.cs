@@ -153,8 +153,8 @@ namespace BallModels {
 			double num7 = 6.1078 * Math.Pow(10.0, 7.5 * x / (x + 237.3)) * 100.0;
 			double num8 = num6 * num7;
 			// Density follows the ideal gas law, using the molar masses of dry air (num4) and
-			// water vapour (num5) with R = 8.314.
-			double num9 = num3 * num4 + num8 * num5;
+			// water vapour (num5) with R = 8.314; dry air has the pressure left after the vapour's.
+			double num9 = (num3 - num8) * num4 + num8 * num5;
 			return num9 / (num * num2);
 		}
 		
@@ -167,7 +167,7 @@ namespace BallModels {
 		internal virtual double DistanceToTarget()
 		{
 			// Measured from the first sample, not from InitialPosition.
-			if (this.Samples == null || this.Samples[0] == null || this.TargetPosition == null)
+			if (this.Samples == null || this.Samples.Length == 0 || this.Samples[0] == null || this.TargetPosition == null)
 			{
 				return 0.0;
 			}

@@ -65,9 +65,9 @@ namespace BallModels
             _velocity = num * obj;
             // The starting spin axis is horizontal and perpendicular to the launch direction.
             _spinVector = -obj.Cross(new Vector4(0.0, 1.0, 0.0, 0.0)).Normalized();
-            // Zero backspin forces a tilt of 0, so pure sidespin keeps the horizontal axis. E.g.
-            // back 3000 and side 500 gives atan2(500, −3000) ≈ 2.976 rad.
-            double num5 = launch.BackSpinRPM == 0f ? 0.0 : Math.Atan2(launch.SideSpinRPM, -launch.BackSpinRPM);
+            // E.g. back 3000 and side 500 gives atan2(500, −3000) ≈ 2.976 rad; pure sidespin
+            // (back 0, side 500) gives π/2, a vertical axis.
+            double num5 = Math.Atan2(launch.SideSpinRPM, -launch.BackSpinRPM);
             _spinVector = RotateAroundAxis(obj, num5, _spinVector);
             Vector4 obj2 = obj.Cross(_spinVector);
             // The rifle angle turns the axis about the line perpendicular to both the flight

@@ -189,9 +189,9 @@ namespace PRIBEVIO
         }
 
         /// <summary>
-        /// Does nothing unless trajectory logging or CSV output is enabled. The log text gets a
-        /// line break before every 20th row. The CSV carries the environment and launch columns on
-        /// the first row only.
+        /// Does nothing unless trajectory logging or CSV output is enabled. The log text has one
+        /// line per row and a blank line before every 20th row. The CSV has one line per row after
+        /// its header and carries the environment and launch columns on the first row only.
         /// </summary>
         private void LogFligtData(string title, BallLaunch launch, BallPosition[] positions)
         {
@@ -251,8 +251,8 @@ namespace PRIBEVIO
                 {
                     str += $",{env.WindSpeedMetersPerSec_},{env.WindDirDeg_},{env.AirPressurePsi_},{env.AirTempF_},{env.HumidityPCNT_},{launch.ShotNumber},{launch.TimeSinceContact_ms},{launch.BallSpeedMPH},{launch.LaunchAngleDeg},{launch.AzimuthDeg},{launch.BackSpinRPM},{launch.SideSpinRPM},{launch.LaunchFlags},{launch.WorldStartXmm},{launch.WorldStartYmm},{launch.WorldStartZmm}";
                 }
-                text += text4;
-                text3 += str;
+                text += Environment.NewLine + text4;
+                text3 += Environment.NewLine + str;
                 // Resets the label so that only the marked rows carry apex or floor text. Row 0
                 // keeps the ball-type label.
                 empty = "positive";
@@ -262,8 +262,8 @@ namespace PRIBEVIO
             {
                 // The "s" format has one-second resolution. Two writes within the same second
                 // share a file name, and the later write replaces the earlier file because append
-                // is false.
-                string text5 = DateTime.Now.ToString("s");
+                // is false. Its colons become dashes, since Windows file names cannot hold them.
+                string text5 = DateTime.Now.ToString("s").Replace(':', '-');
                 string text6 = Logging.ConfigFileFolder + "Trajectory_" + text5 + ".csv";
                 Logging.LogAlways("Writing ball trajectory CSV to " + text6, false, false, true, LogTag);
                 using (StreamWriter streamWriter = new StreamWriter(text6, append: false))
@@ -294,6 +294,7 @@ namespace PRIBEVIO
             _maxPoints = maxPoints;
             _minYLow = minY_m;
             _launch = launch;
+            _msTimestampCalcWithoutSpin_ = 0.0;
             _ballFlightMechanicsSpinLess = InitBallFlightMechanicsForBall();
             Thread thread = new Thread(Impl) {
                 Name = "FlightEquation.Impl"
@@ -410,6 +411,7 @@ namespace PRIBEVIO
             bl.WorldStartXmm = _launch.WorldStartXmm;
             bl.WorldStartYmm = _launch.WorldStartYmm;
             bl.WorldStartZmm = _launch.WorldStartZmm;
+            _msTimestampCalcWithSpinDone_ = 0.0;
             // Created before the worker starts, so Blended and WithSpin queries stop returning an
             // empty position immediately, even before its samples exist.
             _ballFlightMechanicsWithSpin = InitBallFlightMechanicsForBall();

@@ -69,9 +69,9 @@ namespace PRIBEVIO
 
         public override bool Equals(object obj)
         {
-            // obj that is null or not a Vector2 makes other null, and the comparison then throws.
+            // obj that is null or not a Vector2 makes other null, and is then unequal.
             Vector2 other = obj as Vector2;
-            return X == other.X && Y == other.Y;
+            return other != null && X == other.X && Y == other.Y;
         }
 
         public bool EqualsInTolerance(object obj,double tol = 0.0001)

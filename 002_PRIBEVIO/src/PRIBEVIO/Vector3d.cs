@@ -192,7 +192,7 @@ namespace PRIBEVIO
         /// <summary>
         /// Angle between v and its horizontal part, 0–90°. E.g. (3,0,−4) gives atan2(0.8, 0.6) ≈
         /// 53.13°. A straight-up vector has a zero horizontal part that normalizes to Origin,
-        /// giving atan2(0,0) = 0. A vector shorter than MinMagnitude throws.
+        /// giving atan2(1,0) = 90°. A vector shorter than MinMagnitude throws.
         /// </summary>
         public static double GetDescentAngle(Vector3d v, bool logit = false)
         {
@@ -200,7 +200,9 @@ namespace PRIBEVIO
             Vector3d v2 = new Vector3d(v.x, v.y, 0.0);
             v2 = v2.Normalize();
             double x = a.DotProduct(v2);
-            double num = Math.Atan2(a.CrossProduct(v2).Magnitude, x);
+            // |a × v2| equals |a.z| whenever v2 is a unit horizontal vector; |a.z| stays right when
+            // v2 is Origin.
+            double num = Math.Atan2(Math.Abs(a.z), x);
             num = num * 180.0 / Math.PI;
             if (logit)
             {
