@@ -264,7 +264,7 @@ namespace PRIBEVIO
                 // share a file name, and the later write replaces the earlier file because append
                 // is false. Its colons become dashes, since Windows file names cannot hold them.
                 string text5 = DateTime.Now.ToString("s").Replace(':', '-');
-                string text6 = Logging.ConfigFileFolder + "Trajectory_" + text5 + ".csv";
+                string text6 = Path.Combine(Logging.ConfigFileFolder, "Trajectory_" + text5 + ".csv");
                 Logging.LogAlways("Writing ball trajectory CSV to " + text6, false, false, true, LogTag);
                 using (StreamWriter streamWriter = new StreamWriter(text6, append: false))
                 {
