@@ -54,9 +54,9 @@ namespace Device.Tests
             try
             {
                 manager.StartResponding(info);
-                var device = Assert.IsType<TcpConnection>(Assert.Single(await sdk.Api.GetDevicesAsync(1500)));
+                var device = Assert.IsType<TcpConnection>(Assert.Single(await sdk.Api.GetDevicesAsync()));
                 Assert.Equal(("SN000042", ConnectionType.Wifi, new IPEndPoint(IPAddress.Loopback, 9975)), (device.Serial, device.ConnectionType, device.Info.TCPDeviceIPEndPoint));
-                Assert.Single(sdk.Api.GetDevicesBlock(1500));
+                Assert.Single(sdk.Api.GetDevicesBlock());
 
                 DeviceAPI.MessageTimeout = 200;
                 await Behind.Licence(device);
