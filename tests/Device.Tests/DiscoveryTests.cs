@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -71,21 +70,48 @@ namespace Device.Tests
             }
         }
 
+        /// <summary>
+        /// On Linux a stopped listener's port is released only once its blocked receive returns.
+        /// </summary>
+        private static void WaitUntilPortIsFree()
+        {
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                try
+                {
+                    new UdpClient(new IPEndPoint(IPAddress.Loopback, 9965)).Dispose();
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            }, 2000));
+        }
+
         [Fact]
         public async Task DiscoverySkipsMalformedRepliesKeepsDuplicatesOnceAndEndsWhenNoneAnswer()
         {
             var query = new Message(Messages.HostAliveMessage, 0);
             // A device side that stopped listening and started again still hears the query.
-            var heard = new BlockingCollection<Messages>();
+            // On Linux a closed listener's receive can return an empty datagram, so only queries count.
+            var heard = new SemaphoreSlim(0);
             var listener = new DeviceDiscovery();
-            listener.AddDeviceReceivedHandler((s, e) => heard.Add(e.GetMessage().TypeFromHeader()));
+            listener.AddDeviceReceivedHandler((s, e) =>
+            {
+                if (e.GetMessage().TypeFromHeader() == Messages.HostAliveMessage)
+                {
+                    heard.Release();
+                }
+            });
             listener.StartListening("127.0.0.1");
             listener.StopListening();
+            WaitUntilPortIsFree();
             listener.StartListening("127.0.0.1");
             Assert.Empty(await new DeviceDiscovery().DiscoverAsync(query, 300));
-            Assert.True(heard.TryTake(out Messages type, 2000));
-            Assert.Equal(Messages.HostAliveMessage, type);
+            Assert.True(heard.Wait(2000));
             listener.StopListening();
+            WaitUntilPortIsFree();
 
             var alive = new HostAliveResponseMessage();
             info.TCPListPorts = new List<int> { 9000 };

@@ -22,6 +22,9 @@ namespace Device.Tests
         {
             Api = new DeviceAPI(Folder);
             Discovery.DeviceDiscovery.MulticastGroup = "127.0.0.1";
+            // Discovery waits for replies on a pool thread; on a two-core machine the pool would
+            // otherwise be too small to also complete the receive it waits for.
+            ThreadPool.SetMinThreads(16, 16);
         }
 
         /// <summary>
