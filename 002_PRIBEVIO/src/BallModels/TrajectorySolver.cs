@@ -46,29 +46,29 @@ namespace BallModels {
 		// interpolated position at the given time
 		public PRIBEVIO.BallPosition PositionAt(double time)
 		{
-			// For example, time 0.237 gives num 23 and num2 0.7, so the result is 0.3 of sample 23
+			// For example, time 0.237 gives index 23 and fraction 0.7, so the result is 0.3 of sample 23
 			// plus 0.7 of sample 24.
-			double dd = time / TimeStep;
-			int num = (int)dd;
-			double num2 = dd - (double)num;
+			double steps = time / TimeStep;
+			int index = (int)steps;
+			double fraction = steps - index;
 			if (this.Samples == null || this.Samples.Length == 0)
 			{
 				return new PRIBEVIO.BallPosition();
 			}
 			// A time past the last sample is clamped to the last sample and is not extrapolated.
-			if (num >= this.Samples.Length)
+			if (index >= this.Samples.Length)
 			{
-				num = this.Samples.Length - 1;
+				index = this.Samples.Length - 1;
 			}
 			// Sanitize changes the stored sample in place, so NaN or infinite fields in Samples
 			// become 0.
-			PRIBEVIO.BallPosition P_ = this.Sanitize(this.Samples[num]);
-			if (num + 1 >= this.Samples.Length)
+			PRIBEVIO.BallPosition before = this.Sanitize(this.Samples[index]);
+			if (index + 1 >= this.Samples.Length)
 			{
-				return P_;
+				return before;
 			}
-			PRIBEVIO.BallPosition result = this.Sanitize(this.Samples[num + 1]);
-			return P_ * (1.0 - num2) + result * num2;
+			PRIBEVIO.BallPosition after = this.Sanitize(this.Samples[index + 1]);
+			return before * (1.0 - fraction) + after * fraction;
 		}
 
 		/// <summary>
