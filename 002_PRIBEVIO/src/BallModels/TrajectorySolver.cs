@@ -120,20 +120,20 @@ namespace BallModels {
 		protected internal double AirViscosity()
 		{
 			// Temperatures in Celsius. Values at each temperature are scaled by 1E-05 on return.
-			double[] array = new double[]{-50.0, 0.0, 20.0, 40.0, 60.0, 80.0, 100.0};
-			double[] array2 = new double[]{9.55, 13.3, 15.11, 16.97, 18.9, 20.94, 23.06};
-			double num = (this.Environment.AirTempF_ - 32.0) * 5.0 / 9.0;
-			int num2 = 0;
+			double[] temperatures = new double[]{-50.0, 0.0, 20.0, 40.0, 60.0, 80.0, 100.0};
+			double[] viscosities = new double[]{9.55, 13.3, 15.11, 16.97, 18.9, 20.94, 23.06};
+			double celsius = (this.Environment.AirTempF_ - 32.0) * 5.0 / 9.0;
+			int segment = 0;
 			// Finds the segment that holds the temperature. Below -50 C or above 100 C, the end
 			// segment is extrapolated linearly.
-			while (num2 + 1 < array.Length && array[num2 + 1] < num)
+			while (segment + 1 < temperatures.Length && temperatures[segment + 1] < celsius)
 			{
-				num2++;
+				segment++;
 			}
 			// For example, 25 C lies in the 20 to 40 segment at 0.25, giving (15.11 + 0.25 * 1.86)
 			// * 1E-05 = 1.5575E-05.
-			double num3 = (num - array[num2]) / (array[num2 + 1] - array[num2]);
-			return (num3 * array2[num2 + 1] + (1.0 - num3) * array2[num2]) * 1E-05;
+			double fraction = (celsius - temperatures[segment]) / (temperatures[segment + 1] - temperatures[segment]);
+			return (fraction * viscosities[segment + 1] + (1.0 - fraction) * viscosities[segment]) * 1E-05;
 		}
 		
 		// air density from temperature, pressure and humidity
