@@ -139,23 +139,23 @@ namespace BallModels {
 		// air density from temperature, pressure and humidity
 		protected double AirDensity()
 		{
-			double num = 8.314;
+			double gasConstant = 8.314;
 			// Fahrenheit to kelvin. For example, 70 F gives about 294.26 K.
-			double num2 = (this.Environment.AirTempF_ + 459.67) * 5.0 / 9.0;
+			double kelvin = (this.Environment.AirTempF_ + 459.67) * 5.0 / 9.0;
 			// psi to pascals. For example, 14.696 psi gives about 101325 Pa.
-			double num3 = this.Environment.AirPressurePsi_ * 6894.76;
-			double num4 = 0.028964;
-			double num5 = 0.018016;
-			double num6 = this.Environment.HumidityPCNT_ / 100.0;
-			double x = (this.Environment.AirTempF_ - 32.0) * 5.0 / 9.0;
+			double pressure = this.Environment.AirPressurePsi_ * 6894.76;
+			double dryAirMolarMass = 0.028964;
+			double vapourMolarMass = 0.018016;
+			double relativeHumidity = this.Environment.HumidityPCNT_ / 100.0;
+			double celsius = (this.Environment.AirTempF_ - 32.0) * 5.0 / 9.0;
 			// Saturation vapour pressure from the Magnus-Tetens form in hPa, then multiplied by
 			// 100 to give pascals.
-			double num7 = 6.1078 * Math.Pow(10.0, 7.5 * x / (x + 237.3)) * 100.0;
-			double num8 = num6 * num7;
-			// Density follows the ideal gas law, using the molar masses of dry air (num4) and
-			// water vapour (num5) with R = 8.314; dry air has the pressure left after the vapour's.
-			double num9 = (num3 - num8) * num4 + num8 * num5;
-			return num9 / (num * num2);
+			double saturationPressure = 6.1078 * Math.Pow(10.0, 7.5 * celsius / (celsius + 237.3)) * 100.0;
+			double vapourPressure = relativeHumidity * saturationPressure;
+			// Density follows the ideal gas law, using the molar masses of dry air and
+			// water vapour with R = 8.314; dry air has the pressure left after the vapour's.
+			double weightedPressure = (pressure - vapourPressure) * dryAirMolarMass + vapourPressure * vapourMolarMass;
+			return weightedPressure / (gasConstant * kelvin);
 		}
 		
 		internal virtual PRIBEVIO.BallPosition GetInitialPosition()
