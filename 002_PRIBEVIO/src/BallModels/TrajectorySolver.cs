@@ -35,7 +35,7 @@ namespace BallModels {
 
 		protected abstract double ComputeSpinFactor(double x);
 
-		internal abstract PRIBEVIO.BallPosition[] Simulate(PRIBEVIO.BallLaunch launch, int steps, double timeStep);
+		internal abstract PRIBEVIO.BallPosition[] Simulate(PRIBEVIO.BallLaunch launch, int sampleCount, double lowestHeight);
 
 		protected TrajectorySolver(PRIBEVIO.FlightEnvironment environment, BallParameters ballParameters)
 		{
