@@ -180,7 +180,7 @@ namespace BallModels {
 		public double CrossSectionArea
 		{
 			// For example, a 0.042672 m diameter gives about 0.00143 m².
-			get { return 3.141592653589793 * Math.Pow(this.Ball.Diameter / 2.0, 2.0); }
+			get { return Math.PI * Math.Pow(this.Ball.Diameter / 2.0, 2.0); }
 		}
 		
         protected BallParameters Ball
