@@ -58,7 +58,7 @@ namespace BallModels
             }
         }
 
-        private double gravity = 32.174;
+        private double gravity = StandardGravityImperial;
         private int stateSize = 7;
         private double kinematicViscosity = 0.000156;
         private double temperatureRankine = 540;
@@ -229,7 +229,7 @@ namespace BallModels
                 // Time is derived from the sample index rather than accumulated, so no
                 // floating-point drift builds up over many steps; this assumes a fixed 0.01 s
                 // step.
-                time = sampleIndex * 0.01;
+                time = sampleIndex * TimeStep;
 
                 // The last three times and heights are kept so that, once the ball has gone below
                 // ground, a parabola through them can locate the exact crossing.
@@ -247,7 +247,7 @@ namespace BallModels
                     previousState[i] = state[i];
                 }
 
-                Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.SpinDamp, MassPounds, sinAxis, cosAxis, windX, windZ, 0.01, time, ref state);
+                Step(AreaSquareFeet, airDensity, spinSurfaceSpeed, base.Ball.SpinDamp, MassPounds, sinAxis, cosAxis, windX, windZ, TimeStep, time, ref state);
 
                 spin = spinRpm * Math.Exp(-2.0 * Math.Pow(10, -5) * state[7] / (base.Ball.Diameter / 2.00));
 
@@ -323,7 +323,7 @@ namespace BallModels
             {
                 // time is the start of the last step, as passed to Step, and lastHeight the height
                 // then; state[5] is the height one step later.
-                double endTime = time + 0.01;
+                double endTime = time + TimeStep;
                 double endHeight = state[5];
                 // The height at the last three times is fitted to h = constant + linear·t +
                 // quadratic·t²; this denominator is the determinant of that 3×3 system and is zero
@@ -518,7 +518,7 @@ namespace BallModels
             // the vertical (cos) and sideways (sin) planes. Gravity in ft/s² is applied only to
             // the vertical rate.
             rates[1] = accelerationFactor * ((-drag * forward) + (lift * ((side * sinAxis) - (up * cosAxis))));
-            rates[2] = -32.174 - (accelerationFactor * ((drag * up) - (lift * forward * cosAxis)));
+            rates[2] = -StandardGravityImperial - (accelerationFactor * ((drag * up) - (lift * forward * cosAxis)));
             rates[3] = accelerationFactor * ((-drag * side) - (lift * forward * sinAxis));
             rates[4] = state[1];
             rates[5] = state[2];
@@ -534,7 +534,7 @@ namespace BallModels
         /// </summary>
         private int Bounce(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, ref Vector4 settings, ref Vector4 weather, ref Vector4 wind, bool firstBounce, int maxSamples, int index = 0)
         {
-            double timeStep = 0.01;
+            double timeStep = TimeStep;
 
             double impactAngle = 0;
             double restitution = 0;
@@ -605,7 +605,7 @@ namespace BallModels
 
         private void Integrate(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, int index, ref Vector4 settings, ref Vector4 weather, ref Vector4 wind, bool firstBounce)
         {
-            Vector4 gravityVector = new Vector4(0, -9.80665, 0, 0);
+            Vector4 gravityVector = new Vector4(0, -StandardGravityMetric, 0, 0);
 
             double humidity = weather[0];
             double pressure = weather[1];
@@ -617,10 +617,10 @@ namespace BallModels
 
             // Kinematic viscosity follows Sutherland's form in absolute temperature (°R = °F +
             // 459.67), divided by density and scaled by 0.3048² from ft²/s to m²/s.
-            double viscosity = 232.9 * Math.Pow(temperature + 459.9, 1.5) / (temperature + 675.9) * Math.Pow(10, -10) / density * Math.Pow(0.3048, 2);
+            double viscosity = 232.9 * Math.Pow(temperature + 459.9, 1.5) / (temperature + 675.9) * Math.Pow(10, -10) / density * Math.Pow(FootToMeter, 2);
 
             // 14.594 kg per slug and 0.3048³ m³ per ft³ convert slug/ft³ to kg/m³.
-            density = density * 14.594 / Math.Pow(0.3048, 3);
+            density = density * 14.594 / Math.Pow(FootToMeter, 3);
 
             Vector4 airVelocity = velocity + wind;
 

@@ -55,7 +55,7 @@ namespace BallModels
             _position = new Vector4(0.0, 0.0, 0.0, 0.0);
             // mph to m/s, e.g. 150 mph ≈ 67.06 m/s. Total spin in rad/s, e.g. 3000 rpm back with
             // no side ≈ 314.16 rad/s.
-            double num = (double)launch.BallSpeedMPH * 0.44704;
+            double num = (double)launch.BallSpeedMPH * MphToMps;
             double num2 = (double)launch.LaunchAngleDeg * Math.PI / 180.0;
             double num3 = (double)launch.AzimuthDeg * Math.PI / 180.0;
             double num6 = (double)launch.RifleAxisDeg * Math.PI / 180.0;
@@ -270,7 +270,7 @@ namespace BallModels
         private Vector4 CalculateGravity()
         {
             // Weight uses standard gravity, 9.80665 m/s², and points down Y.
-            return new Vector4(0.0, (0.0 - Ball.Mass) * 9.80665, 0.0, 0.0);
+            return new Vector4(0.0, (0.0 - Ball.Mass) * Gravity, 0.0, 0.0);
         }
     }
 }
