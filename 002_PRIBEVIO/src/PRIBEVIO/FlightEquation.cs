@@ -218,7 +218,7 @@ namespace PRIBEVIO
                 Vector3d vector3d3 = new Vector3d(ballPosition2.Vx_mps, ballPosition2.Vz_mps, ballPosition2.Vy_mps);
                 double magnitude = vector3d3.Magnitude;
                 // Converts m/s to mph, e.g. 50 m/s ≈ 111.85 mph.
-                double num2 = magnitude * 2.2369362920544025;
+                double num2 = magnitude * Convert.MeterPerSecondToMilePerHour;
                 double descentAngle = Vector3d.GetDescentAngle(vector3d3);
                 // GetDescentAngle is unsigned (0–90°), so descending rows are made negative. A
                 // velocity shorter than Vector3d.MinMagnitude makes it throw.
@@ -231,7 +231,7 @@ namespace PRIBEVIO
                 if (!flag3 && vector3d3.z < 0.0)
                 {
                     flag3 = true;
-                    empty = string.Format(Culture.GetString19(), vector3d2.z * 3.280839895013123);
+                    empty = string.Format(Culture.GetString19(), vector3d2.z * TrajectorySolver.MeterToFoot);
                 }
                 else if (!flag4 && vector3d2.z < _minYLow)
                 {

@@ -194,12 +194,12 @@ namespace PRIBEVIO
         public string ToStringYards()
         {
             // Multiplies by yards per meter, so X and Y are treated as meters.
-            return this.ToString(Localization.Culture.aa(), 1.093613298337708);
+            return this.ToString(Localization.Culture.aa(), Convert.MeterToYard);
         }
 
         public string ToStringFeet()
         {
-            return this.ToString(Localization.Culture.aB(), 3.280839895013124);
+            return this.ToString(Localization.Culture.aB(), Convert.MeterToFoot);
         }
 
         public string ToString(string units, double convert = 1)
