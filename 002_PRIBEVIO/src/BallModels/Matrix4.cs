@@ -55,9 +55,9 @@ namespace BallModels
             {
                 return false;
             }
-            if ((object)Rows[0] == (object)other.Rows[0] && (object)Rows[1] == (object)other.Rows[1] && (object)Rows[2] == (object)other.Rows[2])
+            if (Rows[0] == other.Rows[0] && Rows[1] == other.Rows[1] && Rows[2] == other.Rows[2])
             {
-                return (object)Rows[3] == (object)other.Rows[3];
+                return Rows[3] == other.Rows[3];
             }
             return false;
         }

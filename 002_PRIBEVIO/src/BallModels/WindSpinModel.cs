@@ -55,10 +55,10 @@ namespace BallModels
             _position = new Vector4(0.0, 0.0, 0.0, 0.0);
             // mph to m/s, e.g. 150 mph ≈ 67.06 m/s. Total spin in rad/s, e.g. 3000 rpm back with
             // no side ≈ 314.16 rad/s.
-            double num = (double)launch.BallSpeedMPH * MphToMps;
-            double num2 = (double)launch.LaunchAngleDeg * Math.PI / 180.0;
-            double num3 = (double)launch.AzimuthDeg * Math.PI / 180.0;
-            double num6 = (double)launch.RifleAxisDeg * Math.PI / 180.0;
+            double num = launch.BallSpeedMPH * MphToMps;
+            double num2 = launch.LaunchAngleDeg * Math.PI / 180.0;
+            double num3 = launch.AzimuthDeg * Math.PI / 180.0;
+            double num6 = launch.RifleAxisDeg * Math.PI / 180.0;
             double num4 = Math.Sqrt(launch.SideSpinRPM * launch.SideSpinRPM + launch.BackSpinRPM * launch.BackSpinRPM) * 2.0 * Math.PI / 60.0;
             // Unit launch direction: X = sin(az)·cos(el), Y = sin(el), Z = cos(el)·cos(az).
             Vector4 obj = new Vector4(Math.Sin(num3) * Math.Cos(num2), Math.Sin(num2), Math.Cos(num2) * Math.Cos(num3), 0.0);
@@ -258,7 +258,7 @@ namespace BallModels
         private Vector4 CalculateSpinTerm(Vector4 drag, Vector4 sv, double square, double Vmag2, double S)
         {
             // Zero speed or zero spin gives no lift and keeps ComputeCoefficient away from Log(0).
-            if (square == 0.0 || S == 0.0 || (object)drag == (object)sv)
+            if (square == 0.0 || S == 0.0 || drag == sv)
             {
                 return new Vector4(0.0, 0.0, 0.0, 0.0);
             }

@@ -442,7 +442,7 @@ namespace PRIBEVIO
             int num = (int)((endSec - startSec) / timeStep + 0.5);
             for (int i = 0; i < num; i++)
             {
-                BallPosition positionAtTime = GetPositionAtTime(startSec + (double)i * timeStep, type);
+                BallPosition positionAtTime = GetPositionAtTime(startSec + i * timeStep, type);
                 list.Add(positionAtTime);
             }
             Logging.LogAlways($"FlightEquation.GetSegmentsReturning {list.Count} positions", false, false, false, LogTag);
