@@ -18,19 +18,19 @@ namespace BallModels
 
         private double _rho = 1.0;
 
-        private Vector4 _vnet = new Vector4(0.0, 0.0, 0.0, 0.0);
+        private Vector4 _wind = new Vector4(0.0, 0.0, 0.0, 0.0);
 
-        private double _cs = 0.000214573;
+        private double _viscosity = 0.000214573;
 
         internal WindSpinModel(PRIBEVIO.FlightEnvironment flightEnvironment, BallParameters @params)
             : base(flightEnvironment, @params)
         {
             _rho = AirDensity();
-            _cs = AirViscosity();
-            double num = Environment.WindDirDeg_ * Math.PI / 180.0;
+            _viscosity = AirViscosity();
+            double windDirection = Environment.WindDirDeg_ * Math.PI / 180.0;
             // Degrees to radians. At 0°, 5 m/s gives (0,0,−5): air moving back toward the launch
             // point, which raises the relative speed as a headwind.
-            _vnet = new Vector4(Math.Sin(num), 0.0, Math.Cos(num), 0.0) * -Environment.WindSpeedMetersPerSec_;
+            _wind = new Vector4(Math.Sin(windDirection), 0.0, Math.Cos(windDirection), 0.0) * -Environment.WindSpeedMetersPerSec_;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace BallModels
 
         private Vector4 RelativeVelocity()
         {
-            return _velocity - _vnet;
+            return _velocity - _wind;
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace BallModels
         protected override double ComputeCoefficient(double R, double S)
         {
             // R is the relative speed.
-            double num = Math.Pow(Math.Log(Ball.Diameter * R / _cs * 0.0001), 2.0);
+            double num = Math.Pow(Math.Log(Ball.Diameter * R / _viscosity * 0.0001), 2.0);
             double num2 = Ball.LiftParameter1 - Ball.LiftParameter2 * num + Ball.LiftParameter3 * Math.Pow(S, Ball.LiftParameter4) + Ball.LiftParameter5 * Math.Log(S);
             // Clamped at zero so lift never reverses. S > 0 is ensured by the caller, which keeps
             // Log(S) finite.
