@@ -55,25 +55,25 @@ namespace BallModels
             _position = new Vector4(0.0, 0.0, 0.0, 0.0);
             // mph to m/s, e.g. 150 mph ≈ 67.06 m/s. Total spin in rad/s, e.g. 3000 rpm back with
             // no side ≈ 314.16 rad/s.
-            double num = launch.BallSpeedMPH * MphToMps;
-            double num2 = launch.LaunchAngleDeg * Math.PI / 180.0;
-            double num3 = launch.AzimuthDeg * Math.PI / 180.0;
-            double num6 = launch.RifleAxisDeg * Math.PI / 180.0;
-            double num4 = Math.Sqrt(launch.SideSpinRPM * launch.SideSpinRPM + launch.BackSpinRPM * launch.BackSpinRPM) * 2.0 * Math.PI / 60.0;
+            double speed = launch.BallSpeedMPH * MphToMps;
+            double elevation = launch.LaunchAngleDeg * Math.PI / 180.0;
+            double azimuth = launch.AzimuthDeg * Math.PI / 180.0;
+            double rifleAngle = launch.RifleAxisDeg * Math.PI / 180.0;
+            double spinRate = Math.Sqrt(launch.SideSpinRPM * launch.SideSpinRPM + launch.BackSpinRPM * launch.BackSpinRPM) * 2.0 * Math.PI / 60.0;
             // Unit launch direction: X = sin(az)·cos(el), Y = sin(el), Z = cos(el)·cos(az).
-            Vector4 obj = new Vector4(Math.Sin(num3) * Math.Cos(num2), Math.Sin(num2), Math.Cos(num2) * Math.Cos(num3), 0.0);
-            _velocity = num * obj;
+            Vector4 direction = new Vector4(Math.Sin(azimuth) * Math.Cos(elevation), Math.Sin(elevation), Math.Cos(elevation) * Math.Cos(azimuth), 0.0);
+            _velocity = speed * direction;
             // The starting spin axis is horizontal and perpendicular to the launch direction.
-            _spinVector = -obj.Cross(new Vector4(0.0, 1.0, 0.0, 0.0)).Normalized();
+            _spinVector = -direction.Cross(new Vector4(0.0, 1.0, 0.0, 0.0)).Normalized();
             // E.g. back 3000 and side 500 gives atan2(500, −3000) ≈ 2.976 rad; pure sidespin
             // (back 0, side 500) gives π/2, a vertical axis.
-            double num5 = Math.Atan2(launch.SideSpinRPM, -launch.BackSpinRPM);
-            _spinVector = RotateAroundAxis(obj, num5, _spinVector);
-            Vector4 obj2 = obj.Cross(_spinVector);
+            double tilt = Math.Atan2(launch.SideSpinRPM, -launch.BackSpinRPM);
+            _spinVector = RotateAroundAxis(direction, tilt, _spinVector);
+            Vector4 rifleAxis = direction.Cross(_spinVector);
             // The rifle angle turns the axis about the line perpendicular to both the flight
             // direction and the spin axis.
-            _spinVector = RotateAroundAxis(obj2, -num6, _spinVector);
-            _spinVector *= num4;
+            _spinVector = RotateAroundAxis(rifleAxis, -rifleAngle, _spinVector);
+            _spinVector *= spinRate;
         }
 
         /// <summary>
