@@ -82,15 +82,15 @@ namespace BallModels
         /// </summary>
         private Vector4 RotateAroundAxis(Vector4 axis, double angle, Vector4 vector)
         {
-            double num = Math.Cos(angle);
-            double val = 1.0 - num;
-            double num2 = Math.Sin(angle);
-            Vector4 obj = axis.Normalized();
-            double num3 = obj.X;
-            double num4 = obj.Y;
-            double num5 = obj.Z;
-            Matrix4 obj3 = new Matrix4(new Vector4(val * num3 * num3 + num, val * num3 * num4 - num5 * num2, val * num3 * num5 + num4 * num2, 0.0), new Vector4(val * num3 * num4 + num5 * num2, val * num4 * num4 + num, val * num4 * num5 - num3 * num2, 0.0), new Vector4(val * num3 * num5 - num4 * num2, val * num4 * num5 + num3 * num2, val * num5 * num5 + num, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0));
-            return obj3 * vector;
+            double cos = Math.Cos(angle);
+            double versine = 1.0 - cos;
+            double sin = Math.Sin(angle);
+            Vector4 unitAxis = axis.Normalized();
+            double x = unitAxis.X;
+            double y = unitAxis.Y;
+            double z = unitAxis.Z;
+            Matrix4 rotation = new Matrix4(new Vector4(versine * x * x + cos, versine * x * y - z * sin, versine * x * z + y * sin, 0.0), new Vector4(versine * x * y + z * sin, versine * y * y + cos, versine * y * z - x * sin, 0.0), new Vector4(versine * x * z - y * sin, versine * y * z + x * sin, versine * z * z + cos, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0));
+            return rotation * vector;
         }
 
         /// <summary>
