@@ -102,8 +102,8 @@ namespace BallModels
         {
             _time = 0.0;
             Samples = new PRIBEVIO.BallPosition[SampleCount];
-            int num = -1;
-            double num2 = -1E+09;
+            int lastIndex = -1;
+            double peakHeight = -1E+09;
             for (int i = 0; i < SampleCount; i++)
             {
                 Samples[i] = new PRIBEVIO.BallPosition();
@@ -116,11 +116,11 @@ namespace BallModels
                 Samples[i].Time_seconds = _time;
                 Samples[i].Spin_revminute = GetSpinRevMinute(_time);
                 Samples[i].Index = i;
-                num = i;
-                if (Samples[i].Y_meters > num2)
+                lastIndex = i;
+                if (Samples[i].Y_meters > peakHeight)
                 {
                     InitialPosition = Samples[i];
-                    num2 = Samples[i].Y_meters;
+                    peakHeight = Samples[i].Y_meters;
                 }
                 // Vy_mps of zero stands for "not yet set", so only the first sample below the
                 // launch height is kept.
@@ -134,12 +134,12 @@ namespace BallModels
                 }
                 Step();
             }
-            PRIBEVIO.BallPosition[] array = new PRIBEVIO.BallPosition[num + 1];
-            for (int j = 0; j <= num; j++)
+            PRIBEVIO.BallPosition[] recorded = new PRIBEVIO.BallPosition[lastIndex + 1];
+            for (int j = 0; j <= lastIndex; j++)
             {
-                array[j] = Samples[j];
+                recorded[j] = Samples[j];
             }
-            Samples = array;
+            Samples = recorded;
         }
 
         private Vector4 CurrentSpin()
