@@ -154,17 +154,17 @@ namespace BallModels
             // Position moves with the old velocity before velocity is updated. Swapping these
             // lines changes the integration scheme.
             _position += _velocity * TimeStep;
-            _velocity += Force() * TimeStep;
+            _velocity += Acceleration() * TimeStep;
             _time += TimeStep;
         }
 
-        private Vector4 Force()
+        private Vector4 Acceleration()
         {
             // Every term is a force, including weight, so dividing by mass gives acceleration.
-            return Drag() / Ball.Mass;
+            return NetForce() / Ball.Mass;
         }
 
-        private Vector4 Drag()
+        private Vector4 NetForce()
         {
             Vector4 obj = new Vector4(0.0, 0.0, 0.0, 0.0);
             Vector4 obj2 = new Vector4(0.0, 0.0, 0.0, 0.0);
