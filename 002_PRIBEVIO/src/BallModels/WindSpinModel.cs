@@ -166,23 +166,23 @@ namespace BallModels
 
         private Vector4 NetForce()
         {
-            Vector4 obj = new Vector4(0.0, 0.0, 0.0, 0.0);
-            Vector4 obj2 = new Vector4(0.0, 0.0, 0.0, 0.0);
-            double num = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
-            CalculateComputedParameters(ref obj, ref obj2, ref num, ref num2, ref num3);
-            Vector4 obj3 = CalculateConstantDragTerm(obj, num2, num3);
-            Vector4 obj4 = CalculateSpinTerm(obj, obj2, num, num2, num3);
-            Vector4 obj5 = CalculateGravity();
-            return obj4 + obj3 + obj5;
+            Vector4 direction = new Vector4(0.0, 0.0, 0.0, 0.0);
+            Vector4 spin = new Vector4(0.0, 0.0, 0.0, 0.0);
+            double speed = 0.0;
+            double Vmag2 = 0.0;
+            double S = 0.0;
+            CalculateComputedParameters(ref direction, ref spin, ref speed, ref Vmag2, ref S);
+            Vector4 drag = CalculateConstantDragTerm(direction, Vmag2, S);
+            Vector4 lift = CalculateSpinTerm(direction, spin, speed, Vmag2, S);
+            Vector4 weight = CalculateGravity();
+            return lift + drag + weight;
         }
 
         /// <summary>
         /// Uses the model's current time; Integrate passes that same value. E.g. 314.16 rad/s →
         /// 3000 rpm.
         /// </summary>
-        private double GetSpinRevMinute(double ms)
+        private double GetSpinRevMinute(double time)
         {
             return CurrentSpin().Length() * 60.0 / (Math.PI * 2.0);
         }
@@ -197,11 +197,11 @@ namespace BallModels
         /// ratio S. Zero spin or zero speed yields zero vectors and S = 0 instead of dividing by
         /// zero. E.g. 314 rad/s on a 0.0427 m ball at 67 m/s gives S ≈ 0.1.
         /// </summary>
-        private void CalculateComputedParameters(ref Vector4 drag, ref Vector4 spin, ref double square, ref double Vmag2, ref double S)
+        private void CalculateComputedParameters(ref Vector4 direction, ref Vector4 spin, ref double speed, ref double Vmag2, ref double S)
         {
             spin = CurrentSpin();
-            double num = spin.Length() * Ball.Diameter / 2.0;
-            if (num == 0.0)
+            double surfaceSpeed = spin.Length() * Ball.Diameter / 2.0;
+            if (surfaceSpeed == 0.0)
             {
                 spin = new Vector4(0.0, 0.0, 0.0, 0.0);
             }
@@ -209,62 +209,62 @@ namespace BallModels
             {
                 spin = spin.Normalized();
             }
-            drag = RelativeVelocity();
-            Vmag2 = drag.SquaredLength();
-            square = Math.Sqrt(Vmag2);
-            if (square == 0.0)
+            direction = RelativeVelocity();
+            Vmag2 = direction.SquaredLength();
+            speed = Math.Sqrt(Vmag2);
+            if (speed == 0.0)
             {
-                drag = new Vector4(0.0, 0.0, 0.0, 0.0);
+                direction = new Vector4(0.0, 0.0, 0.0, 0.0);
                 S = 0.0;
             }
             else
             {
-                drag = drag.Normalized();
-                S = num / square;
+                direction = direction.Normalized();
+                S = surfaceSpeed / speed;
             }
         }
 
         /// <summary>
-        /// V here is the spin ratio. It is clamped because Log(0) is −∞; near zero, V·ln V
+        /// S here is the spin ratio. It is clamped because Log(0) is −∞; near zero, S·ln S
         /// vanishes, so the factor ≈ D1·D2.
         /// </summary>
-        protected override double ComputeSpinFactor(double V)
+        protected override double ComputeSpinFactor(double S)
         {
-            if (V <= 0.0)
+            if (S <= 0.0)
             {
-                V = 1E-06;
+                S = 1E-06;
             }
-            return Ball.DragParameter1 * (Ball.DragParameter2 - Ball.DragParameter3 * V * Math.Log(V) + Ball.DragParameter4 * V * V);
+            return Ball.DragParameter1 * (Ball.DragParameter2 - Ball.DragParameter3 * S * Math.Log(S) + Ball.DragParameter4 * S * S);
         }
 
         private Vector4 CalculateConstantDragTerm(Vector4 direction, double Vmag2, double S)
         {
             double rho = _rho;
-            double num = ComputeSpinFactor(S);
+            double dragCoefficient = ComputeSpinFactor(S);
             // Opposes the airflow: −½·Cd·ρ·A·v².
-            return -0.5 * num * rho * CrossSectionArea * Vmag2 * direction;
+            return -0.5 * dragCoefficient * rho * CrossSectionArea * Vmag2 * direction;
         }
 
-        protected override double ComputeCoefficient(double R, double S)
+        protected override double ComputeCoefficient(double speed, double S)
         {
-            // R is the relative speed.
-            double num = Math.Pow(Math.Log(Ball.Diameter * R / _viscosity * 0.0001), 2.0);
-            double num2 = Ball.LiftParameter1 - Ball.LiftParameter2 * num + Ball.LiftParameter3 * Math.Pow(S, Ball.LiftParameter4) + Ball.LiftParameter5 * Math.Log(S);
+            // The speed is relative to the air.
+            double reynoldsTerm = Math.Pow(Math.Log(Ball.Diameter * speed / _viscosity * 0.0001), 2.0);
+            double lift = Ball.LiftParameter1 - Ball.LiftParameter2 * reynoldsTerm + Ball.LiftParameter3 * Math.Pow(S, Ball.LiftParameter4) + Ball.LiftParameter5 * Math.Log(S);
             // Clamped at zero so lift never reverses. S > 0 is ensured by the caller, which keeps
             // Log(S) finite.
-            return Math.Max(0.0, num2 * Ball.LiftParameter6);
+            return Math.Max(0.0, lift * Ball.LiftParameter6);
         }
 
-        private Vector4 CalculateSpinTerm(Vector4 drag, Vector4 sv, double square, double Vmag2, double S)
+        private Vector4 CalculateSpinTerm(Vector4 direction, Vector4 spin, double speed, double Vmag2, double S)
         {
             // Zero speed or zero spin gives no lift and keeps ComputeCoefficient away from Log(0).
-            if (square == 0.0 || S == 0.0 || drag == sv)
+            if (speed == 0.0 || S == 0.0 || direction == spin)
             {
                 return new Vector4(0.0, 0.0, 0.0, 0.0);
             }
             double rho = _rho;
-            double num = ComputeCoefficient(square, S);
-            return 0.5 * num * rho * CrossSectionArea * Vmag2 * sv.Cross(drag);
+            double liftCoefficient = ComputeCoefficient(speed, S);
+            return 0.5 * liftCoefficient * rho * CrossSectionArea * Vmag2 * spin.Cross(direction);
         }
 
         private Vector4 CalculateGravity()
