@@ -239,10 +239,9 @@ namespace BallModels
 
         private Vector4 CalculateConstantDragTerm(Vector4 direction, double Vmag2, double S)
         {
-            double rho = _rho;
             double dragCoefficient = ComputeSpinFactor(S);
             // Opposes the airflow: −½·Cd·ρ·A·v².
-            return -0.5 * dragCoefficient * rho * CrossSectionArea * Vmag2 * direction;
+            return -0.5 * dragCoefficient * _rho * CrossSectionArea * Vmag2 * direction;
         }
 
         protected override double ComputeCoefficient(double speed, double S)
@@ -262,9 +261,8 @@ namespace BallModels
             {
                 return new Vector4(0.0, 0.0, 0.0, 0.0);
             }
-            double rho = _rho;
             double liftCoefficient = ComputeCoefficient(speed, S);
-            return 0.5 * liftCoefficient * rho * CrossSectionArea * Vmag2 * spin.Cross(direction);
+            return 0.5 * liftCoefficient * _rho * CrossSectionArea * Vmag2 * spin.Cross(direction);
         }
 
         private Vector4 CalculateGravity()
