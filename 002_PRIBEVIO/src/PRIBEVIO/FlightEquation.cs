@@ -199,76 +199,76 @@ namespace PRIBEVIO
             {
                 return;
             }
-            bool flag3 = false;
-            bool flag4 = false;
+            bool apexMarked = false;
+            bool floorMarked = false;
             FlightEnvironment env = _env;
-            string empty = string.Format(Culture.GetString18(), BallType);
-            string text = string.Format("{0}: {1}", title, BallType);
-            string text2 = "Time (seconds),Pitch (yards),Elevation (yards),Azimuth (yards)," + "Velocity Fwd (meters-per-second),Velocity Vert (meters-per-second),Velocity Side (meters-per-second),Velocity (meters-per-second),Velocity (miles-per-hour)," + "Ball Descent Angle (degrees),Ball Spin (RPM),Wind Speed (mps),Wind Angle (deg),Pressure,Temp,Humidity,ShotNumber,TimeSinceContact (ms),Ball Speed,Launch Angle,Azimuth Angle,Backspin,SideSpin,LaunchFlags,WorldStartX,WorldStartY,WorldStartZ";
-            string text3 = text2;
+            string label = string.Format(Culture.GetString18(), BallType);
+            string logText = string.Format("{0}: {1}", title, BallType);
+            string csvHeader = "Time (seconds),Pitch (yards),Elevation (yards),Azimuth (yards)," + "Velocity Fwd (meters-per-second),Velocity Vert (meters-per-second),Velocity Side (meters-per-second),Velocity (meters-per-second),Velocity (miles-per-hour)," + "Ball Descent Angle (degrees),Ball Spin (RPM),Wind Speed (mps),Wind Angle (deg),Pressure,Temp,Humidity,ShotNumber,TimeSinceContact (ms),Ball Speed,Launch Angle,Azimuth Angle,Backspin,SideSpin,LaunchFlags,WorldStartX,WorldStartY,WorldStartZ";
+            string csv = csvHeader;
             for (int i = 0; i < positions.Length; i++)
             {
                 // Clamped so that row 0 pairs the first sample with itself.
-                int num = Math.Max(i - 1, 0);
-                BallPosition ballPosition = positions[num];
-                BallPosition ballPosition2 = positions[i];
+                int previousIndex = Math.Max(i - 1, 0);
+                BallPosition previous = positions[previousIndex];
+                BallPosition current = positions[i];
                 // Both vectors put height (Y_meters) in z and the side axis in y.
-                Vector3d vector3d = new Vector3d(ballPosition.X_meters, ballPosition.Z_meters, ballPosition.Y_meters);
-                Vector3d vector3d2 = new Vector3d(ballPosition2.X_meters, ballPosition2.Z_meters, ballPosition2.Y_meters);
-                Vector3d vector3d3 = new Vector3d(ballPosition2.Vx_mps, ballPosition2.Vz_mps, ballPosition2.Vy_mps);
-                double magnitude = vector3d3.Magnitude;
+                Vector3d previousPoint = new Vector3d(previous.X_meters, previous.Z_meters, previous.Y_meters);
+                Vector3d point = new Vector3d(current.X_meters, current.Z_meters, current.Y_meters);
+                Vector3d velocity = new Vector3d(current.Vx_mps, current.Vz_mps, current.Vy_mps);
+                double magnitude = velocity.Magnitude;
                 // Converts m/s to mph, e.g. 50 m/s ≈ 111.85 mph.
-                double num2 = magnitude * Convert.MeterPerSecondToMilePerHour;
-                double descentAngle = Vector3d.GetDescentAngle(vector3d3);
+                double speedMph = magnitude * Convert.MeterPerSecondToMilePerHour;
+                double descentAngle = Vector3d.GetDescentAngle(velocity);
                 // GetDescentAngle is unsigned (0–90°), so descending rows are made negative. A
                 // velocity shorter than Vector3d.MinMagnitude makes it throw.
-                if (vector3d3.z < 0.0)
+                if (velocity.z < 0.0)
                 {
                     descentAngle = 0.0 - descentAngle;
                 }
                 // The first descending row marks the apex, with its height in feet (e.g. 30 m ×
                 // 3.2808 ≈ 98.4 ft).
-                if (!flag3 && vector3d3.z < 0.0)
+                if (!apexMarked && velocity.z < 0.0)
                 {
-                    flag3 = true;
-                    empty = string.Format(Culture.GetString19(), vector3d2.z * TrajectorySolver.MeterToFoot);
+                    apexMarked = true;
+                    label = string.Format(Culture.GetString19(), point.z * TrajectorySolver.MeterToFoot);
                 }
-                else if (!flag4 && vector3d2.z < _minYLow)
+                else if (!floorMarked && point.z < _minYLow)
                 {
                     // Only reached on a row that is not the apex row, and only once: the first row
                     // below the floor gets the angle from the previous point.
-                    flag4 = true;
-                    double descentAngle2 = Vector3d.GetDescentAngle(vector3d, vector3d2);
-                    empty = $"KICKOFF @ {descentAngle2} degrees";
+                    floorMarked = true;
+                    double descentAngle2 = Vector3d.GetDescentAngle(previousPoint, point);
+                    label = $"KICKOFF @ {descentAngle2} degrees";
                 }
                 if (i % 20 == 0)
                 {
-                    text += Environment.NewLine;
+                    logText += Environment.NewLine;
                 }
-                string text4 = $"{launch.ShotNumber},{i},{ballPosition2.Time_seconds},{vector3d2.x},{vector3d2.z},{vector3d2.y},{vector3d3.x},{vector3d3.z},{vector3d3.y},{magnitude},{num2},{descentAngle},{ballPosition2.Spin_revminute},{empty}";
-                string str = text4;
+                string row = $"{launch.ShotNumber},{i},{current.Time_seconds},{point.x},{point.z},{point.y},{velocity.x},{velocity.z},{velocity.y},{magnitude},{speedMph},{descentAngle},{current.Spin_revminute},{label}";
+                string csvRow = row;
                 if (i == 0)
                 {
-                    str += $",{env.WindSpeedMetersPerSec_},{env.WindDirDeg_},{env.AirPressurePsi_},{env.AirTempF_},{env.HumidityPCNT_},{launch.ShotNumber},{launch.TimeSinceContact_ms},{launch.BallSpeedMPH},{launch.LaunchAngleDeg},{launch.AzimuthDeg},{launch.BackSpinRPM},{launch.SideSpinRPM},{launch.LaunchFlags},{launch.WorldStartXmm},{launch.WorldStartYmm},{launch.WorldStartZmm}";
+                    csvRow += $",{env.WindSpeedMetersPerSec_},{env.WindDirDeg_},{env.AirPressurePsi_},{env.AirTempF_},{env.HumidityPCNT_},{launch.ShotNumber},{launch.TimeSinceContact_ms},{launch.BallSpeedMPH},{launch.LaunchAngleDeg},{launch.AzimuthDeg},{launch.BackSpinRPM},{launch.SideSpinRPM},{launch.LaunchFlags},{launch.WorldStartXmm},{launch.WorldStartYmm},{launch.WorldStartZmm}";
                 }
-                text += Environment.NewLine + text4;
-                text3 += Environment.NewLine + str;
+                logText += Environment.NewLine + row;
+                csv += Environment.NewLine + csvRow;
                 // Resets the label so that only the marked rows carry apex or floor text. Row 0
                 // keeps the ball-type label.
-                empty = "positive";
+                label = "positive";
             }
-            Logging.LogAlways(text, false, false, true, LogTag);
+            Logging.LogAlways(logText, false, false, true, LogTag);
             if (Logging.g_LogFETrajectoryCSV)
             {
                 // The "s" format has one-second resolution. Two writes within the same second
                 // share a file name, and the later write replaces the earlier file because append
                 // is false. Its colons become dashes, since Windows file names cannot hold them.
-                string text5 = DateTime.Now.ToString("s").Replace(':', '-');
-                string text6 = Path.Combine(Logging.ConfigFileFolder, "Trajectory_" + text5 + ".csv");
-                Logging.LogAlways("Writing ball trajectory CSV to " + text6, false, false, true, LogTag);
-                using (StreamWriter streamWriter = new StreamWriter(text6, append: false))
+                string stamp = DateTime.Now.ToString("s").Replace(':', '-');
+                string csvPath = Path.Combine(Logging.ConfigFileFolder, "Trajectory_" + stamp + ".csv");
+                Logging.LogAlways("Writing ball trajectory CSV to " + csvPath, false, false, true, LogTag);
+                using (StreamWriter streamWriter = new StreamWriter(csvPath, append: false))
                 {
-                    streamWriter.WriteLine(text3);
+                    streamWriter.WriteLine(csv);
                 }
             }
         }
