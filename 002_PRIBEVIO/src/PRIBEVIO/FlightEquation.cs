@@ -439,8 +439,8 @@ namespace PRIBEVIO
             RequireReady(true, "FlightEquation.GetSegments");
             Logging.LogAlways($"FlightEquation.GetSegments_ from {startSec} to {endSec} with step {timeStep}", false, false, false, LogTag);
             List<BallPosition> list = new List<BallPosition>();
-            int num = (int)((endSec - startSec) / timeStep + 0.5);
-            for (int i = 0; i < num; i++)
+            int count = (int)((endSec - startSec) / timeStep + 0.5);
+            for (int i = 0; i < count; i++)
             {
                 BallPosition positionAtTime = GetPositionAtTime(startSec + i * timeStep, type);
                 list.Add(positionAtTime);
@@ -472,18 +472,18 @@ namespace PRIBEVIO
             {
                 return posAtTimeWithSpin;
             }
-            double value = seconds * 1000.0;
+            double flightMs = seconds * 1000.0;
             // The blend starts at the flight time equal to how long after the request the spin
             // calculation began.
-            double num = _msTimestampCalcWithSpin_ - _msTimestampToInit_;
+            double blendStartMs = _msTimestampCalcWithSpin_ - _msTimestampToInit_;
             double spinInterpolationDurationMsec = _spinInterpolationDurationMsec;
-            double num2 = (value - num) / spinInterpolationDurationMsec;
-            num2 = Math.Min(Math.Max(0.0, num2), 1.0);
+            double weight = (flightMs - blendStartMs) / spinInterpolationDurationMsec;
+            weight = Math.Min(Math.Max(0.0, weight), 1.0);
             // Eases the clamped ratio t: 0 → 0, 0.5 → ≈0.51, 1 → ≈0.9996. For example, a spin
             // start at 300 ms with a 2500 ms duration gives weight ≈0.51 at 1.55 s of flight.
-            num2 = 0.5 * (Math.Sin(10.0 * num2 / Math.PI - Math.PI / 2.0) + 1.0);
+            weight = 0.5 * (Math.Sin(10.0 * weight / Math.PI - Math.PI / 2.0) + 1.0);
             // Weight 0 gives the spin-less position and weight 1 gives the spin position.
-            return posAtTimeWithSpin * num2 + posAtTimeWithoutSpin * (1.0 - num2);
+            return posAtTimeWithSpin * weight + posAtTimeWithoutSpin * (1.0 - weight);
         }
 
         /// <summary>
