@@ -476,8 +476,7 @@ namespace PRIBEVIO
             // The blend starts at the flight time equal to how long after the request the spin
             // calculation began.
             double blendStartMs = _msTimestampCalcWithSpin_ - _msTimestampToInit_;
-            double spinInterpolationDurationMsec = _spinInterpolationDurationMsec;
-            double weight = (flightMs - blendStartMs) / spinInterpolationDurationMsec;
+            double weight = (flightMs - blendStartMs) / _spinInterpolationDurationMsec;
             weight = Math.Min(Math.Max(0.0, weight), 1.0);
             // Eases the clamped ratio t: 0 → 0, 0.5 → ≈0.51, 1 → ≈0.9996. For example, a spin
             // start at 300 ms with a 2500 ms duration gives weight ≈0.51 at 1.55 s of flight.
