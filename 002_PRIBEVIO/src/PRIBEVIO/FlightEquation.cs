@@ -114,7 +114,7 @@ namespace PRIBEVIO
 
         private FlightEnvironment _env = new FlightEnvironment(0.0, 0.0, 80.0, 14.696, 70.0);
 
-        private BallParameters _fe = BallParameters.ForBallType(BallType.ConsumerGradeGolfball);
+        private BallParameters _ballParameters = BallParameters.ForBallType(BallType.ConsumerGradeGolfball);
 
         private double _spinInterpolationDurationMsec = 2500.0;
 
@@ -338,7 +338,7 @@ namespace PRIBEVIO
             ballParameters.DragParameter3 = dragParam3;
             ballParameters.DragParameter4 = dragParam4;
             ballParameters.SpinDamp = spinDamp;
-            _fe = ballParameters;
+            _ballParameters = ballParameters;
         }
 
         /// <summary>
@@ -558,12 +558,12 @@ namespace PRIBEVIO
             switch (_ballType)
             {
                 default:
-                    return new TrajectorySimulator(_env, _fe);
+                    return new TrajectorySimulator(_env, _ballParameters);
                 case BallType.ConsumerGradeGolfball:
                 case BallType.SoccerBall3:
                 case BallType.SoccerBall4:
                 case BallType.SoccerBall5:
-                    return new WindSpinModel(_env, _fe);
+                    return new WindSpinModel(_env, _ballParameters);
             }
         }
 
@@ -586,7 +586,7 @@ namespace PRIBEVIO
                         Logging.LogAlways($"Switching BallFlightMechanics from {_ballType} to {value}", false, false, false, LogTag);
                     }
                     _ballType = value;
-                    _fe = BallParameters.ForBallType(_ballType);
+                    _ballParameters = BallParameters.ForBallType(_ballType);
                 }
             }
         }
