@@ -196,19 +196,19 @@ namespace PRIBEVIO
         /// </summary>
         public static double GetDescentAngle(Vector3d v, bool logit = false)
         {
-            Vector3d a = v.Normalize(true);
-            Vector3d v2 = new Vector3d(v.x, v.y, 0.0);
-            v2 = v2.Normalize();
-            double x = a.DotProduct(v2);
-            // |a × v2| equals |a.z| whenever v2 is a unit horizontal vector; |a.z| stays right when
-            // v2 is Origin.
-            double num = Math.Atan2(Math.Abs(a.z), x);
-            num = num * 180.0 / Math.PI;
+            Vector3d direction = v.Normalize(true);
+            Vector3d horizontal = new Vector3d(v.x, v.y, 0.0);
+            horizontal = horizontal.Normalize();
+            double cosine = direction.DotProduct(horizontal);
+            // |direction × horizontal| equals |direction.z| whenever horizontal is a unit vector;
+            // |direction.z| stays right when horizontal is Origin.
+            double angle = Math.Atan2(Math.Abs(direction.z), cosine);
+            angle = angle * 180.0 / Math.PI;
             if (logit)
             {
-                Logging.LogAlways($"GetDescentAngle({v}) = {num}", false, false, false, FlightEquation.LogTag);
+                Logging.LogAlways($"GetDescentAngle({v}) = {angle}", false, false, false, FlightEquation.LogTag);
             }
-            return num;
+            return angle;
         }
 
         public override string ToString()
