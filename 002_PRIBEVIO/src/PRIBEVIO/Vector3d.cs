@@ -84,7 +84,7 @@ namespace PRIBEVIO
             {
                 if (throwException)
                 {
-                    throw new Exception("Normalize ERROR Cannot normalize zero magnitude vector");
+                    throw new Exception(_E_CANNOT_NORMALIZE_ZERO_MAGNITUDE_VECTOR);
                 }
                 return Origin;
             }
@@ -92,7 +92,7 @@ namespace PRIBEVIO
             {
                 if (throwException)
                 {
-                    throw new Exception("Normalize ERROR Cannot normalize NaN magnitude vector");
+                    throw new Exception(_E_CANNOT_NORMALIZE_NAN_MAGNITUDE_VECTOR);
                 }
                 return NaN;
             }
