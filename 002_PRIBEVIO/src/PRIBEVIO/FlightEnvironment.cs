@@ -40,8 +40,8 @@ namespace PRIBEVIO
         public override string ToString()
         {
             // Only for display. The stored wind speed stays in m/s.
-            double newMPS = WindSpeedMetersPerSec_ * Convert.MeterPerSecondToMilePerHour;
-            return string.Format("Wind {0}(M/S) / {1}(MPH) at {2}(Deg) F:{3} PSI:{4} %{5}", WindSpeedMetersPerSec_, newMPS, WindDirDeg_, AirTempF_, AirPressurePsi_, HumidityPCNT_);
+            double windMph = WindSpeedMetersPerSec_ * Convert.MeterPerSecondToMilePerHour;
+            return string.Format("Wind {0}(M/S) / {1}(MPH) at {2}(Deg) F:{3} PSI:{4} %{5}", WindSpeedMetersPerSec_, windMph, WindDirDeg_, AirTempF_, AirPressurePsi_, HumidityPCNT_);
         }
     }
 }
