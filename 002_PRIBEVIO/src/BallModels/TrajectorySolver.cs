@@ -33,7 +33,7 @@ namespace BallModels {
 
 		protected abstract double ComputeCoefficient(double x, double y);
 
-		protected abstract double ComputeSpinFactor(double x);
+		protected abstract double ComputeSpinFactor(double spinRatio);
 
 		internal abstract PRIBEVIO.BallPosition[] Simulate(PRIBEVIO.BallLaunch launch, int sampleCount, double lowestHeight);
 
