@@ -179,13 +179,13 @@ namespace PRIBEVIO
                 Logging.LogAlways($"FlightEquation.GetTrajectorySynchronous(shotNumber {launch.ShotNumber}, maxPoints: {maxPoints}, minY_m: {minY_m}, ballLaunch: {launch}, {_env}, {BallType})", false, false, false, LogTag);
             }
             _ballFlightMechanicsSpinLess = InitBallFlightMechanicsForBall();
-            BallPosition[] array = _ballFlightMechanicsSpinLess.Simulate(launch, maxPoints, minY_m);
-            LogFligtData("FlightEquation.GetTrajectorySynchronous", launch, array);
+            BallPosition[] positionsAtIntervals = _ballFlightMechanicsSpinLess.Simulate(launch, maxPoints, minY_m);
+            LogFligtData("FlightEquation.GetTrajectorySynchronous", launch, positionsAtIntervals);
             if (Logging.g_LogFE)
             {
-                Logging.LogAlways($"FlightEquation.GetTrajectorySynchronous returning {array.Length} positions for shotNumber {launch.ShotNumber}", false, false, false, LogTag);
+                Logging.LogAlways($"FlightEquation.GetTrajectorySynchronous returning {positionsAtIntervals.Length} positions for shotNumber {launch.ShotNumber}", false, false, false, LogTag);
             }
-            return array;
+            return positionsAtIntervals;
         }
 
         /// <summary>
