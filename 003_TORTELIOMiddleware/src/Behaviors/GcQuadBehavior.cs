@@ -334,7 +334,6 @@ namespace TORTELIO.Middleware.Behaviors
                 }
 
                 _timer?.Dispose();
-                _timer = new Timer();
                 //set timer is 1.5 minute when connect to device during 1.5 minute
                 _timer = new Timer(90000);
                 // Hook up the Elapsed event for the timer.
