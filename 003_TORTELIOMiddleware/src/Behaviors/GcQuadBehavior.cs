@@ -1288,9 +1288,7 @@ namespace TORTELIO.Middleware.Behaviors
             try
             {
                 LogHelper.Write($"Device {device.Serial} - {device.Model} - {device.ConnectionType} has received event OnStatusData");
-                var status = JsonConvert.SerializeObject(e.Data);
                 var hitZoneData = device.GetHitZoneDataAsync(false).GetAwaiter().GetResult();
-                var hitZoneReady = JsonConvert.SerializeObject(hitZoneData);
                 var response = new DeviceStatusReponse
                 {
                     Status = e.Data,
