@@ -886,7 +886,7 @@ namespace TORTELIO.Middleware.Behaviors
                 {
                     Action = MessageConst.Device.SleepMode,
                     IsSuccess = true,
-                    Data = sleepMode != 0
+                    Data = sleepMode != SleepMode.SleepModeOffAndPeripheralsPoweredOn
                 }));
                 LogHelper.Write(
                     $"Sleep mode of device {connection.SelectedDevice.Serial}  -  {connection.SelectedDevice.Model}  -  {connection.SelectedDevice.ConnectionType}:");
