@@ -32,16 +32,16 @@ namespace TORTELIO.Middleware
                 Longitude = 117.0
             };
 
-            var points = Run(sampleParams);
+            var result = Run(sampleParams);
 
             // Debug output
-            Console.WriteLine($"After Run(): model is {(points == null ? "null" : "not null")}");
+            Console.WriteLine($"After Run(): model is {(result == null ? "null" : "not null")}");
 
-            if (points != null && points.Points != null)
+            if (result != null && result.Points != null)
             {
-                Console.WriteLine($"Model.Points is {(points.Points == null ? "null" : "not null")}");
-                Console.WriteLine($"Model.Points.Length = {points.Points.Length}");
-                Console.WriteLine($"Total distance: {points.TotalDistance:F2}");
+                Console.WriteLine($"Model.Points is {(result.Points == null ? "null" : "not null")}");
+                Console.WriteLine($"Model.Points.Length = {result.Points.Length}");
+                Console.WriteLine($"Total distance: {result.TotalDistance:F2}");
             }
             else
             {
