@@ -7,10 +7,10 @@ namespace TORTELIO.Middleware.Models;
 /// </summary>
 public class ConnectionModel
 {
+    public string Id { get; set; }
     /// <summary>
     /// Set to null when the client has not chosen a device.
     /// </summary>
-    public string Id { get; set; }
     public DeviceModel SelectedDevice { get; set; }
     public DateTime LastActive { get; set; }
 }
