@@ -334,7 +334,6 @@ namespace TORTELIO.Middleware.Behaviors
                 }
 
                 _timer?.Dispose();
-                _timer = new Timer();
                 //set timer is 1.5 minute when connect to device during 1.5 minute
                 _timer = new Timer(90000);
                 // Hook up the Elapsed event for the timer.
@@ -887,7 +886,7 @@ namespace TORTELIO.Middleware.Behaviors
                 {
                     Action = MessageConst.Device.SleepMode,
                     IsSuccess = true,
-                    Data = sleepMode != 0
+                    Data = sleepMode != SleepMode.SleepModeOffAndPeripheralsPoweredOn
                 }));
                 LogHelper.Write(
                     $"Sleep mode of device {connection.SelectedDevice.Serial}  -  {connection.SelectedDevice.Model}  -  {connection.SelectedDevice.ConnectionType}:");
@@ -1289,9 +1288,7 @@ namespace TORTELIO.Middleware.Behaviors
             try
             {
                 LogHelper.Write($"Device {device.Serial} - {device.Model} - {device.ConnectionType} has received event OnStatusData");
-                var status = JsonConvert.SerializeObject(e.Data);
                 var hitZoneData = device.GetHitZoneDataAsync(false).GetAwaiter().GetResult();
-                var hitZoneReady = JsonConvert.SerializeObject(hitZoneData);
                 var response = new DeviceStatusReponse
                 {
                     Status = e.Data,
