@@ -1414,7 +1414,7 @@ namespace PRIBEVIO
                 result += StringTable.StringAt488() + Tools.getExceptionInformation(ex) + StringTable.CachedString158();
             }
 
-            #region Part 1
+            #region Entry assembly and process
             // Diagnostic information extracted from the application entry assembly
             try
             {
@@ -1467,7 +1467,7 @@ namespace PRIBEVIO
             }
             #endregion
 
-            #region Part 2
+            #region SDK assembly and loaded modules
             // Extract from the currently running Assembly, the DLL assembly.
             try
             {
@@ -1512,7 +1512,7 @@ namespace PRIBEVIO
             }
             #endregion
 
-            #region Part 3
+            #region DeviceAPI type and its assembly
             // Extracted from the DeviceAPI Type
             try
             {
