@@ -210,7 +210,7 @@ namespace PRIBEVIO
 			{
 				string logMsg = $"{StringTable.StringAt379()}{context.message.ToString()}{StringTable.CachedString119()}{ToString(false)}";
 
-				logMsg += forced ? $"{StringTable.CachedString158()}{Message.ByteArrayToStringAndHex(context.message.txBytes, 0, -1, true)}" : "";
+				logMsg += forced ? $"{StringTable.CachedString158()}{Message.ByteArrayToStringAndHex(context.message.Data(), 0, -1, true)}" : "";
 
 				DeviceAPI.WriteLog(logMsg, false, false, false, StringTable.CachedString4(), false);
 			}
@@ -221,7 +221,7 @@ namespace PRIBEVIO
 
 					if (CheckReplyAllowed(ref context))
 					{
-						App.Messaging.TrackModeReader at = new(context.message.txBytes);
+						App.Messaging.TrackModeReader at = new(context.message.Data());
 						DeviceAssertData dadata = at.GetData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt380(), dadata)}", false, false, false, StringTable.CachedString4(), false);
 						QueueEvent(EventHandlerType.OnDeviceAssertData, new DeviceAssertDataArgs(dadata));
@@ -770,7 +770,7 @@ namespace PRIBEVIO
 
 					if (DeviceAPI.logVerbose | forced)
 					{
-						DeviceAPI.WriteLog($"{StringTable.StringAt419()}{context.message.ToString()}{StringTable.StringAt420()}{ToString(false)}{StringTable.CachedString158()}{Message.ByteArrayToStringAndHex(context.message.txBytes, 0, -1, true)}", false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog($"{StringTable.StringAt419()}{context.message.ToString()}{StringTable.StringAt420()}{ToString(false)}{StringTable.CachedString158()}{Message.ByteArrayToStringAndHex(context.message.Data(), 0, -1, true)}", false, false, false, StringTable.CachedString4(), false);
 					}
 					else
 					{

@@ -30,7 +30,7 @@ namespace Payloads
     {
       int length = signature.Length;
       this.Initialize(Messages.GetDeviceSignatureResponse, (uint) length);
-      Buffer.BlockCopy((Array) signature, 0, (Array) this.axt, 6, length);
+      Buffer.BlockCopy((Array) signature, 0, (Array) this._buffer, 6, length);
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ namespace Payloads
       // SetSignature or carried in received bytes.
       uint uint32 = this.SizeFromHeader();
       byte[] numArray = new byte[(int) uint32];
-      Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray, 0, (int) uint32);
+      Buffer.BlockCopy((Array) this._buffer, 6, (Array) numArray, 0, (int) uint32);
       return numArray;
     }
   }

@@ -31,7 +31,7 @@ namespace Payloads
       // The header size is reset to the docket length so exactly those bytes are sent; a null
       // docket throws.
       this.Initialize(Messages.DeviceDocketMessage, (uint) docket.Length);
-      Buffer.BlockCopy((Array) docket, 0, (Array) this.axt, 6, docket.Length);
+      Buffer.BlockCopy((Array) docket, 0, (Array) this._buffer, 6, docket.Length);
     }
   }
 }

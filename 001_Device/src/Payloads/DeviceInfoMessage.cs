@@ -35,11 +35,11 @@ namespace Payloads
       // The header is set again before writing, so a reused message still carries this kind and
       // the 57-byte size.
       this.Initialize(Messages.GetDeviceInfoResponse, 57U);
-      this.SetString(info.Name, this.axt, 6, 20);
-      this.SetString(info.Serial, this.axt, 26, 8);
-      this.SetString(info.Model, this.axt, 34, 8);
-      this.SetString(info.Date, this.axt, 42, 9);
-      this.SetString(info.Hardware, this.axt, 51, 4);
+      this.SetString(info.Name, this._buffer, 6, 20);
+      this.SetString(info.Serial, this._buffer, 26, 8);
+      this.SetString(info.Model, this._buffer, 34, 8);
+      this.SetString(info.Date, this._buffer, 42, 9);
+      this.SetString(info.Hardware, this._buffer, 51, 4);
       // The variant byte is model-specific: the same code names different variants for different
       // models, so Model is compared first. Variant names match case-insensitively. Other models
       // always get code 0.
@@ -47,42 +47,42 @@ namespace Payloads
       {
         if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
         {
-          this.axt[55] = (byte) 0;
+          this._buffer[55] = (byte) 0;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
         {
-          this.axt[55] = (byte) 1;
+          this._buffer[55] = (byte) 1;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString212(), StringComparison.OrdinalIgnoreCase))
         {
-          this.axt[55] = (byte) 2;
+          this._buffer[55] = (byte) 2;
         }
         else
         {
           // An unknown variant for this model is logged and written as code 0.
           DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
-          this.axt[55] = (byte) 0;
+          this._buffer[55] = (byte) 0;
         }
       }
       else if (info.Model == StringTable.CachedString209())
       {
         if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
         {
-          this.axt[55] = (byte) 0;
+          this._buffer[55] = (byte) 0;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
         {
-          this.axt[55] = (byte) 1;
+          this._buffer[55] = (byte) 1;
         }
         else
         {
           DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
           // An unknown variant for this model falls back to code 1 instead of 0.
-          this.axt[55] = (byte) 1;
+          this._buffer[55] = (byte) 1;
         }
       }
       else
-        this.axt[55] = (byte) 0;
+        this._buffer[55] = (byte) 0;
     }
 
     /// <summary>
@@ -92,24 +92,24 @@ namespace Payloads
     {
       DeviceInfo deviceInfo = new DeviceInfo();
       byte[] numArray1 = new byte[20];
-      Buffer.BlockCopy((Array) this.axt, 6, (Array) numArray1, 0, 20);
+      Buffer.BlockCopy((Array) this._buffer, 6, (Array) numArray1, 0, 20);
       // Each string field is decoded as UTF-8 from its fixed slot, and every occurrence of a table
       // string is removed from it.
       deviceInfo.Name = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray2 = new byte[8];
-      Buffer.BlockCopy((Array) this.axt, 26, (Array) numArray2, 0, 8);
+      Buffer.BlockCopy((Array) this._buffer, 26, (Array) numArray2, 0, 8);
       deviceInfo.Serial = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray3 = new byte[8];
-      Buffer.BlockCopy((Array) this.axt, 34, (Array) numArray3, 0, 8);
+      Buffer.BlockCopy((Array) this._buffer, 34, (Array) numArray3, 0, 8);
       deviceInfo.Model = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray4 = new byte[9];
-      Buffer.BlockCopy((Array) this.axt, 42, (Array) numArray4, 0, 9);
+      Buffer.BlockCopy((Array) this._buffer, 42, (Array) numArray4, 0, 9);
       deviceInfo.Date = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray5 = new byte[4];
-      Buffer.BlockCopy((Array) this.axt, 51, (Array) numArray5, 0, 4);
+      Buffer.BlockCopy((Array) this._buffer, 51, (Array) numArray5, 0, 4);
       deviceInfo.Hardware = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
       // Interpreted per model; unknown codes are logged and replaced with a default variant.
-      byte num = this.axt[55];
+      byte num = this._buffer[55];
       if (deviceInfo.Model == StringTable.CachedString206())
       {
         switch (num)

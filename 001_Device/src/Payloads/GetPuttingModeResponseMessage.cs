@@ -24,13 +24,13 @@ namespace Payloads
     public bool GetPuttingMode()
     {
       // The mode is one byte at offset 6; only exactly 1 reads as on.
-      return (int) this.axt[6] == 1;
+      return (int) this._buffer[6] == 1;
     }
 
     public void SetPuttingMode(bool enabled)
     {
       // Writes 1 or 0 so the value round-trips through GetPuttingMode.
-      this.axt[6] = (byte) (enabled ? 1 : 0);
+      this._buffer[6] = (byte) (enabled ? 1 : 0);
     }
   }
 }

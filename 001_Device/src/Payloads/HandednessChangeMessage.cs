@@ -20,12 +20,12 @@ namespace Payloads
         public void SetHandedness(bool value)
         {
             // Uses the same encoding as HandednessReader: true is 0 and false is 1.
-            axt[6] = (byte)((!value) ? 1 : 0);
+            _buffer[6] = (byte)((!value) ? 1 : 0);
         }
 
         public bool GetHandedness()
         {
-            byte raw = axt[6];
+            byte raw = _buffer[6];
             // Only 0 reads as true, so unexpected values read as false here, where
             // HandednessReader reads them as true.
             bool flag = raw == 0;

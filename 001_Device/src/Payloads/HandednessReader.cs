@@ -23,12 +23,12 @@ namespace Payloads
         {
             // True is stored as 0 and false as 1, and GetHandedness maps the byte back the same
             // way.
-            this.axt[6] = (byte)((!value) ? 1 : 0);
+            this._buffer[6] = (byte)((!value) ? 1 : 0);
         }
 
         public bool GetHandedness()
         {
-            byte raw = this.axt[6];
+            byte raw = this._buffer[6];
             // Any byte other than 1 reads as true, so 255 and other unexpected values come back as
             // true.
             bool result = raw != 1;

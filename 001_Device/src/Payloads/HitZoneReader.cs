@@ -37,9 +37,9 @@ namespace Payloads
             // In each block the first byte and the two 16-bit fields are skipped. Only the count,
             // dimensions and points are kept.
             int offset = 6;
-            _ = axt[offset];
+            _ = _buffer[offset];
             offset++;
-            byte count = axt[offset];
+            byte count = _buffer[offset];
             offset++;
             _ = ToUInt16(offset);
             offset += 2;
@@ -64,9 +64,9 @@ namespace Payloads
                     hitZone.BallOnlyZonePoints.Add(item);
                 }
             }
-            _ = axt[offset];
+            _ = _buffer[offset];
             offset++;
-            count = axt[offset];
+            count = _buffer[offset];
             offset++;
             _ = ToUInt16(offset);
             offset += 2;
@@ -111,9 +111,9 @@ namespace Payloads
             int fieldSize = 1;
             // The header bytes are fixed (0 and 4 for the first block, 1 and 5 for the second)
             // whatever the zone holds. The two 16-bit fields are written as 0.
-            axt[offset] = 0;
+            _buffer[offset] = 0;
             offset += fieldSize;
-            axt[offset] = 4;
+            _buffer[offset] = 4;
             offset += fieldSize;
             fieldSize = 2;
             SetField(0, offset);
@@ -134,9 +134,9 @@ namespace Payloads
                 offset += fieldSize;
             }
             fieldSize = 1;
-            axt[offset] = 1;
+            _buffer[offset] = 1;
             offset += fieldSize;
-            axt[offset] = 5;
+            _buffer[offset] = 5;
             offset += fieldSize;
             fieldSize = 2;
             SetField(0, offset);

@@ -26,16 +26,16 @@ namespace Payloads
         public void WriteDeviceInfo(DeviceInfo info)
         {
             Initialize(Messages.DeviceAliveMessage, 64u + 2u * (uint)info.TCPListPorts.Count);
-            SetString(info.Name, axt, 6, 20);
-            SetString(info.Serial, axt, 26, 8);
-            SetString(info.Model, axt, 34, 8);
-            SetString(info.Date, axt, 42, 9);
-            SetString(info.Hardware, axt, 51, 4);
-            SetString(info.ModelVariant, axt, 55, 8);
-            axt[63] = (byte)info.SystemState;
-            axt[64] = (byte)info.ConnectionType;
+            SetString(info.Name, _buffer, 6, 20);
+            SetString(info.Serial, _buffer, 26, 8);
+            SetString(info.Model, _buffer, 34, 8);
+            SetString(info.Date, _buffer, 42, 9);
+            SetString(info.Hardware, _buffer, 51, 4);
+            SetString(info.ModelVariant, _buffer, 55, 8);
+            _buffer[63] = (byte)info.SystemState;
+            _buffer[64] = (byte)info.ConnectionType;
             SetField((uint)info.Features, 65);
-            axt[69] = (byte)info.TCPListPorts.Count;
+            _buffer[69] = (byte)info.TCPListPorts.Count;
             for (int i = 0; i < info.TCPListPorts.Count; i++)
             {
                 SetField((ushort)info.TCPListPorts[i], 70 + 2 * i);
@@ -45,12 +45,12 @@ namespace Payloads
         public DeviceInfo ReadDeviceInfo()
         {
             DeviceInfo info = new DeviceInfo();
-            info.Name = ByteArrayToString(axt, 6, 20, trimNulls: true, trimPadding: false);
-            info.Serial = ByteArrayToString(axt, 26, 8, trimNulls: true, trimPadding: false);
-            info.Model = ByteArrayToString(axt, 34, 8, trimNulls: true, trimPadding: false);
-            info.Date = ByteArrayToString(axt, 42, 9, trimNulls: true, trimPadding: false);
-            info.Hardware = ByteArrayToString(axt, 51, 4, trimNulls: true, trimPadding: false);
-            info.ModelVariant = ByteArrayToString(axt, 55, 8, trimNulls: true, trimPadding: false);
+            info.Name = ByteArrayToString(_buffer, 6, 20, trimNulls: true, trimPadding: false);
+            info.Serial = ByteArrayToString(_buffer, 26, 8, trimNulls: true, trimPadding: false);
+            info.Model = ByteArrayToString(_buffer, 34, 8, trimNulls: true, trimPadding: false);
+            info.Date = ByteArrayToString(_buffer, 42, 9, trimNulls: true, trimPadding: false);
+            info.Hardware = ByteArrayToString(_buffer, 51, 4, trimNulls: true, trimPadding: false);
+            info.ModelVariant = ByteArrayToString(_buffer, 55, 8, trimNulls: true, trimPadding: false);
             info.DeviceType = info.Model.ParseDeviceType();
             info.SystemState = (DeviceInfo.SystemStates)ToByte(63);
             info.ConnectionType = (ConnectionType)ToByte(64);

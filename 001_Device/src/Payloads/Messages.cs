@@ -39,7 +39,7 @@ namespace Payloads
             // at 7, 11 and 15. There is one 2-byte count for each bit set in trialFlags.
             var offset = 7 + 4 * 3;
             var count = trialModes.Count;
-            var available = (axt.Length - offset) / 2;
+            var available = (_buffer.Length - offset) / 2;
             if (count != available)
             {
                 // A count mismatch is only logged. Surplus bytes past the last expected count are
@@ -116,11 +116,11 @@ namespace Payloads
         internal void SetHostPublicKeyPayload(byte[] key)
         {
             var offset = 6;
-            Buffer.BlockCopy(key, 0, axt, offset, key.Length);
+            Buffer.BlockCopy(key, 0, _buffer, offset, key.Length);
             offset += key.Length;
-            for (var index = offset; index < axt.Length; ++index)
+            for (var index = offset; index < _buffer.Length; ++index)
             {
-                Buffer.SetByte(axt, index, 0);
+                Buffer.SetByte(_buffer, index, 0);
             }
         }
     }

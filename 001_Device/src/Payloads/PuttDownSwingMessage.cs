@@ -93,7 +93,7 @@ namespace Payloads
       this.SetField(swingData.ClosingRateDegSec, num10);
       int num11 = num10 + 4;
       // Written straight into the buffer as a single byte, mirroring the ToByte read.
-      this.axt[num11] = (byte) swingData.Algorithm;
+      this._buffer[num11] = (byte) swingData.Algorithm;
     }
   }
 }

@@ -54,9 +54,9 @@ namespace Payloads
         {
             int offset = 6;
             // Writes 1 for true and 0 for false, matching the reader.
-            axt[offset] = ((!isAccepted) ? ((byte)0) : ((byte)1));
+            _buffer[offset] = ((!isAccepted) ? ((byte)0) : ((byte)1));
             offset++;
-            axt[offset] = ((!isConfirmed) ? ((byte)0) : ((byte)1));
+            _buffer[offset] = ((!isConfirmed) ? ((byte)0) : ((byte)1));
             offset++;
             SetField(angleValue, offset);
             offset += 4;

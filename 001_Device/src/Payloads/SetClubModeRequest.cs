@@ -25,7 +25,7 @@ namespace Payloads
     public bool GetClubMode()
     {
       // Read with BitConverter in machine byte order; only exactly 1 means enabled.
-      return BitConverter.ToUInt32(this.axt, 6) == 1U;
+      return BitConverter.ToUInt32(this._buffer, 6) == 1U;
     }
 
     public void SetClubMode(bool enabled)

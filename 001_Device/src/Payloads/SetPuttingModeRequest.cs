@@ -26,13 +26,13 @@ namespace Payloads
     public bool GetPuttingMode()
     {
       // Only a byte of exactly 1 reads as enabled.
-      return (int) this.axt[6] == 1;
+      return (int) this._buffer[6] == 1;
     }
 
     public void SetPuttingMode(bool enabled)
     {
       // Convert.ToByte maps true to 1 and false to 0.
-      this.axt[6] = Convert.ToByte(enabled);
+      this._buffer[6] = Convert.ToByte(enabled);
     }
   }
 }

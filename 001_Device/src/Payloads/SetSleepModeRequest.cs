@@ -21,11 +21,11 @@ namespace Payloads
             get
             {
                 // Only 1 and 2 map to a mode. Any other byte throws.
-                if (axt[6] == 1)
+                if (_buffer[6] == 1)
                 {
                     return SleepMode.SleepModeOffAndPeripheralsPoweredOn;
                 }
-                if (axt[6] == 2)
+                if (_buffer[6] == 2)
                 {
                     return SleepMode.SleepModeOnAndTrackerPoweredDown;
                 }
@@ -36,11 +36,11 @@ namespace Payloads
                 // Every value other than SleepModeOffAndPeripheralsPoweredOn is written as 2.
                 if (value == SleepMode.SleepModeOffAndPeripheralsPoweredOn)
                 {
-                    axt[6] = 1;
+                    _buffer[6] = 1;
                 }
                 else
                 {
-                    axt[6] = 2;
+                    _buffer[6] = 2;
                 }
             }
         }

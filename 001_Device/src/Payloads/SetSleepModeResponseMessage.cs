@@ -25,7 +25,7 @@ namespace Payloads
     {
       // A single byte read as a Response code. Success and ModeAlreadySet both report OK; every
       // other value, including unknown ones, reports ERROR.
-      switch ((Response) this.axt[6])
+      switch ((Response) this._buffer[6])
       {
         case Response.Success:
         case Response.ModeAlreadySet:

@@ -33,9 +33,9 @@ namespace Payloads
         internal void ReadStatus()
         {
             PayloadSize = SizeFromHeader();
-            status.Status = (StatusData.BallStatus)axt[6];
-            status.Handedness = (StatusData.ShotDirection)axt[7];
-            byte mode = axt[8];
+            status.Status = (StatusData.BallStatus)_buffer[6];
+            status.Handedness = (StatusData.ShotDirection)_buffer[7];
+            byte mode = _buffer[8];
             // Mode 2 is logged and reported as ball-only with speed training on. Other values keep
             // only the low bit.
             if (mode == 2)
@@ -53,15 +53,15 @@ namespace Payloads
             // Shorter messages lack the putting byte, so it defaults to Disabled. A buffer of 51
             // bytes or more carries it.
             status.PuttingMode = StatusData.PuttMode.Disabled;
-            if (axt.Length >= 51)
+            if (_buffer.Length >= 51)
             {
-                status.PuttingMode = (StatusData.PuttMode)axt[50];
+                status.PuttingMode = (StatusData.PuttMode)_buffer[50];
             }
             // When present, this byte overrides the speed-training flag set from mode 2, so it
             // must be read after the mode.
-            if (axt.Length >= 52)
+            if (_buffer.Length >= 52)
             {
-                status.SpeedTrainingMode = axt[51] != 0;
+                status.SpeedTrainingMode = _buffer[51] != 0;
             }
         }
 
@@ -76,7 +76,7 @@ namespace Payloads
             {
                 status.Balls.Clear();
             }
-            uint count = axt[9];
+            uint count = _buffer[9];
             // Counts above five are logged and clamped so reads stay within the five slots.
             if (count > 5)
             {
@@ -108,16 +108,16 @@ namespace Payloads
 
         internal void WriteStatus(StatusData data)
         {
-            axt[6] = (byte)data.Status;
-            axt[7] = (byte)data.Handedness;
-            axt[8] = (byte)data.BallClubMode;
+            _buffer[6] = (byte)data.Status;
+            _buffer[7] = (byte)data.Handedness;
+            _buffer[8] = (byte)data.BallClubMode;
             // data.Balls must not be null. Balls beyond the fifth are dropped.
             uint count = (uint)data.Balls.Count;
             if (count > 5)
             {
                 count = 5u;
             }
-            axt[9] = (byte)count;
+            _buffer[9] = (byte)count;
             for (int i = 0; i < count; i++)
             {
                 SetField(data.Balls[i].X, 10 + 8 * i);
@@ -126,11 +126,11 @@ namespace Payloads
             // A 45-byte payload reaches index 50 (6 + 44), and a 46-byte payload reaches index 51.
             if (PayloadSize >= 45)
             {
-                axt[50] = (byte)data.PuttingMode;
+                _buffer[50] = (byte)data.PuttingMode;
             }
             if (PayloadSize >= 46)
             {
-                axt[51] = (byte)(data.SpeedTrainingMode ? 1 : 0);
+                _buffer[51] = (byte)(data.SpeedTrainingMode ? 1 : 0);
             }
         }
     }

@@ -22,7 +22,7 @@ namespace Payloads
         /// </summary>
         public void WriteUnlockKey(byte[] key)
         {
-            Buffer.BlockCopy(key, 0, axt, 6, 16);
+            Buffer.BlockCopy(key, 0, _buffer, 6, 16);
         }
     }
 }

@@ -23,13 +23,6 @@ namespace PRIBEVIO.Messaging
         protected internal byte[] _buffer;
 
         /// <summary>
-        /// Other names of _buffer used by the message classes.
-        /// </summary>
-        protected byte[] axt => _buffer;
-
-        internal byte[] txBytes => _buffer;
-
-        /// <summary>
         /// Copies data from offset to its end. A null data gives a zeroed buffer with room for the
         /// largest payload, so a subclass may read its fields before it calls Initialize.
         /// </summary>
