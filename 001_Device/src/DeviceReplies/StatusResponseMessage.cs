@@ -19,7 +19,7 @@ namespace DeviceReplies
     }
 
     public StatusResponseMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetStatusResponse, 46U);
       // PayloadSize is copied from the header so the two agree.

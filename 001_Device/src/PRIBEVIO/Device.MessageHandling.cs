@@ -69,7 +69,7 @@ namespace PRIBEVIO
 
 			foreach (HitZoneData.PixelPoint curHLP in msgPixelList)
 			{
-				tmp = horWidth - (int)curHLP.X;
+				tmp = horWidth - curHLP.X;
 				// If any point would mirror to a negative X, the input list is returned unchanged
 				// rather than returning a partly mirrored list.
 				if (tmp < 0)

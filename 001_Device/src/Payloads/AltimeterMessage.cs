@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public AltimeterMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       // 17 = three floats (12) + BarometerEnabled uint32 (4) + raw-data flag byte (1).
       this.Initialize(Messages.GetAltimeterResponse, 17U);

@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public AltimeterRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetAltimeterMessage, 0U);
     }

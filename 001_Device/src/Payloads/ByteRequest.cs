@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public ByteRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetPuttingModeMessage, 0U);
     }

@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public BytesPayloadReader()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetDeviceSignatureMessage, 16U);
     }
@@ -29,7 +29,7 @@ namespace Payloads
     {
       // Copies exactly 16 bytes to offset 6. A shorter challenge throws ArgumentException; extra
       // bytes are ignored.
-      Buffer.BlockCopy((Array) challenge, 0, (Array) this._buffer, 6, 16);
+      Buffer.BlockCopy(challenge, 0, this._buffer, 6, 16);
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ namespace Payloads
     {
       // Always returns a new 16-byte copy, so callers may modify it without touching the buffer.
       byte[] numArray = new byte[16];
-      Buffer.BlockCopy((Array) this._buffer, 6, (Array) numArray, 0, 16);
+      Buffer.BlockCopy(this._buffer, 6, numArray, 0, 16);
       return numArray;
     }
   }

@@ -21,7 +21,7 @@ namespace Payloads
     }
 
     public ClubDataMessage2()
-      : this((byte[]) null)
+      : this(null)
     {
       // 56 = 14 fields × 4 bytes; the last field occupies offsets 58 to 61.
       this.Initialize(Messages.ClubDataMessage, 56U);

@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public ConnectResponse()
-      : this((byte[]) null)
+      : this(null)
     {
       // 1024-byte default; SetSignature shrinks the size to the real signature length.
       this.Initialize(Messages.GetDeviceSignatureResponse, 1024U);
@@ -30,7 +30,7 @@ namespace Payloads
     {
       int length = signature.Length;
       this.Initialize(Messages.GetDeviceSignatureResponse, (uint) length);
-      Buffer.BlockCopy((Array) signature, 0, (Array) this._buffer, 6, length);
+      Buffer.BlockCopy(signature, 0, this._buffer, 6, length);
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ namespace Payloads
       // SetSignature or carried in received bytes.
       uint uint32 = this.SizeFromHeader();
       byte[] numArray = new byte[(int) uint32];
-      Buffer.BlockCopy((Array) this._buffer, 6, (Array) numArray, 0, (int) uint32);
+      Buffer.BlockCopy(this._buffer, 6, numArray, 0, (int) uint32);
       return numArray;
     }
   }

@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public DeviceDocketMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       // The payload defaults to 1024 bytes until SetDocket resizes it.
       this.Initialize(Messages.DeviceDocketMessage, 1024U);
@@ -31,7 +31,7 @@ namespace Payloads
       // The header size is reset to the docket length so exactly those bytes are sent; a null
       // docket throws.
       this.Initialize(Messages.DeviceDocketMessage, (uint) docket.Length);
-      Buffer.BlockCopy((Array) docket, 0, (Array) this._buffer, 6, docket.Length);
+      Buffer.BlockCopy(docket, 0, this._buffer, 6, docket.Length);
     }
   }
 }

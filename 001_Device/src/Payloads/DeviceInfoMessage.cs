@@ -25,7 +25,7 @@ namespace Payloads
     }
 
     public DeviceInfoMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetDeviceInfoResponse, 57U);
     }
@@ -47,42 +47,42 @@ namespace Payloads
       {
         if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
         {
-          this._buffer[55] = (byte) 0;
+          this._buffer[55] = 0;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
         {
-          this._buffer[55] = (byte) 1;
+          this._buffer[55] = 1;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString212(), StringComparison.OrdinalIgnoreCase))
         {
-          this._buffer[55] = (byte) 2;
+          this._buffer[55] = 2;
         }
         else
         {
           // An unknown variant for this model is logged and written as code 0.
           DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
-          this._buffer[55] = (byte) 0;
+          this._buffer[55] = 0;
         }
       }
       else if (info.Model == StringTable.CachedString209())
       {
         if (info.ModelVariant.Equals(StringTable.CachedString210(), StringComparison.OrdinalIgnoreCase))
         {
-          this._buffer[55] = (byte) 0;
+          this._buffer[55] = 0;
         }
         else if (info.ModelVariant.Equals(StringTable.CachedString211(), StringComparison.OrdinalIgnoreCase))
         {
-          this._buffer[55] = (byte) 1;
+          this._buffer[55] = 1;
         }
         else
         {
           DeviceAPI.WriteLog(StringTable.GetString1044() + info.Name + StringTable.GetString1045() + info.Model + StringTable.GetString1046() + info.ModelVariant + StringTable.GetString1047(), false, false, false, StringTable.CachedString4(), false);
           // An unknown variant for this model falls back to code 1 instead of 0.
-          this._buffer[55] = (byte) 1;
+          this._buffer[55] = 1;
         }
       }
       else
-        this._buffer[55] = (byte) 0;
+        this._buffer[55] = 0;
     }
 
     /// <summary>
@@ -92,21 +92,21 @@ namespace Payloads
     {
       DeviceInfo deviceInfo = new DeviceInfo();
       byte[] numArray1 = new byte[20];
-      Buffer.BlockCopy((Array) this._buffer, 6, (Array) numArray1, 0, 20);
+      Buffer.BlockCopy(this._buffer, 6, numArray1, 0, 20);
       // Each string field is decoded as UTF-8 from its fixed slot, and every occurrence of a table
       // string is removed from it.
       deviceInfo.Name = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray2 = new byte[8];
-      Buffer.BlockCopy((Array) this._buffer, 26, (Array) numArray2, 0, 8);
+      Buffer.BlockCopy(this._buffer, 26, numArray2, 0, 8);
       deviceInfo.Serial = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray3 = new byte[8];
-      Buffer.BlockCopy((Array) this._buffer, 34, (Array) numArray3, 0, 8);
+      Buffer.BlockCopy(this._buffer, 34, numArray3, 0, 8);
       deviceInfo.Model = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray4 = new byte[9];
-      Buffer.BlockCopy((Array) this._buffer, 42, (Array) numArray4, 0, 9);
+      Buffer.BlockCopy(this._buffer, 42, numArray4, 0, 9);
       deviceInfo.Date = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
       byte[] numArray5 = new byte[4];
-      Buffer.BlockCopy((Array) this._buffer, 51, (Array) numArray5, 0, 4);
+      Buffer.BlockCopy(this._buffer, 51, numArray5, 0, 4);
       deviceInfo.Hardware = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
       // Interpreted per model; unknown codes are logged and replaced with a default variant.
       byte num = this._buffer[55];
@@ -125,7 +125,7 @@ namespace Payloads
             break;
           default:
             deviceInfo.ModelVariant = StringTable.CachedString210();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
@@ -142,7 +142,7 @@ namespace Payloads
           default:
             // Any code other than 0 falls back to the code-1 variant.
             deviceInfo.ModelVariant = StringTable.CachedString211();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
@@ -156,12 +156,12 @@ namespace Payloads
         // Unrecognized models get an empty variant; the log entry is written only with debug
         // logging on.
         if (DeviceAPI.g_LogDebug)
-          DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num), false, false, false, StringTable.CachedString4(), false);
+          DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), deviceInfo.Name, deviceInfo.Model, num), false, false, false, StringTable.CachedString4(), false);
         deviceInfo.ModelVariant = string.Empty;
       }
       deviceInfo.DeviceType = deviceInfo.Model.ParseDeviceType();
       if (DeviceAPI.g_LogDebug)
-        DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), (object) deviceInfo.DeviceType, (object) deviceInfo.Serial, (object) deviceInfo.Name, (object) deviceInfo.Model, (object) num, (object) deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+        DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), deviceInfo.DeviceType, deviceInfo.Serial, deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
       return deviceInfo;
     }
   }

@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public FlagRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.ResetDeviceMessage, 0U);
     }

@@ -16,7 +16,7 @@ namespace Payloads
     }
 
     public GetPuttingModeResponseMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetPuttingModeResponse, 1U);
     }
@@ -24,7 +24,7 @@ namespace Payloads
     public bool GetPuttingMode()
     {
       // The mode is one byte at offset 6; only exactly 1 reads as on.
-      return (int) this._buffer[6] == 1;
+      return this._buffer[6] == 1;
     }
 
     public void SetPuttingMode(bool enabled)

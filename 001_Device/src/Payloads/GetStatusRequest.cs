@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public GetStatusRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetStatusMessage, 0U);
     }

@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public HandednessRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetHandednessMessage, 0U);
     }

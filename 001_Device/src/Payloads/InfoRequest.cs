@@ -19,7 +19,7 @@ namespace Payloads
     }
 
     public InfoRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetDeviceInfoMessage, 0U);
     }

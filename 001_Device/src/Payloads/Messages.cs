@@ -15,7 +15,7 @@ namespace Payloads
         private const uint ReacquireFlag = 2;
         private const uint TrackFlag = 4;
 
-        public TrackingStatusReader() : this((byte[])null)
+        public TrackingStatusReader() : this(null)
         {
             Initialize(TrackModeResponseType, 1 + 4 * 3);
         }

@@ -21,7 +21,7 @@ namespace Payloads
     }
 
     public PuttDownSwingMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       // 45 = 11 fields × 4 bytes + 1 algorithm byte.
       this.Initialize(Messages.PuttDownSwingDataMessage, 45U);

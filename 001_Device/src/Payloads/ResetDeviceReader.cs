@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public ResetDeviceReader()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.ResetDeviceResponse, 4U);
     }

@@ -40,7 +40,7 @@ namespace Payloads
       if (this.responseCode == 1U)
         return;
       string str = this.succeeded ? StringTable.StringAt398() : StringTable.StringAt403();
-      DeviceAPI.WriteLog(string.Format(StringTable.GetString1054(), (object) (int) (ushort) response, (object) this.responseCode, (object) str), false, false, false, StringTable.CachedString4(), false);
+      DeviceAPI.WriteLog(string.Format(StringTable.GetString1054(), (int) (ushort) response, this.responseCode, str), false, false, false, StringTable.CachedString4(), false);
     }
 
     public uint GetResponseCode()

@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public SetClubModeRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.SetClubModeMessage, 4U);
     }

@@ -16,7 +16,7 @@ namespace Payloads
     }
 
     public SetPuttingModeReader()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.SetPuttingModeResponse, 4U);
     }

@@ -17,7 +17,7 @@ namespace Payloads
     }
 
     public SetPuttingModeRequest()
-      : this((byte[]) null)
+      : this(null)
     {
       // One-byte payload at offset 6.
       this.Initialize(Messages.SetPuttingModeMessage, 1U);
@@ -26,7 +26,7 @@ namespace Payloads
     public bool GetPuttingMode()
     {
       // Only a byte of exactly 1 reads as enabled.
-      return (int) this._buffer[6] == 1;
+      return this._buffer[6] == 1;
     }
 
     public void SetPuttingMode(bool enabled)

@@ -16,7 +16,7 @@ namespace Payloads
     }
 
     public SetSleepModeResponseMessage()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.SetSleepModeResponse, 1U);
     }

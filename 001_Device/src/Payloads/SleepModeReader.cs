@@ -16,7 +16,7 @@ namespace Payloads
     }
 
     public SleepModeReader()
-      : this((byte[]) null)
+      : this(null)
     {
       this.Initialize(Messages.GetSleepModeResponse, 1U);
     }
@@ -25,7 +25,7 @@ namespace Payloads
     {
       // Only byte value 1 means sleep off. 0 and any other value read as sleep on, tracker powered
       // down.
-      return this._buffer[6] == (byte) 1 ? SleepMode.SleepModeOffAndPeripheralsPoweredOn : SleepMode.SleepModeOnAndTrackerPoweredDown;
+      return this._buffer[6] == 1 ? SleepMode.SleepModeOffAndPeripheralsPoweredOn : SleepMode.SleepModeOnAndTrackerPoweredDown;
     }
   }
 }

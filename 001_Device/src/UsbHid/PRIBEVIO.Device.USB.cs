@@ -359,7 +359,7 @@ namespace UsbHid
                                 // so nothing is left to pad.
                                 if (bytes_ingested < FragmentPayloadLength) // End of packet stream reached, pad the rest of the last packet
                                 {
-                                    for (int padding = (int) (7 + bytes_ingested); padding < HidReportLength; padding++)
+                                    for (int padding = 7 + bytes_ingested; padding < HidReportLength; padding++)
                                         frag_buff[padding] = PaddingByte;
                                 }
 
@@ -886,7 +886,7 @@ namespace UsbHid
 
             // The leading report byte is dropped, leaving the 63-byte payload, which begins with
             // the 6-byte message header.
-            int newSize = (int) (size - (ReportIdLength));
+            int newSize = size - (ReportIdLength);
             byte[] messageBytes = new byte[newSize];
             Buffer.BlockCopy(rawMessage, 1, messageBytes, 0, newSize);
             return messageBytes;
