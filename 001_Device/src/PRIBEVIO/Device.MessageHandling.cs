@@ -236,10 +236,10 @@ namespace PRIBEVIO
 						BallLaunch ball_data = ac.ReadBallLaunch();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt381(), ball_data)}", false, false, false, StringTable.CachedString4(), false);
 
-						// Ball and club data are not raised or forwarded while isStatusReceived is
+						// Ball and club data are not raised or forwarded while isSpeedTraining is
 						// set, which is the speed-training flag set from status and club-mode
 						// messages. Spin and putt data are not gated this way.
-						if (!isStatusReceived)
+						if (!isSpeedTraining)
 						{
 							QueueEvent(EventHandlerType.OnBallLaunch, new BallLaunchArgs(ball_data));
 							if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(ball_data, this, Info.CurrentVersion);
@@ -267,7 +267,7 @@ namespace PRIBEVIO
 						ClubData club_data = eo.ReadClubData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt383(), club_data)}", false, false, false, StringTable.CachedString4(), false);
 
-						if (!isStatusReceived)
+						if (!isSpeedTraining)
 						{
 							QueueEvent(EventHandlerType.OnClubData, new ClubDataArgs(club_data));
 							if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(club_data, this, Info.CurrentVersion);
@@ -303,7 +303,7 @@ namespace PRIBEVIO
 					Payloads.AltimeterMessage qa = new(context.message.Data());
 					altimeterData = qa.ReadAltimeterData();
 					DeviceAPI.WriteLog($"{StringTable.StringAt387()}{altimeterData.ToString()}", false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, qa, ref context);
 					break;
 
@@ -311,7 +311,7 @@ namespace PRIBEVIO
 					Payloads.HitZoneReader bc = new(context.message.Data());
 					hitZoneInfo = bc.GetHitZone();
 					DeviceAPI.WriteLog($"{StringTable.StringAt388()}{hitZoneInfo.ToString()}", false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, bc, ref context);
 					break;
 
@@ -326,7 +326,7 @@ namespace PRIBEVIO
 					Info.FirmwareLong = Info.CurrentVersion.ToString(true, ggc);
 
 					DeviceAPI.WriteLog($"{StringTable.StringAt389()}{Info.Firmware}{StringTable.StringAt390()}{Info.FirmwareLong}{StringTable.CachedString134()}", false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, ee, ref context);
 					break;
 
@@ -335,7 +335,7 @@ namespace PRIBEVIO
 					Payloads.LastBallMessage dd = new(context.message.Data());
 					lastBallLaunch = dd.ReadBallLaunch();
 					DeviceAPI.WriteLog(StringTable.StringAt391() + lastBallLaunch.ToString(), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, lastBallLaunch, ref context);
 					break;
 
@@ -355,8 +355,8 @@ namespace PRIBEVIO
 				case Messages.PingResponse:
 
 					Payloads.PingMessage ab = new(context.message.Data());
-					isDataEnabled = ab.IsPingValid();
-					isAutoReconnect = true;
+					isPingValid = ab.IsPingValid();
+					replyReceived = true;
 					NotifyListeners(msgType, ab, ref context);
 					break;
 
@@ -364,17 +364,17 @@ namespace PRIBEVIO
 
 					resetResult = new Payloads.ResetDeviceReader(context.message.Data()).GetResult();
 					DeviceAPI.WriteLog(StringTable.StringAt392() + (resetResult == 1u).ToString(), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, resetResult, ref context);
 					break;
 
 				case Messages.GetHandednessResponse:
 
 					Payloads.HandednessReader br = new(context.message.Data());
-					isKeepAlive = br.GetHandedness();
-					DeviceAPI.WriteLog(StringTable.StringAt393() + (isKeepAlive ? StringTable.StringAt395() : StringTable.StringAt394()), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
-					NotifyListeners(msgType, isKeepAlive, ref context);
+					isRightHanded = br.GetHandedness();
+					DeviceAPI.WriteLog(StringTable.StringAt393() + (isRightHanded ? StringTable.StringAt395() : StringTable.StringAt394()), false, false, false, StringTable.CachedString4(), false);
+					replyReceived = true;
+					NotifyListeners(msgType, isRightHanded, ref context);
 					break;
 
 				case Messages.SetHandednessResponse:
@@ -382,21 +382,21 @@ namespace PRIBEVIO
 					App.Messaging.HandednessPayload set = new(context.message.Data());
 					bool rightHanded = set.GetData();
 					DeviceAPI.WriteLog(StringTable.StringAt396() + (rightHanded ? StringTable.StringAt398() : StringTable.StringAt397()), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, rightHanded, ref context);
 					break;
 
 				case Messages.HandednessChangedMessage:
 
 					Payloads.HandednessChangeMessage hand = new(context.message.Data());
-					isKeepAlive = hand.GetHandedness();
+					isRightHanded = hand.GetHandedness();
 					DeviceAPI.WriteLog(hand.ToString(), false, false, false, StringTable.CachedString4(), false);
 					break;
 
 				case Messages.ClubModeChangedMessage:
 
 					bool clubOld = clubModeOn;
-					bool trainingOld = isStatusReceived;
+					bool trainingOld = isSpeedTraining;
 					App.Messaging.ClubModeReader changed = new(context.message.Data());
 					bool club = changed.IsClubMode();
 					bool mass = changed.IsSpeedTraining(); // indicates speed training mode
@@ -408,7 +408,7 @@ namespace PRIBEVIO
 					if (mass)
 					{
 						club = clubOld;
-						isStatusReceived = true;
+						isSpeedTraining = true;
 					}
 					else
 					{
@@ -416,7 +416,7 @@ namespace PRIBEVIO
 
 						clubModeOn = club;
 						statusData.BallClubMode = clubModeOn ? StatusData.ClubMode.BallAndClub : StatusData.ClubMode.BallOnly;
-						isStatusReceived = false;
+						isSpeedTraining = false;
 					}
 
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt399(), changed, clubOld, club, trainingOld, mass)}", false, false, false, StringTable.CachedString4(), false);
@@ -434,9 +434,9 @@ namespace PRIBEVIO
 				case Messages.GetPuttingModeResponse:
 
 					Payloads.GetPuttingModeResponseMessage putt = new(context.message.Data());
-					isHitZoneReady = putt.GetPuttingMode();
-					DeviceAPI.WriteLog(StringTable.StringAt401() + isHitZoneReady.ToString(), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					isPuttingMode = putt.GetPuttingMode();
+					DeviceAPI.WriteLog(StringTable.StringAt401() + isPuttingMode.ToString(), false, false, false, StringTable.CachedString4(), false);
+					replyReceived = true;
 					NotifyListeners(msgType, putt.GetPuttingMode(), ref context);
 					break;
 
@@ -445,16 +445,16 @@ namespace PRIBEVIO
 					Payloads.SetClubModeReader cm2 = new(context.message.Data());
 					clubModeSet = cm2.IsSuccess();
 					DeviceAPI.WriteLog(StringTable.StringAt402() + (clubModeSet ? StringTable.StringAt398() : StringTable.StringAt403()), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, clubModeSet, ref context);
 					break;
 
 				case Messages.SetPuttingModeResponse:
 
 					Payloads.SetPuttingModeReader set_putt = new(context.message.Data());
-					protocolVersion = set_putt.GetResponseCode();
-					DeviceAPI.WriteLog(StringTable.StringAt404() + protocolVersion.ToString(), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					puttingModeResult = set_putt.GetResponseCode();
+					DeviceAPI.WriteLog(StringTable.StringAt404() + puttingModeResult.ToString(), false, false, false, StringTable.CachedString4(), false);
+					replyReceived = true;
 					NotifyListeners(msgType, set_putt, ref context);
 					break;
 
@@ -462,16 +462,16 @@ namespace PRIBEVIO
 				case Messages.GetStatusResponse:
 
 					StatusData prev_status = statusData;
-					bool last_group = isKeepAlive;
+					bool last_group = isRightHanded;
 					bool last_uni = clubModeOn;
-					bool last_vol = isStatusReceived;
+					bool last_vol = isSpeedTraining;
 
 					Payloads.StatusMessage gsd = new(context.message.Data());
 					statusData = gsd.GetStatus();
 
 					if (Info.HasFeature(DeviceInfo.DeviceFeature.StatusHandedness))
 					{
-						isKeepAlive = statusData.Handedness == StatusData.ShotDirection.RightHanded;
+						isRightHanded = statusData.Handedness == StatusData.ShotDirection.RightHanded;
 					}
 
 					// In speed training the device's club mode is not trusted, so the previous
@@ -479,19 +479,19 @@ namespace PRIBEVIO
 					if (statusData.SpeedTrainingMode)
 					{
 						statusData.BallClubMode = prev_status.BallClubMode;
-						isStatusReceived = true;
+						isSpeedTraining = true;
 					}
 					else
 					{
 						// Track club mode changes received only from status messages...
 						clubModeOn = (statusData.BallClubMode == StatusData.ClubMode.BallAndClub);
-						isStatusReceived = false;
+						isSpeedTraining = false;
 					}
 
 					// This compares the handedness, club mode and training flags from before and
 					// after the parse. A change forces the status log even when status logging is
 					// off.
-					bool stateChange = (last_group != isKeepAlive) || (last_uni != clubModeOn) || (last_vol != isStatusReceived);
+					bool stateChange = (last_group != isRightHanded) || (last_uni != clubModeOn) || (last_vol != isSpeedTraining);
 
 					if (log | stateChange)
 					{
@@ -501,14 +501,14 @@ namespace PRIBEVIO
 					// The Status event is skipped only when speed training was already set before
 					// this message and is still set. Entering or leaving that mode still raises
 					// one event.
-					if (!(isStatusReceived && last_vol))
+					if (!(isSpeedTraining && last_vol))
 					{
 						QueueEvent(EventHandlerType.OnStatusData, new StatusDataArgs(statusData));
 					}
 
 					if (msgType == Messages.GetStatusResponse)
 					{
-						isAutoReconnect = true;
+						replyReceived = true;
 						NotifyListeners(msgType, statusData, ref context);
 					}
 
@@ -517,7 +517,7 @@ namespace PRIBEVIO
 				case Messages.GetDeviceSignatureResponse:
 					Payloads.ConnectResponse ft = new(context.message.Data());
 					DeviceAPI.WriteLog(StringTable.StringAt406(), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, ft, ref context);
 					break;
 
@@ -527,7 +527,7 @@ namespace PRIBEVIO
 					isClosing = et.Confirmed();
 					timeOffset = et.Angle();
 					DeviceAPI.WriteLog(String.Format(StringTable.StringAt407(), isInitialized, isClosing, timeOffset), false, false, false, StringTable.CachedString4(), false);
-					isAutoReconnect = true;
+					replyReceived = true;
 					NotifyListeners(msgType, et, ref context);
 					break;
 
@@ -561,7 +561,7 @@ namespace PRIBEVIO
 					{
 						Payloads.TrackingStatusReader ts = new(context.message.Data());
 						trackingStatus = ts.GetTrackingStatus();
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, ts.GetTrackingStatus(), ref context);
@@ -576,8 +576,8 @@ namespace PRIBEVIO
 				case Messages.SetTrackModeResponse:
 					{
 						Payloads.TrackModeResponse stms = new(context.message.Data());
-						isRunning = stms.Applied;
-						isAutoReconnect = true;
+						isTrackModeApplied = stms.Applied;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, stms.ResponseCode, ref context);
@@ -593,7 +593,7 @@ namespace PRIBEVIO
 					{
 						Payloads.SetSleepModeResponseMessage stms = new(context.message.Data());
 						sleepModeResponse = stms.GetResult();
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, stms.GetResult(), ref context);
@@ -610,7 +610,7 @@ namespace PRIBEVIO
 					{
 						Payloads.SleepModeReader stms = new(context.message.Data());
 						sleepMode = stms.GetSleepMode();
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, stms, ref context);
@@ -626,7 +626,7 @@ namespace PRIBEVIO
 				case Messages.GetDeviceInfoResponse:
 					{
 						Payloads.DeviceInfoMessage gdi = new(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, gdi, ref context);
@@ -641,7 +641,7 @@ namespace PRIBEVIO
 				case Messages.GetDeviceSignatureDHResponse:
 					{
 						Signatures.DeviceSignatureDHReader gdsdh = new(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, gdsdh, ref context);
@@ -659,7 +659,7 @@ namespace PRIBEVIO
 						isClosing = udndh.Confirmed();
 						timeOffset = udndh.Angle();
 						DeviceAPI.WriteLog(String.Format(StringTable.StringAt416(), isInitialized, isClosing, timeOffset), false, false, false, StringTable.CachedString4(), false);
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, udndh, ref context);
@@ -674,7 +674,7 @@ namespace PRIBEVIO
 					if (CheckReplyAllowed(ref context))
 					{
 						Payloads.KeyExchangeReader prms = new Payloads.KeyExchangeReader(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, prms, ref context);
@@ -689,7 +689,7 @@ namespace PRIBEVIO
 				case Messages.GetSubscriptionInfoResponse:
 					{
 						App.Messaging.SubscriptionReader udndh = new(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, udndh, ref context);
@@ -704,7 +704,7 @@ namespace PRIBEVIO
 				case Messages.HostPublicKeyResponseX:
 					{
 						Payloads.ByteArrayResponse hpk = new(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							sessionKey = hpk.GetHostPublicKey();
@@ -740,7 +740,7 @@ namespace PRIBEVIO
 				case Messages.GetDeviceTimeResponse:
 					{
 						App.Messaging.DeviceTimeReader udt = new(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						deviceTime = udt.GetData();
 						try
 						{
@@ -755,7 +755,7 @@ namespace PRIBEVIO
 				case Messages.SetNetworkInfoResponse:
 					{
 						SetNetworkInfoResponse snir = new SetNetworkInfoResponse(context.message.Data());
-						isAutoReconnect = true;
+						replyReceived = true;
 						try
 						{
 							NotifyListeners(msgType, snir, ref context);
@@ -795,7 +795,7 @@ namespace PRIBEVIO
 		{
 			get
 			{
-				return isKeepAlive ? StatusData.ShotDirection.RightHanded : StatusData.ShotDirection.LeftHanded;
+				return isRightHanded ? StatusData.ShotDirection.RightHanded : StatusData.ShotDirection.LeftHanded;
 			}
 		}
 

@@ -270,7 +270,7 @@ namespace PRIBEVIO
 		/// </summary>
 		private bool IsCacheValid(string name)
 		{
-			bool valid = (DateTime.Now - lastStatusTime).TotalMilliseconds < DefaultTimeoutMs;
+			bool valid = (DateTime.Now - lastAltimeterTime).TotalMilliseconds < DefaultTimeoutMs;
 			if (valid && DeviceAPI.g_LogAPI)
 			{
 				DeviceAPI.WriteLog(name + ToString(false), false, false, false, StringTable.CachedString4(), false);

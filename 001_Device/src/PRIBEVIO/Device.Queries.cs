@@ -47,7 +47,7 @@ namespace PRIBEVIO
 		/// <returns>The hit zone data.</returns>
 		public async Task<HitZoneData> GetHitZoneDataAsync(bool client_configured = false, bool config = false)
 		{
-			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString876(), isKeepAlive, client_configured, config, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString876(), isRightHanded, client_configured, config, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 
 			// The shared copy hitZoneData is filled once and never handed out; every caller gets a
 			// clone below, so the model-specific swaps and mirroring further down never touch the
@@ -80,8 +80,8 @@ namespace PRIBEVIO
 				}
 
 				// Devices with mirrored zones are flipped on X once before caching, so the cached
-				// copy is already mirrored; keep-alive devices keep the layout as read.
-				if (Info.HasFeature(DeviceInfo.DeviceFeature.MirroredZones) && !isKeepAlive)
+				// copy is already mirrored; right-handed devices keep the layout as read.
+				if (Info.HasFeature(DeviceInfo.DeviceFeature.MirroredZones) && !isRightHanded)
 				{
 					MirrorX(tempData);
 
@@ -124,11 +124,11 @@ namespace PRIBEVIO
 				}
 			}
 
-			// With config set, non keep-alive devices are mirrored on X once more on the copy; for
+			// With config set, left-handed devices are mirrored on X once more on the copy; for
 			// mirrored-zone models this undoes the flip applied before caching.
 			if (config)
 			{
-				if (isKeepAlive)
+				if (isRightHanded)
 				{
 					if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString883(), tempData), false, false, false, StringTable.CachedString4(), false);
 				}
@@ -139,7 +139,7 @@ namespace PRIBEVIO
 					if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString884(), tempData), false, false, false, StringTable.CachedString4(), false);
 				}
 			}
-			else if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString885(), (isKeepAlive ? StringTable.CachedString4() : StringTable.GetString886()), tempData), false, false, false, StringTable.CachedString4(), false);
+			else if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(string.Format(StringTable.GetString885(), (isRightHanded ? StringTable.CachedString4() : StringTable.GetString886()), tempData), false, false, false, StringTable.CachedString4(), false);
 
 			return tempData;
 		}
@@ -225,7 +225,7 @@ namespace PRIBEVIO
 			altimeterReading = query.ReadAltimeterData();
 			// The cache timestamp is taken after the reply is stored, so a failed query leaves
 			// both the old reading and its age unchanged.
-			lastStatusTime = DateTime.Now;
+			lastAltimeterTime = DateTime.Now;
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString891(), false, false, false, StringTable.CachedString4(), false);
 

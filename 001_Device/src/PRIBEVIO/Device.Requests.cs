@@ -142,9 +142,9 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString857(), Info.DeviceType), false, false, false, StringTable.CachedString4(), false);
                 return false;
             }
-            // The cached handedness is kept in isKeepAlive; a request matching it is still sent,
+            // The cached handedness is kept in isRightHanded; a request matching it is still sent,
             // only the log notes the match.
-            bool previous = isKeepAlive;
+            bool previous = isRightHanded;
             string note = string.Empty;
             if (previous == rightHanded)
             {
@@ -161,20 +161,20 @@ namespace PRIBEVIO
             {
                 // The cache and the status data change only after the device confirms, so a failed
                 // send leaves the previous handedness in place.
-                isKeepAlive = rightHanded;
+                isRightHanded = rightHanded;
                 statusData.Handedness = rightHanded ? StatusData.ShotDirection.RightHanded : StatusData.ShotDirection.LeftHanded;
             }
             if (DeviceAPI.g_LogAPI || !success)
             {
                 // Failures are always logged, whatever the API log setting.
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString860(), success, previous, rightHanded, isKeepAlive), false, false, false, StringTable.CachedString4(), false);
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString860(), success, previous, rightHanded, isRightHanded), false, false, false, StringTable.CachedString4(), false);
             }
             return success;
         }
 
         protected internal async Task<bool> GetHandednessAsync()
         {
-            bool previous = isKeepAlive;
+            bool previous = isRightHanded;
             // Devices with firmware older than this version are not asked; the cached value is
             // returned unchanged.
             if (IsFirmwareOlderThan(StringTable.GetString861()))
@@ -184,9 +184,9 @@ namespace PRIBEVIO
             DeviceAPI.WriteLog(string.Format(StringTable.GetString862(), Info.CurrentVersion), false, false, false, StringTable.CachedString4(), false);
             bool rightHanded = await EnqueueMessageWithTimeoutAndRetry<bool>(new Payloads.HandednessRequest(), Messages.GetHandednessResponse).ConfigureAwait(false);
             // A mismatch is logged but the cache is not updated from the device's answer.
-            if (previous != rightHanded || rightHanded != isKeepAlive)
+            if (previous != rightHanded || rightHanded != isRightHanded)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString863(), previous, rightHanded, isKeepAlive), false, false, false, StringTable.CachedString4(), false);
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString863(), previous, rightHanded, isRightHanded), false, false, false, StringTable.CachedString4(), false);
             }
             else if (DeviceAPI.g_LogAPI)
             {

@@ -22,15 +22,15 @@ namespace PRIBEVIO
 			}
 			// Cleared before Send so that the result reports only a flag set while this send was
 			// in progress.
-			isAutoReconnect = false;
+			replyReceived = false;
 			Send(x);
 			if (DeviceAPI.g_LogSend)
 			{
 				DeviceAPI.WriteLog("end", false, false, false, StringTable.CachedString4(), false);
 			}
-			// Returns true only if something set isAutoReconnect during Send; otherwise it returns
+			// Returns true only if something set replyReceived during Send; otherwise it returns
 			// the false written above.
-			return isAutoReconnect;
+			return replyReceived;
 		}
 
 		/*

@@ -647,9 +647,9 @@ namespace PRIBEVIO
         private DateTime lastPingTime = DateTime.MinValue;
 
         /// <summary>
-        /// The time of the last status in UTC time
+        /// The time of the last altimeter reading in UTC time
         /// </summary>
-        private DateTime lastStatusTime = DateTime.MinValue;
+        private DateTime lastAltimeterTime = DateTime.MinValue;
 
         private const int BufferSize = 20;
         private const int DefaultTimeoutMs = 10000;
@@ -658,17 +658,17 @@ namespace PRIBEVIO
         private const int ReconnectDelayMs = 2000;
         private const int MaxAttempts = 30;
 
-        private volatile bool isAutoReconnect = true;
-        private volatile bool isRunning;
+        private volatile bool replyReceived = true;
+        private volatile bool isTrackModeApplied;
         private volatile bool handlingMessage = true;
-        private volatile bool isDataEnabled = true;
+        private volatile bool isPingValid = true;
         private volatile uint resetResult;
-        private volatile bool isKeepAlive = true;
+        private volatile bool isRightHanded = true;
         private volatile bool clubModeOn;
-        private volatile bool isHitZoneReady;
-        private volatile bool isStatusReceived;
+        private volatile bool isPuttingMode;
+        private volatile bool isSpeedTraining;
         private volatile bool clubModeSet;
-        private volatile uint protocolVersion = 2u;
+        private volatile uint puttingModeResult = 2u;
 
         /// <summary>
         /// Set when the license check reports the device as blocked
@@ -685,9 +685,9 @@ namespace PRIBEVIO
         private volatile float timeOffset;
 
         /// <summary>
-        /// This retry counter is used while sending requests
+        /// The number this device was given among the devices created
         /// </summary>
-        internal int retryCount;
+        internal int instanceNumber;
 
         #region AltimeterData
 

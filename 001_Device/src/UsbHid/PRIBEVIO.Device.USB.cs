@@ -58,9 +58,9 @@ namespace UsbHid
 
         internal UsbHidConnection(PRIBEVIO.DeviceInfo info) : base(info, 2000)
         {
-            // retryCount comes from a shared counter that grows by one with each instance
+            // instanceNumber comes from a shared counter that grows by one with each instance
             // constructed.
-            retryCount = ++instanceCount;
+            instanceNumber = ++instanceCount;
             PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString757() + ToString(false), false, false, false, StringTable.CachedString4(), false);
             return;
         }
