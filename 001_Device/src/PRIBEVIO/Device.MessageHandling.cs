@@ -27,9 +27,9 @@ namespace PRIBEVIO
 		}
 
 		#region Communication
-		private Boolean ReportResult(bool licenseStatus, ref EventContext context)
+		private Boolean ReportResult(bool hasHandler, ref EventContext context)
 		{
-			if (licenseStatus)
+			if (hasHandler)
 			{
 				LogCallback($"{StringTable.StringAt425()}{context.name}{StringTable.CachedString119()}{ToString(false)}");
 			}
@@ -37,7 +37,7 @@ namespace PRIBEVIO
 			{
 				DeviceAPI.WriteLog($"{StringTable.CachedString263()}{context.name}{StringTable.StringAt426()}", false, false, false, StringTable.CachedString4(), false);
 			}
-			return licenseStatus;
+			return hasHandler;
 		}
 
 		private string FormatElapsed(ref EventContext context)
@@ -221,8 +221,8 @@ namespace PRIBEVIO
 
 					if (CheckReplyAllowed(ref context))
 					{
-						App.Messaging.TrackModeReader at = new(context.message.Data());
-						DeviceAssertData dadata = at.GetData();
+						App.Messaging.TrackModeReader assertReader = new(context.message.Data());
+						DeviceAssertData dadata = assertReader.GetData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt380(), dadata)}", false, false, false, StringTable.CachedString4(), false);
 						QueueEvent(EventHandlerType.OnDeviceAssertData, new DeviceAssertDataArgs(dadata));
 					}
@@ -232,8 +232,8 @@ namespace PRIBEVIO
 
 					if (CheckReplyAllowed(ref context))
 					{
-						Payloads.BallLaunchMessage ac = new(context.message.Data());
-						BallLaunch ball_data = ac.ReadBallLaunch();
+						Payloads.BallLaunchMessage launchMessage = new(context.message.Data());
+						BallLaunch ball_data = launchMessage.ReadBallLaunch();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt381(), ball_data)}", false, false, false, StringTable.CachedString4(), false);
 
 						// Ball and club data are not raised or forwarded while isSpeedTraining is
@@ -251,8 +251,8 @@ namespace PRIBEVIO
 
 					if (CheckReplyAllowed(ref context))
 					{
-						Payloads.SpinDataMessage2 sp = new(context.message.Data());
-						SpinData spin_data = sp.ReadSpinData();
+						Payloads.SpinDataMessage2 spinMessage = new(context.message.Data());
+						SpinData spin_data = spinMessage.ReadSpinData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt382(), spin_data)}", false, false, false, StringTable.CachedString4(), false);
 						QueueEvent(EventHandlerType.OnSpinData, new SpinDataArgs(spin_data));
 						if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(spin_data, this, Info.CurrentVersion);
@@ -263,8 +263,8 @@ namespace PRIBEVIO
 
 					if (CheckReplyAllowed(ref context))
 					{
-						Payloads.ClubDataMessage2 eo = new(context.message.Data());
-						ClubData club_data = eo.ReadClubData();
+						Payloads.ClubDataMessage2 clubMessage = new(context.message.Data());
+						ClubData club_data = clubMessage.ReadClubData();
 						DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt383(), club_data)}", false, false, false, StringTable.CachedString4(), false);
 
 						if (!isSpeedTraining)
@@ -276,64 +276,64 @@ namespace PRIBEVIO
 					break;
 
 				case Messages.PuttBallLaunchMessage:
-					Payloads.PuttBallLaunchMessage2 aa = new(context.message.Data());
-					PuttBallLaunch putt_data = aa.ReadPuttBallLaunch();
+					Payloads.PuttBallLaunchMessage2 puttLaunchMessage = new(context.message.Data());
+					PuttBallLaunch putt_data = puttLaunchMessage.ReadPuttBallLaunch();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt384(), putt_data)}", false, false, false, StringTable.CachedString4(), false);
 					QueueEvent(EventHandlerType.OnPuttBallLaunch, new PuttBallLaunchArgs(putt_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.PuttBallDataMessage:
-					Payloads.PuttBallDataMessage2 cc = new(context.message.Data());
-					PuttBallData putt_ball_data = cc.ReadPuttBallData();
+					Payloads.PuttBallDataMessage2 puttBallMessage = new(context.message.Data());
+					PuttBallData putt_ball_data = puttBallMessage.ReadPuttBallData();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt385(), putt_ball_data)}", false, false, false, StringTable.CachedString4(), false);
 					QueueEvent(EventHandlerType.OnPuttBallData, new PuttBallDataArgs(putt_ball_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_ball_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.PuttDownSwingDataMessage:
-					Payloads.PuttDownSwingMessage ad = new(context.message.Data());
-					PuttDownSwingData putt_down_data = ad.ReadSwingData();
+					Payloads.PuttDownSwingMessage swingMessage = new(context.message.Data());
+					PuttDownSwingData putt_down_data = swingMessage.ReadSwingData();
 					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt386(), putt_down_data)}", false, false, false, StringTable.CachedString4(), false);
 					QueueEvent(EventHandlerType.OnPuttDownSwingData, new PuttDownSwingDataArgs(putt_down_data));
 					if (!isLicenseBlocked && DeviceAPI.SendShots) LicenseAPI.SendData(putt_down_data, this, Info.CurrentVersion);
 					break;
 
 				case Messages.GetAltimeterResponse:
-					Payloads.AltimeterMessage qa = new(context.message.Data());
-					altimeterData = qa.ReadAltimeterData();
+					Payloads.AltimeterMessage altimeterMessage = new(context.message.Data());
+					altimeterData = altimeterMessage.ReadAltimeterData();
 					DeviceAPI.WriteLog($"{StringTable.StringAt387()}{altimeterData.ToString()}", false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
-					NotifyListeners(msgType, qa, ref context);
+					NotifyListeners(msgType, altimeterMessage, ref context);
 					break;
 
 				case Messages.GetHitZoneResponse:
-					Payloads.HitZoneReader bc = new(context.message.Data());
-					hitZoneInfo = bc.GetHitZone();
+					Payloads.HitZoneReader hitZoneReader = new(context.message.Data());
+					hitZoneInfo = hitZoneReader.GetHitZone();
 					DeviceAPI.WriteLog($"{StringTable.StringAt388()}{hitZoneInfo.ToString()}", false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
-					NotifyListeners(msgType, bc, ref context);
+					NotifyListeners(msgType, hitZoneReader, ref context);
 					break;
 
 				case Messages.GetVersionResponse:
 
-					Payloads.VersionDataResponse ee = new(context.message.Data(), 0);
-					Info.CurrentVersion = ee.ReadVersion();
+					Payloads.VersionDataResponse versionResponse = new(context.message.Data(), 0);
+					Info.CurrentVersion = versionResponse.ReadVersion();
 
-					bool ggc = Info.HasFeature(DeviceInfo.DeviceFeature.ExtendedFirmware);
+					bool extendedFirmware = Info.HasFeature(DeviceInfo.DeviceFeature.ExtendedFirmware);
 
-					Info.Firmware = Info.CurrentVersion.ToString(false, ggc);
-					Info.FirmwareLong = Info.CurrentVersion.ToString(true, ggc);
+					Info.Firmware = Info.CurrentVersion.ToString(false, extendedFirmware);
+					Info.FirmwareLong = Info.CurrentVersion.ToString(true, extendedFirmware);
 
 					DeviceAPI.WriteLog($"{StringTable.StringAt389()}{Info.Firmware}{StringTable.StringAt390()}{Info.FirmwareLong}{StringTable.CachedString134()}", false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
-					NotifyListeners(msgType, ee, ref context);
+					NotifyListeners(msgType, versionResponse, ref context);
 					break;
 
 				case Messages.GetLastShotResponse:
 
-					Payloads.LastBallMessage dd = new(context.message.Data());
-					lastBallLaunch = dd.ReadBallLaunch();
+					Payloads.LastBallMessage lastBallMessage = new(context.message.Data());
+					lastBallLaunch = lastBallMessage.ReadBallLaunch();
 					DeviceAPI.WriteLog(StringTable.StringAt391() + lastBallLaunch.ToString(), false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
 					NotifyListeners(msgType, lastBallLaunch, ref context);
@@ -341,23 +341,23 @@ namespace PRIBEVIO
 
 				case Messages.PingRequest:
 
-					Payloads.PingRequest2 ao = new(context.message.Data());
+					Payloads.PingRequest2 pingRequest = new(context.message.Data());
 					// The reply value is the bitwise NOT of the request value, so for example
 					// 0x00000001 becomes 0xFFFFFFFE.
-					UInt32 ping_ret = ~ao.ReadPingToken();
+					UInt32 ping_ret = ~pingRequest.ReadPingToken();
 
 					// Write back a ping response with a 4-byte payload equal to the inverse of the ping request
-					Payloads.PingMessage x = new();
-					x.WriteToken(ping_ret);
-					Send(x);
+					Payloads.PingMessage pingResponse = new();
+					pingResponse.WriteToken(ping_ret);
+					Send(pingResponse);
 					break;
 
 				case Messages.PingResponse:
 
-					Payloads.PingMessage ab = new(context.message.Data());
-					isPingValid = ab.IsPingValid();
+					Payloads.PingMessage pingMessage = new(context.message.Data());
+					isPingValid = pingMessage.IsPingValid();
 					replyReceived = true;
-					NotifyListeners(msgType, ab, ref context);
+					NotifyListeners(msgType, pingMessage, ref context);
 					break;
 
 				case Messages.ResetDeviceResponse:
@@ -370,8 +370,8 @@ namespace PRIBEVIO
 
 				case Messages.GetHandednessResponse:
 
-					Payloads.HandednessReader br = new(context.message.Data());
-					isRightHanded = br.GetHandedness();
+					Payloads.HandednessReader handednessReader = new(context.message.Data());
+					isRightHanded = handednessReader.GetHandedness();
 					DeviceAPI.WriteLog(StringTable.StringAt393() + (isRightHanded ? StringTable.StringAt395() : StringTable.StringAt394()), false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
 					NotifyListeners(msgType, isRightHanded, ref context);
@@ -399,13 +399,13 @@ namespace PRIBEVIO
 					bool trainingOld = isSpeedTraining;
 					App.Messaging.ClubModeReader changed = new(context.message.Data());
 					bool club = changed.IsClubMode();
-					bool mass = changed.IsSpeedTraining(); // indicates speed training mode
+					bool speedTraining = changed.IsSpeedTraining(); // indicates speed training mode
 
 					bool clubChanged = false;
 					// In speed training mode the reported club flag is ignored and the previous
 					// club mode is kept, so clubChanged stays false and no Status event is raised
 					// here.
-					if (mass)
+					if (speedTraining)
 					{
 						club = clubOld;
 						isSpeedTraining = true;
@@ -419,7 +419,7 @@ namespace PRIBEVIO
 						isSpeedTraining = false;
 					}
 
-					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt399(), changed, clubOld, club, trainingOld, mass)}", false, false, false, StringTable.CachedString4(), false);
+					DeviceAPI.WriteLog($"{String.Format(StringTable.StringAt399(), changed, clubOld, club, trainingOld, speedTraining)}", false, false, false, StringTable.CachedString4(), false);
 					bool gc3 = IsGC3Device();
 					// Only GC3 devices at or below gc3MinimumVersion get a Status event queued on
 					// a club mode change. Other devices are expected to follow up with a status
@@ -442,8 +442,8 @@ namespace PRIBEVIO
 
 				case Messages.SetClubModeResponse:
 
-					Payloads.SetClubModeReader cm2 = new(context.message.Data());
-					clubModeSet = cm2.IsSuccess();
+					Payloads.SetClubModeReader clubModeReader = new(context.message.Data());
+					clubModeSet = clubModeReader.IsSuccess();
 					DeviceAPI.WriteLog(StringTable.StringAt402() + (clubModeSet ? StringTable.StringAt398() : StringTable.StringAt403()), false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
 					NotifyListeners(msgType, clubModeSet, ref context);
@@ -462,9 +462,9 @@ namespace PRIBEVIO
 				case Messages.GetStatusResponse:
 
 					StatusData prev_status = statusData;
-					bool last_group = isRightHanded;
-					bool last_uni = clubModeOn;
-					bool last_vol = isSpeedTraining;
+					bool prevRightHanded = isRightHanded;
+					bool prevClubMode = clubModeOn;
+					bool prevSpeedTraining = isSpeedTraining;
 
 					Payloads.StatusMessage gsd = new(context.message.Data());
 					statusData = gsd.GetStatus();
@@ -491,7 +491,7 @@ namespace PRIBEVIO
 					// This compares the handedness, club mode and training flags from before and
 					// after the parse. A change forces the status log even when status logging is
 					// off.
-					bool stateChange = (last_group != isRightHanded) || (last_uni != clubModeOn) || (last_vol != isSpeedTraining);
+					bool stateChange = (prevRightHanded != isRightHanded) || (prevClubMode != clubModeOn) || (prevSpeedTraining != isSpeedTraining);
 
 					if (log | stateChange)
 					{
@@ -501,7 +501,7 @@ namespace PRIBEVIO
 					// The Status event is skipped only when speed training was already set before
 					// this message and is still set. Entering or leaving that mode still raises
 					// one event.
-					if (!(isSpeedTraining && last_vol))
+					if (!(isSpeedTraining && prevSpeedTraining))
 					{
 						QueueEvent(EventHandlerType.OnStatusData, new StatusDataArgs(statusData));
 					}
@@ -515,10 +515,10 @@ namespace PRIBEVIO
 					break;
 
 				case Messages.GetDeviceSignatureResponse:
-					Payloads.ConnectResponse ft = new(context.message.Data());
+					Payloads.ConnectResponse signatureResponse = new(context.message.Data());
 					DeviceAPI.WriteLog(StringTable.StringAt406(), false, false, false, StringTable.CachedString4(), false);
 					replyReceived = true;
-					NotifyListeners(msgType, ft, ref context);
+					NotifyListeners(msgType, signatureResponse, ref context);
 					break;
 
 				case Messages.UnlockDeviceResponse:
@@ -537,8 +537,8 @@ namespace PRIBEVIO
 					break;
 
 				case Messages.NotSupportedMessage:
-					Payloads.NotSupportedReader po = new(context.message.Data());
-					Messages failed = (Messages)po.GetErrorCode();
+					Payloads.NotSupportedReader notSupported = new(context.message.Data());
+					Messages failed = (Messages)notSupported.GetErrorCode();
 					DeviceAPI.WriteLog($"{StringTable.StringAt409()}{Message.ToString(failed)}{StringTable.CachedString119()}{ToString(false)}", false, false, false, StringTable.CachedString4(), false);
 
 					// When the device does not support the time request, an empty DeviceTimeData
@@ -591,36 +591,36 @@ namespace PRIBEVIO
 					}
 				case Messages.SetSleepModeResponse:
 					{
-						Payloads.SetSleepModeResponseMessage stms = new(context.message.Data());
-						sleepModeResponse = stms.GetResult();
+						Payloads.SetSleepModeResponseMessage sleepResponse = new(context.message.Data());
+						sleepModeResponse = sleepResponse.GetResult();
 						replyReceived = true;
 						try
 						{
-							NotifyListeners(msgType, stms.GetResult(), ref context);
+							NotifyListeners(msgType, sleepResponse.GetResult(), ref context);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
 
-						DeviceAPI.WriteLog(string.Format(StringTable.StringAt414(), stms.GetResult()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(string.Format(StringTable.StringAt414(), sleepResponse.GetResult()), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.GetSleepModeResponse:
 					{
-						Payloads.SleepModeReader stms = new(context.message.Data());
-						sleepMode = stms.GetSleepMode();
+						Payloads.SleepModeReader sleepReader = new(context.message.Data());
+						sleepMode = sleepReader.GetSleepMode();
 						replyReceived = true;
 						try
 						{
-							NotifyListeners(msgType, stms, ref context);
+							NotifyListeners(msgType, sleepReader, ref context);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format(StringTable.StringAt411(), Message.ToString(msgType), ex), false, false, false, StringTable.CachedString4(), false);
 						}
 
-						DeviceAPI.WriteLog(string.Format(StringTable.StringAt415(), stms.GetSleepMode()), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(string.Format(StringTable.StringAt415(), sleepReader.GetSleepMode()), false, false, false, StringTable.CachedString4(), false);
 						break;
 					}
 				case Messages.GetDeviceInfoResponse:
@@ -688,11 +688,11 @@ namespace PRIBEVIO
 
 				case Messages.GetSubscriptionInfoResponse:
 					{
-						App.Messaging.SubscriptionReader udndh = new(context.message.Data());
+						App.Messaging.SubscriptionReader subscription = new(context.message.Data());
 						replyReceived = true;
 						try
 						{
-							NotifyListeners(msgType, udndh, ref context);
+							NotifyListeners(msgType, subscription, ref context);
 						}
 						catch (Exception ex)
 						{
