@@ -12,18 +12,18 @@ namespace PRIBEVIO
 		/// <summary>
 		/// send message and return whether a reply was flagged
 		/// </summary>
-		private bool SendWithAck(Message x)
+		private bool SendWithAck(Message message)
 		{
 			// The type is read here but not used further in this method.
-			var msgtype = x.TypeFromHeader();
+			var msgtype = message.TypeFromHeader();
 			if (DeviceAPI.g_LogSend)
 			{
-				DeviceAPI.WriteLog(string.Format("{0} ({1})", x, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(string.Format("{0} ({1})", message, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 			}
 			// Cleared before Send so that the result reports only a flag set while this send was
 			// in progress.
 			replyReceived = false;
-			Send(x);
+			Send(message);
 			if (DeviceAPI.g_LogSend)
 			{
 				DeviceAPI.WriteLog("end", false, false, false, StringTable.CachedString4(), false);
@@ -74,10 +74,10 @@ namespace PRIBEVIO
 						// message arrives or the link is no longer connected and open.
 						while (ping_timeout > 0 && IsStateConnected() && IsOpen() && !handlingMessage)
 						{
-							var x = 2000 - ping_timeout;
-							if (x >= 200)
+							var waitedMs = 2000 - ping_timeout;
+							if (waitedMs >= 200)
 							{
-								DeviceAPI.WriteLog(string.Format("ping log ms {0}, got ping {1}", x, handlingMessage), false, false, false, StringTable.CachedString4(), false);
+								DeviceAPI.WriteLog(string.Format("ping log ms {0}, got ping {1}", waitedMs, handlingMessage), false, false, false, StringTable.CachedString4(), false);
 							}
 							Thread.Sleep(200);
 							ping_timeout -= 200;
@@ -190,9 +190,9 @@ namespace PRIBEVIO
 			PingThreadExists_ = false;
 		}
 
-		internal void DispatchMessage(object x, MessageEventArgs y)
+		internal void DispatchMessage(object sender, MessageEventArgs args)
 		{
-			var msg = y.GetMessage();
+			var msg = args.GetMessage();
 			var rbsize = pendingBytes.Length;
 			var data = msg.Data();
 			var datasize = data.Length;
