@@ -61,8 +61,8 @@ namespace PRIBEVIO
 					{
 						if (initial_ping_delay_ms > 0)      // ping at regular interval
 						{
-							Thread.Sleep(200);
-							initial_ping_delay_ms -= 200;
+							Thread.Sleep(PollIntervalMs);
+							initial_ping_delay_ms -= PollIntervalMs;
 							continue;
 						}
 						var ping_timeout = 2000;
@@ -75,12 +75,12 @@ namespace PRIBEVIO
 						while (ping_timeout > 0 && IsStateConnected() && IsOpen() && !handlingMessage)
 						{
 							var waitedMs = 2000 - ping_timeout;
-							if (waitedMs >= 200)
+							if (waitedMs >= PollIntervalMs)
 							{
 								DeviceAPI.WriteLog(string.Format("ping log ms {0}, got ping {1}", waitedMs, handlingMessage), false, false, false, StringTable.CachedString4(), false);
 							}
-							Thread.Sleep(200);
-							ping_timeout -= 200;
+							Thread.Sleep(PollIntervalMs);
+							ping_timeout -= PollIntervalMs;
 						}
 						if (!IsStateConnected() || !IsOpen())
 						{
@@ -108,10 +108,10 @@ namespace PRIBEVIO
 						}
 						// The 30th consecutive missed ping ends the retries. Each miss costs about
 						// 2000 ms of waiting plus 200 ms, so 30 misses is roughly 66 s.
-						if (++fail_ct < 30)		// no ping reply, inc fail count, retry.  if fail count expires then close
+						if (++fail_ct < MaxAttempts)		// no ping reply, inc fail count, retry.  if fail count expires then close
 						{
 							DeviceAPI.WriteLog(string.Format("ping error, try again, ping fail count {0}", fail_ct), false, false, false, StringTable.CachedString4(), false);
-							Thread.Sleep(200);
+							Thread.Sleep(PollIntervalMs);
 							continue;
 						}
 						// close, allow attempt to refind can be done by stateopen
@@ -146,7 +146,7 @@ namespace PRIBEVIO
 						break;
 					}
 					// and finally we get to looking for a closed device
-					if (refind_ct >= 30)        // quit pinging after more than 30 tried to find device, 5 min
+					if (refind_ct >= MaxAttempts)        // quit pinging after more than 30 tried to find device, 5 min
 					{
 						StateTransition(Action.Error, "Error: Failed to find device to reconnect after more than 5 minutes");
 						break;
