@@ -133,7 +133,7 @@ namespace Device.Tests
             Assert.Equal(0u, (await device.GetDeviceTimeAsync()).MillisecondsSinceBoot);
             Assert.Null((await device.GetSubscriptionInfoAsync()).Subscription);
             Assert.False(await device.SetHandednessAsync(false));
-            Assert.Equal(PRIBEVIO.Messaging.TrackModeResponse.InvalidParam, await device.TrackingMode(TrackingMode.Track));
+            Assert.Equal(PRIBEVIO.Messaging.TrackModeResponse.InvalidParam, await device.SetTrackingModeAsync(TrackingMode.Track));
             Assert.Equal(new[] { Messages.HostPublicKeyRequest, Messages.GetDeviceSignatureMessage }, standIn.ReceivedTypes());
             device.Disconnect("done");
         }
@@ -144,13 +144,13 @@ namespace Device.Tests
             var device = await Connected();
             Assert.True(await device.SetHandednessAsync(false));
             Assert.Equal((false, StatusData.ShotDirection.LeftHanded), (standIn.RightHanded, device.Hand));
-            Assert.True(await device.CheckingTrackMode(true));
+            Assert.True(await device.SetClubModeAsync(true));
             Assert.Equal(StatusData.ClubMode.BallAndClub, standIn.Status.BallClubMode);
             Assert.Equal((uint)Response.Success, await device.SetPuttingModeAsync(true));
             Assert.True(standIn.PuttingMode);
             Assert.Equal(SetSleepModeResponseResult.OK, await device.SetSleepModeAsync(SleepMode.SleepModeOnAndTrackerPoweredDown));
             Assert.Equal(SleepMode.SleepModeOnAndTrackerPoweredDown, standIn.Sleep);
-            Assert.Equal(PRIBEVIO.Messaging.TrackModeResponse.Success, await device.TrackingMode(TrackingMode.Track));
+            Assert.Equal(PRIBEVIO.Messaging.TrackModeResponse.Success, await device.SetTrackingModeAsync(TrackingMode.Track));
             Assert.Equal(TrackingMode.Track, standIn.Tracking.CurrentTrackingMode);
             Assert.NotNull(await device.SetNetworkInfoAsync(PRIBEVIO.Device.NetworkInterface.NetworkInterfaceWifi, true, "range-wifi", "secret", true));
             Message network = standIn.Received.Last();
@@ -164,7 +164,7 @@ namespace Device.Tests
             standIn.ResultCode = (uint)Response.Fail;
             Assert.False(await device.SetHandednessAsync(true));
             Assert.Equal(StatusData.ShotDirection.LeftHanded, device.Hand);
-            Assert.False(await device.CheckingTrackMode(false));
+            Assert.False(await device.SetClubModeAsync(false));
             Assert.Equal(SetSleepModeResponseResult.ERROR, await device.SetSleepModeAsync(SleepMode.SleepModeOffAndPeripheralsPoweredOn));
             device.Disconnect("done");
         }

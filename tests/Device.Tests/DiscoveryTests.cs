@@ -216,7 +216,7 @@ namespace Device.Tests
                 Assert.True((await device.SendRawDataAsync(Encoding.UTF8.GetBytes("0123456789abcdef"))).Accepted());
                 Assert.Equal(1u, await device.SetPuttingModeAsync(true));
                 Assert.True(await device.GetPuttingModeAsync());
-                Assert.True(await device.CheckingTrackMode(true));
+                Assert.True(await device.SetClubModeAsync(true));
                 Assert.Equal(StatusData.BallStatus.OneOrMoreBalls, (await device.GetStatusAsync()).Status);
                 Assert.Equal(new (RequestType, object)[] { (RequestType.Handedness, true), (RequestType.Ping, 21935u), (RequestType.LastShot, 0), (RequestType.Version, 0), (RequestType.Altimeter, 0), (RequestType.Unlock, "0123456789abcdef"), (RequestType.SetPuttingMode, true), (RequestType.GetPuttingMode, 0), (RequestType.SetClubMode, true), (RequestType.GetStatusMessage, null) }, requests);
 

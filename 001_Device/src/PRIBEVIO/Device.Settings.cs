@@ -12,28 +12,28 @@ namespace PRIBEVIO
 		#region 【内部メソッド】
 
 		/// <summary>
-		/// to check track mode
+		/// Sets the club mode: ball and club when ballAndClub is true, else ball only
 		/// </summary>
 		/// <returns></returns>
-		internal async Task<bool> CheckingTrackMode(bool isTrackMode_ON)
+		internal async Task<bool> SetClubModeAsync(bool ballAndClub)
 		{
 			// Whether the device was in ball-and-club mode before the request; compared with the
 			// re-read value after the reply to detect a mode that did not change.
 			var isBallAndClub = statusData.BallClubMode == StatusData.ClubMode.BallAndClub;
-			if (isBallAndClub == isTrackMode_ON)
+			if (isBallAndClub == ballAndClub)
 			{
 				// Logged regardless of the API log flag when the requested mode already matches
 				// the current one; the request is still sent below.
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString903(), isBallAndClub, isTrackMode_ON, isTrackMode_ON), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString903(), isBallAndClub, ballAndClub, ballAndClub), false, false, false, StringTable.CachedString4(), false);
 			}
 
 			if (DeviceAPI.g_LogAPI)
 			{
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString904(), isBallAndClub, isTrackMode_ON), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString904(), isBallAndClub, ballAndClub), false, false, false, StringTable.CachedString4(), false);
 			}
 
 			var message = new Payloads.SetClubModeRequest();
-			message.SetClubMode(isTrackMode_ON);
+			message.SetClubMode(ballAndClub);
 			// The returned bool is the method's result; a reply of true does not by itself prove
 			// the mode changed.
 			var response = await EnqueueMessageWithTimeoutAndRetry<bool>(message, Messages.SetClubModeResponse).ConfigureAwait(false);
@@ -44,13 +44,13 @@ namespace PRIBEVIO
 			var retValue = response;
 			// The outcome text is the failure string if the reply was false or the mode read back
 			// differs from the requested one, so true with a mismatch is still logged as failure.
-			var trackModeStr = (!response || isTrackMode_ON != mode)
+			var outcomeText = (!response || ballAndClub != mode)
 				? StringTable.GetString906()
 				: StringTable.GetString905();
 
 			if (DeviceAPI.g_LogAPI)
 			{
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString907(), retValue, isBallAndClub, isTrackMode_ON, mode, trackModeStr), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString907(), retValue, isBallAndClub, ballAndClub, mode, outcomeText), false, false, false, StringTable.CachedString4(), false);
 			}
 
 			return retValue;
@@ -102,7 +102,7 @@ namespace PRIBEVIO
 		/// トラッキングモードの設定
 		/// </summary>
 		/// <param name="newTrackMode">新しい状態</param>
-		internal async Task<TrackModeResponse> TrackingMode(TrackingMode newTrackMode)
+		internal async Task<TrackModeResponse> SetTrackingModeAsync(TrackingMode newTrackMode)
 		{
 			// Devices without the tracking feature get InvalidParam here and no request is sent.
 			if (Info.HasFeature(DeviceInfo.DeviceFeature.TRACKING_MODE) == false)
