@@ -41,7 +41,6 @@ namespace PRIBEVIO
 			// Re-read after the await so the comparison uses whatever status the reply left in
 			// statusData.
 			var mode = statusData.BallClubMode == StatusData.ClubMode.BallAndClub;
-			var retValue = response;
 			// The outcome text is the failure string if the reply was false or the mode read back
 			// differs from the requested one, so true with a mismatch is still logged as failure.
 			var outcomeText = (!response || ballAndClub != mode)
@@ -50,10 +49,10 @@ namespace PRIBEVIO
 
 			if (DeviceAPI.g_LogAPI)
 			{
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString907(), retValue, isBallAndClub, ballAndClub, mode, outcomeText), false, false, false, StringTable.CachedString4(), false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString907(), response, isBallAndClub, ballAndClub, mode, outcomeText), false, false, false, StringTable.CachedString4(), false);
 			}
 
-			return retValue;
+			return response;
 		}
 
 		/// <summary>

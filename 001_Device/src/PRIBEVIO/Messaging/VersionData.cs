@@ -105,8 +105,7 @@ namespace PRIBEVIO.Messaging
             byte mid1 = (byte)((value >> 16) & 0xff);
             byte mid2 = (byte)((value >> 8) & 0xff);
             byte bottom = (byte)((value >> 0) & 0xff);
-            string result = string.Format("{0}.{1}.{2}.{3}", top, mid1, mid2, bottom);
-            return result; 
+            return string.Format("{0}.{1}.{2}.{3}", top, mid1, mid2, bottom);
         }
 
         /// <summary>
@@ -429,8 +428,7 @@ namespace PRIBEVIO.Messaging
         {
             // Plain form with only the four numbers, because the new-format flag bits are not
             // read.
-            string result = ToString(false);
-            return result;
+            return ToString(false);
         }
 
         public string ToString(bool detail, bool isNewFormat = false)
