@@ -202,11 +202,11 @@ namespace PRIBEVIO
 		{
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString892(), false, false, false, StringTable.CachedString4(), false);
 
-			bool Battery = (await this.EnqueueMessageWithTimeoutAndRetry<bool>(new ByteRequest(), Messages.GetPuttingModeResponse).ConfigureAwait(false));
+			bool puttingMode = (await this.EnqueueMessageWithTimeoutAndRetry<bool>(new ByteRequest(), Messages.GetPuttingModeResponse).ConfigureAwait(false));
 
 			if (DeviceAPI.g_LogAPI) DeviceAPI.WriteLog(StringTable.GetString893(), false, false, false, StringTable.CachedString4(), false);
 
-			return Battery;
+			return puttingMode;
 		}
 
 		/// <summary>
