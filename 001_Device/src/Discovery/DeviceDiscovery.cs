@@ -59,7 +59,7 @@ namespace Discovery
 			// Binding to a given local address on 9965 limits the listener to traffic reaching
 			// that interface.
 			IPAddress address = IPAddress.Parse(MulticastGroup);
-			IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(localAddress), 9965);
+			IPEndPoint localEP = new IPEndPoint(IPAddress.Parse(localAddress), DiscoveryPort);
 			listener.Close();
 			listener = new UdpClient(localEP);
 			stopRequested = false;
@@ -213,7 +213,7 @@ namespace Discovery
 				DeviceAPI.WriteLog(text);
 			}
 			IPAddress iPAddress = IPAddress.Parse(MulticastGroup);
-			IPEndPoint iPEndPoint = new IPEndPoint(iPAddress, 9965);
+			IPEndPoint iPEndPoint = new IPEndPoint(iPAddress, DiscoveryPort);
 			List<Task<List<DeviceInfo>>> list2 = new List<Task<List<DeviceInfo>>>();
 			foreach (string item2 in list)
 			{

@@ -18,7 +18,7 @@ namespace Payloads
 
         public HitZoneReader() : this(null)
         {
-            Initialize(Messages.GetHitZoneResponse, 60u);
+            Initialize(Messages.GetHitZoneResponse, PayloadLength);
         }
 
         public HitZoneReader(byte[] data) : base(data, 0)

@@ -26,7 +26,7 @@ namespace Payloads
             int offset = 6;
             bool statusOk = ToUInt32(offset) == 1;
             offset += 4;
-            bool tokenOk = ToUInt32(offset) == 4294945360u;
+            bool tokenOk = ToUInt32(offset) == ExpectedToken;
             offset += 4;
             return statusOk & tokenOk;
         }

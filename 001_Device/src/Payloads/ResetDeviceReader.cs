@@ -19,7 +19,7 @@ namespace Payloads
     public ResetDeviceReader()
       : this(null)
     {
-      this.Initialize(Messages.ResetDeviceResponse, 4U);
+      this.Initialize(Messages.ResetDeviceResponse, PayloadLength);
     }
 
     /// <summary>

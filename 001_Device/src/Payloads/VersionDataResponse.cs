@@ -10,7 +10,7 @@ namespace Payloads
 
         public VersionDataResponse() : this(null)
         {
-            Initialize(Messages.GetVersionResponse, 20u);
+            Initialize(Messages.GetVersionResponse, PayloadLength);
         }
 
         public VersionDataResponse(byte[] data, int offset = 0) : base(data, offset)
