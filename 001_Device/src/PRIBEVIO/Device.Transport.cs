@@ -201,13 +201,13 @@ namespace PRIBEVIO
 			pendingBytes = concat(pendingBytes, data, 0);
 			var sz = pendingBytes.Length;
 			// Every message starts with a 6-byte header holding the type and the payload size.
-			if (sz < 6)		// less than enough bytes for a message header, let's see what happens on next read
+			if (sz < Message.HeaderLength)		// less than enough bytes for a message header, let's see what happens on next read
 			{
 				DeviceAPI.WriteLog(string.Format("not enough bytes for a header, append to previous bytes rb={0}, rs={1} new size: {2}", rbsize, datasize, sz), false, false, false, StringTable.CachedString4(), false);
 				return;
 			}
 			// sz >= 6, we might have 1 or more whole messages, loop here with all available
-			while (sz >= 6)
+			while (sz >= Message.HeaderLength)
 			{
 				var msgtype2 = Message.TypeFromHeader(pendingBytes, 0);
 				var size2 = Message.SizeFromHeader(pendingBytes, 0);
@@ -224,23 +224,23 @@ namespace PRIBEVIO
 				var logReceive = DeviceAPI.g_LogReceive && (!isPing || DeviceAPI.g_LogPing) && (!isStatus || DeviceAPI.g_LogStatus);
 				if (logReceive)
 				{
-					DeviceAPI.WriteLog(string.Format(StringTable.StringAt365(), Message.ToString(pendingBytes, 0), 6u + size2, sz), false, false, false, StringTable.CachedString4(), false);
+					DeviceAPI.WriteLog(string.Format(StringTable.StringAt365(), Message.ToString(pendingBytes, 0), Message.HeaderLength + size2, sz), false, false, false, StringTable.CachedString4(), false);
 				}
 				// On a QuadMAX, a ClubModeChangedMessage whose size is neither 1 nor 2 is
 				// rewritten to size 2, but only when at least 2 bytes follow the claimed payload.
 				// The new size is written back into the header at offset 2.
-				if (Info.DeviceType == DeviceInfo.DeviceTypes.QuadMAX && msgtype2 == Messages.ClubModeChangedMessage && size2 != 1u && size2 != 2u && sz >= (int)(6u + size2 + 2u))
+				if (Info.DeviceType == DeviceInfo.DeviceTypes.QuadMAX && msgtype2 == Messages.ClubModeChangedMessage && size2 != 1u && size2 != 2u && sz >= (int)(Message.HeaderLength + size2 + 2u))
 				{
 					DeviceAPI.WriteLog(string.Format(StringTable.StringAt366(), size2), false, false, false, StringTable.CachedString4(), false);
 					size2 = 2u;
 					Message.SetField(size2, pendingBytes, 2);
 				}
 				// at this point there are enough bytes for at least one full message, probably more than one, we'll loop to parse more if we get them
-				var message_rcv = new Message(substr(pendingBytes, 0, 6 + (int)size2), 0);
+				var message_rcv = new Message(substr(pendingBytes, 0, Message.HeaderLength + (int)size2), 0);
 				// The bytes are consumed before the open check and before decryption, so a dropped
 				// or undecryptable message never blocks the messages behind it.
-				sz -= 6 + (int)size2;
-				pendingBytes = substr(pendingBytes, 6 + (int)size2, sz);     // consume those bytes
+				sz -= Message.HeaderLength + (int)size2;
+				pendingBytes = substr(pendingBytes, Message.HeaderLength + (int)size2, sz);     // consume those bytes
 				// if we aren't open, we shouldn't be receiving any messages
 				if (!IsOpen())
 				{
@@ -301,7 +301,7 @@ namespace PRIBEVIO
 			}
 			var adata = msg.Data();
 			// The payload starts after the 6-byte header, so encryption begins at offset 6.
-			var encdata = KeyExchange.EncryptGCQ(sessionKey, adata, 6, -1);
+			var encdata = KeyExchange.EncryptGCQ(sessionKey, adata, Message.HeaderLength, -1);
 			var encsize = encdata.Length;
 			if (encsize < msgsize)
 			{
@@ -317,7 +317,7 @@ namespace PRIBEVIO
 			}
 			msg.SetEncrypted();
 			// this won't change the length field in the message header, we assume this will only happen for a few fields and preserve length
-			Buffer.BlockCopy(encdata, 0, adata, 6, encsize);
+			Buffer.BlockCopy(encdata, 0, adata, Message.HeaderLength, encsize);
 			return msg;
 		}
 
@@ -370,7 +370,7 @@ namespace PRIBEVIO
 			}
 			var adata = msg.Data();
 			// Only the msgsize bytes after the header are decrypted.
-			var decdata = KeyExchange.DecryptGCQ(sessionKey, adata, 6, (int)msgsize);
+			var decdata = KeyExchange.DecryptGCQ(sessionKey, adata, Message.HeaderLength, (int)msgsize);
 			var decsize = decdata.Length;
 			if (decsize > msgsize)
 			{
@@ -386,7 +386,7 @@ namespace PRIBEVIO
 			}
 			msg.ClearEncrypted();
 			// this won't change the length field in the message header, we assume this will only happen for a few fields and preserve length
-			Buffer.BlockCopy(decdata, 0, adata, 6, decsize);
+			Buffer.BlockCopy(decdata, 0, adata, Message.HeaderLength, decsize);
 			return msg;
 		}
 	}

@@ -307,7 +307,7 @@ namespace UsbHid
                         // y is the full message length on the wire, the 6-byte header plus x body
                         // bytes. Example: x = 100 gives y = 106, which is more than 63, so the
                         // message is split into 2 fragments of 57 and 49 bytes.
-                        uint y = 6 + x; // Header + Packet Byte Length
+                        uint y = PRIBEVIO.Messaging.Message.HeaderLength + x; // Header + Packet Byte Length
                         // This estimate counts one fragment too many when y is an exact multiple
                         // of 57 and always returns at least 1. Example: y = 57 gives 2 here, while
                         // the calc_y rule gives 1.
@@ -514,7 +514,7 @@ namespace UsbHid
                     loc++;
                     // Only the body after each fragment's own 6-byte header is kept, so the buffer
                     // holds the original message header followed by its body.
-                    multiPacketBuffer = concat(this.multiPacketBuffer, bytes, 6); // Append Message Body Portion (Excluding 6 byte header) into the buffer
+                    multiPacketBuffer = concat(this.multiPacketBuffer, bytes, PRIBEVIO.Messaging.Message.HeaderLength); // Append Message Body Portion (Excluding 6 byte header) into the buffer
                     loc++;
                     // Once fragment 0 has been appended, the buffer starts with the inner message
                     // header, so its size field gives the real body length.
@@ -522,13 +522,13 @@ namespace UsbHid
                     loc++;
                     // The whole message has arrived once the buffer reaches 6 + size bytes. The
                     // last fragment's padding beyond that length is cut off before dispatch.
-                    if (this.multiPacketBuffer.Length >= 6 + size)
+                    if (this.multiPacketBuffer.Length >= PRIBEVIO.Messaging.Message.HeaderLength + size)
                     {
                         loc++;
                         // The buffer is not cleared after dispatch. The next message only starts
                         // fresh when a fragment index breaks the sequence, for example when it
                         // arrives with index 0.
-                        this.multiPacketBuffer = PRIBEVIO.Device.substr(this.multiPacketBuffer, 0, 6 + size); // Clear the buffer of any excess data
+                        this.multiPacketBuffer = PRIBEVIO.Device.substr(this.multiPacketBuffer, 0, PRIBEVIO.Messaging.Message.HeaderLength + size); // Clear the buffer of any excess data
                         loc++;
                         PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(this.multiPacketBuffer, 0);
                         loc++;
@@ -541,9 +541,9 @@ namespace UsbHid
                     loc++;
                     // Short single-packet messages are trimmed to the header plus body. A frame
                     // whose total reaches 63 bytes is passed on with all 63 payload bytes.
-                    if (6 + size < PayloadLength)
+                    if (PRIBEVIO.Messaging.Message.HeaderLength + size < PayloadLength)
                     {
-                        bytes = PRIBEVIO.Device.substr(bytes, 0, 6 + size); // Clear the buffer of any excess data
+                        bytes = PRIBEVIO.Device.substr(bytes, 0, PRIBEVIO.Messaging.Message.HeaderLength + size); // Clear the buffer of any excess data
                     }
 
                     loc += 20;
@@ -816,7 +816,7 @@ namespace UsbHid
                             srp++;
                             // Example: bytesrec = 100 needs br of at least 106. That takes 2
                             // fragments, br = 126, which exactly fills the 126-byte buffer.
-                            if (br >= (6 + bytesrec))
+                            if (br >= (PRIBEVIO.Messaging.Message.HeaderLength + bytesrec))
                             {
                                 PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1116(), calc_response, br, bytesrec), false, false, false, StringTable.CachedString4(), false);
                                 return com;
@@ -858,7 +858,7 @@ namespace UsbHid
             int length = message.Data().Length;
             // A message must carry at least its 6-byte header and fit in one 63-byte payload.
             // Longer messages have to go through the fragmenting path in the writer thread.
-            if (length < 6)
+            if (length < PRIBEVIO.Messaging.Message.HeaderLength)
             {
                 throw new Exception(StringTable.GetString790());
             }
