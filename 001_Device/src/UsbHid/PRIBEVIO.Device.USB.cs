@@ -298,34 +298,34 @@ namespace UsbHid
                             1000)) // blocks until the next message can be returned. 1000ms timeout
                     {
                         // We need to send this data, filter out the packet types we don't want printed, log it, and then send it
-                        PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(rawSend, 0); // Construct a message for just getting the type out
-                        bool v = m.TypeFromHeader() != PRIBEVIO.Messaging.Messages.PingRequest || PRIBEVIO.DeviceAPI.g_LogPing;
-                        if (PRIBEVIO.DeviceAPI.g_LogUSB & v)
-                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString776(), m, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+                        PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(rawSend, 0); // Construct a message for just getting the type out
+                        bool logThis = message.TypeFromHeader() != PRIBEVIO.Messaging.Messages.PingRequest || PRIBEVIO.DeviceAPI.g_LogPing;
+                        if (PRIBEVIO.DeviceAPI.g_LogUSB & logThis)
+                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString776(), message, ToString(false)), false, false, false, StringTable.CachedString4(), false);
                         // Prepare the message for send (will fragment if it is longer than 63 bytes)
-                        uint x = m.SizeFromHeader();
-                        // y is the full message length on the wire, the 6-byte header plus x body
-                        // bytes. Example: x = 100 gives y = 106, which is more than 63, so the
+                        uint bodySize = message.SizeFromHeader();
+                        // messageSize is the full message length on the wire, the 6-byte header plus bodySize
+                        // bytes. Example: bodySize = 100 gives messageSize = 106, which is more than 63, so the
                         // message is split into 2 fragments of 57 and 49 bytes.
-                        uint y = PRIBEVIO.Messaging.Message.HeaderLength + x; // Header + Packet Byte Length
-                        // This estimate counts one fragment too many when y is an exact multiple
-                        // of 57 and always returns at least 1. Example: y = 57 gives 2 here, while
-                        // the calc_y rule gives 1.
-                        uint calc_x = (1 + (y / FragmentPayloadLength)); // Simple calc_x, massively inflates length for a single packet
-                        uint calc_y;
-                        if (y <= PayloadLength)
-                            calc_y = 1; // can send the data in a single packet
+                        uint messageSize = PRIBEVIO.Messaging.Message.HeaderLength + bodySize; // Header + Packet Byte Length
+                        // This estimate counts one fragment too many when messageSize is an exact multiple
+                        // of 57 and always returns at least 1. Example: messageSize = 57 gives 2 here, while
+                        // the fragmentCount rule gives 1.
+                        uint estimatedFragments = (1 + (messageSize / FragmentPayloadLength)); // Simple estimate, massively inflates length for a single packet
+                        uint fragmentCount;
+                        if (messageSize <= PayloadLength)
+                            fragmentCount = 1; // can send the data in a single packet
                         else
-                            calc_y = (1 + ((y - 1) / FragmentPayloadLength) ); // integer division, need y-1 so that data that is an exact multiple of the fragment length is counted properly
+                            fragmentCount = (1 + ((messageSize - 1) / FragmentPayloadLength) ); // integer division, need messageSize-1 so that data that is an exact multiple of the fragment length is counted properly
                         // A mismatch between the two counts is only logged. The count used for
-                        // sending is always calc_y.
-                        if (calc_y != calc_x)
+                        // sending is always fragmentCount.
+                        if (fragmentCount != estimatedFragments)
                         {
-                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString777(), calc_x, calc_y), false, false, false, StringTable.CachedString4(), false);
+                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString777(), estimatedFragments, fragmentCount), false, false, false, StringTable.CachedString4(), false);
                         }
 
-                        if (calc_y == 1)
-                            Info.UsbHidStream.Write(ToHidReport(m));
+                        if (fragmentCount == 1)
+                            Info.UsbHidStream.Write(ToHidReport(message));
                         else // Data needs to be fragmented over the USB link
                         {
                             // Prepare the first packet
@@ -338,7 +338,7 @@ namespace UsbHid
                             // frag_buff is reused for every fragment. The header is rewritten each
                             // time, and any data bytes left over from a longer earlier fragment
                             // are covered either by the new data or by the padding.
-                            for (int i = 0; i < calc_y; i++)
+                            for (int i = 0; i < fragmentCount; i++)
                             {
                                 PRIBEVIO.Messaging.Message.SetField((UInt16) PRIBEVIO.Messaging.Messages.MultiPacket, frag_buff, 1); // Every fragment has a type of MultiPacket
                                 PRIBEVIO.Messaging.Message.SetField(
@@ -346,11 +346,11 @@ namespace UsbHid
                                     frag_buff,
                                     3); // Index of the fragment within the multi-packet stream
                                 int bytes_ingested;
-                                // The last fragment takes whatever remains of y, so bytes_read
-                                // never goes past y. The copy reads rawSend up to index y, so
-                                // rawSend must hold at least 6 + x bytes.
-                                if (y - bytes_read < FragmentPayloadLength)
-                                    bytes_ingested = (int) (y - bytes_read);
+                                // The last fragment takes whatever remains of messageSize, so bytes_read
+                                // never goes past messageSize. The copy reads rawSend up to index messageSize, so
+                                // rawSend must hold at least 6 + bodySize bytes.
+                                if (messageSize - bytes_read < FragmentPayloadLength)
+                                    bytes_ingested = (int) (messageSize - bytes_read);
                                 else
                                     bytes_ingested = (int) FragmentPayloadLength;
                                 Buffer.BlockCopy(rawSend, bytes_read, frag_buff, 7, bytes_ingested);
@@ -415,19 +415,19 @@ namespace UsbHid
                     else
                     {
                         // Look for our device
-                        var som = GetDevicesAsync();
+                        var search = GetDevicesAsync();
                         // This blocks on the async enumeration while the limiter is held.
                         // GetDevicesAsync uses ConfigureAwait(false) throughout, so it does not
                         // need the caller's context to finish.
-                        foreach (PRIBEVIO.DeviceInfo x in som.Result)
+                        foreach (PRIBEVIO.DeviceInfo found in search.Result)
                         {
-                            if (x.Equals(Info))
+                            if (found.Equals(Info))
                             {
-                                PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString784() + ToString(false) + StringTable.GetString785() + x.ToString(false), false, false, false, StringTable.CachedString4(), false);
+                                PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString784() + ToString(false) + StringTable.GetString785() + found.ToString(false), false, false, false, StringTable.CachedString4(), false);
                                 // Both the device and its already opened stream are taken from the
                                 // enumerated entry.
-                                Info.UsbHidDevice = x.UsbHidDevice; // We cannot reuse the object, so we'll put the new reference in the existing object
-                                Info.UsbHidStream = x.UsbHidStream;
+                                Info.UsbHidDevice = found.UsbHidDevice; // We cannot reuse the object, so we'll put the new reference in the existing object
+                                Info.UsbHidStream = found.UsbHidStream;
                                 return true;
                             }
                         }
@@ -530,9 +530,9 @@ namespace UsbHid
                         // arrives with index 0.
                         this.multiPacketBuffer = PRIBEVIO.Device.substr(this.multiPacketBuffer, 0, PRIBEVIO.Messaging.Message.HeaderLength + size); // Clear the buffer of any excess data
                         loc++;
-                        PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(this.multiPacketBuffer, 0);
+                        PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(this.multiPacketBuffer, 0);
                         loc++;
-                        DispatchMessage(this, new Discovery.MessageEventArgs(m)); //Buffered read of whole packet
+                        DispatchMessage(this, new Discovery.MessageEventArgs(message)); //Buffered read of whole packet
                         loc++;
                     }
                 }
@@ -547,9 +547,9 @@ namespace UsbHid
                     }
 
                     loc += 20;
-                    PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(bytes, 0);
+                    PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(bytes, 0);
                     loc++;
-                    DispatchMessage(this, new Discovery.MessageEventArgs(m)); // Single packet whole read
+                    DispatchMessage(this, new Discovery.MessageEventArgs(message)); // Single packet whole read
                     loc++;
                 }
             }
