@@ -634,8 +634,8 @@ namespace UsbHid
                         // together a reply of up to two fragments.
                         Byte[] result = new Byte[126];
                         await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoMessage).ConfigureAwait(false);
-                        var tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse, 10, result).ConfigureAwait(false);
-                        if (tcs == PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse)
+                        var replyType = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse, 10, result).ConfigureAwait(false);
+                        if (replyType == PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse)
                         {
                             Payloads.DeviceInfoMessage deviceReport = new Payloads.DeviceInfoMessage(result);
                             var enum_device = deviceReport.ReadDeviceInfo();
@@ -652,8 +652,8 @@ namespace UsbHid
 
                             // Get the firmware version
                             await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionMessage).ConfigureAwait(false);
-                            tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionResponse, 10, result).ConfigureAwait(false);
-                            if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
+                            replyType = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionResponse, 10, result).ConfigureAwait(false);
+                            if (replyType == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                             {
                                 PRIBEVIO.Messaging.VersionData version = new Payloads.VersionDataResponse(result, 0).ReadVersion();
                                 enum_device.Firmware = version.ToString(false, false);
@@ -666,7 +666,7 @@ namespace UsbHid
                                 PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1103() + enum_device.ToString(true), false, false, false, StringTable.CachedString4(), false);
                         }
                         else
-                            PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1104() + PRIBEVIO.Messaging.Message.ToString(tcs), false, false, false, StringTable.CachedString4(), false);
+                            PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1104() + PRIBEVIO.Messaging.Message.ToString(replyType), false, false, false, StringTable.CachedString4(), false);
                     }
                     catch (Exception ef)
                     {
@@ -712,7 +712,7 @@ namespace UsbHid
                 return PRIBEVIO.Messaging.Messages.InvalidMessage;
             }
 
-            PRIBEVIO.Messaging.Messages tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+            PRIBEVIO.Messaging.Messages replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
             uint len = 0; // every read packet has the total packet length in it, parse it out to know how long the packet is
             int br = 0; // bytes copied into the result buffer, track to check for sync errors
             PRIBEVIO.Messaging.Messages com = PRIBEVIO.Messaging.Messages.InvalidMessage;
@@ -727,7 +727,7 @@ namespace UsbHid
             {
                 for (int i = 0; i < maxTries; i++)
                 {
-                    tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+                    replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
                     await Task.Delay(50).ConfigureAwait(false);
                     int count = 0;
                     try
@@ -761,28 +761,28 @@ namespace UsbHid
                     }
 
                     // Offset 1 skips the leading report byte of the raw 64-byte read.
-                    tcs = PRIBEVIO.Messaging.Message.TypeFromHeader(read, 1);
+                    replyType = PRIBEVIO.Messaging.Message.TypeFromHeader(read, 1);
                     len = PRIBEVIO.Messaging.Message.SizeFromHeader(read, 1);
 
                     // Every frame's size field, including a fragment index, must be at most 57.
                     // Any larger value aborts the read with InvalidMessage.
                     if (len > FragmentPayloadLength)
                     {
-                        PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1112(), (int) (ushort) tcs, tcs, len, count), false, false, false, StringTable.CachedString4(), false);
+                        PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1112(), (int) (ushort) replyType, replyType, len, count), false, false, false, StringTable.CachedString4(), false);
                         return PRIBEVIO.Messaging.Messages.InvalidMessage;
                     }
 
                     // A single-frame match is copied whole, 63 bytes of header and payload, into
                     // result starting at 0.
-                    if (tcs == myResponse) // Quick return here for system state polling, skip the rest of the format checks
+                    if (replyType == myResponse) // Quick return here for system state polling, skip the rest of the format checks
                     {
                         Buffer.BlockCopy(read, 1, result, 0, PayloadLength);
-                        return tcs;
+                        return replyType;
                     }
 
                     // More rigorous filtering and evaluation for this response
-                    string calc_response = String.Format(StringTable.GetString1113(), PRIBEVIO.Messaging.Message.ToString(tcs), len, count);
-                    if (tcs == PRIBEVIO.Messaging.Messages.MultiPacket)
+                    string calc_response = String.Format(StringTable.GetString1113(), PRIBEVIO.Messaging.Message.ToString(replyType), len, count);
+                    if (replyType == PRIBEVIO.Messaging.Messages.MultiPacket)
                     {
                         // In a MultiPacket frame the size field is the fragment index. Fragment 0
                         // also carries the inner message header at offset 7, and that header gives
@@ -835,7 +835,7 @@ namespace UsbHid
 
                     PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1118(), i, myResponse.ToString(), calc_response), false, false, false, StringTable.CachedString4(), false);
 
-                    if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
+                    if (replyType == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                     {
                         Payloads.VersionDataResponse parse = new Payloads.VersionDataResponse(read, 1);
                         PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1119() + parse.FormatVersion(true), false, false, false, StringTable.CachedString4(), false);
@@ -844,12 +844,12 @@ namespace UsbHid
             }
             catch (Exception ex)
             {
-                PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1120(), tcs, ex), false, false, false, StringTable.CachedString4(), false);
-                tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+                PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1120(), replyType, ex), false, false, false, StringTable.CachedString4(), false);
+                replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
             }
 
             PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1121() + myResponse.ToString(), false, false, false, StringTable.CachedString4(), false);
-            return tcs;
+            return replyType;
         }
 
         // Convert a message to a rawbyte[], device end is expecting a 64-byte array on the wire
