@@ -74,11 +74,11 @@ namespace PRIBEVIO
             handler(this, e);
         }
 
-        // Our manager
-        TcpMessageServer m = null;
+        // Our TCP message server
+        TcpMessageServer server = null;
 
         // Flag to end threads
-        volatile bool runningstatus = false;
+        volatile bool stopRequested = false;
 
         // Our info
         DeviceInfo devinfo = null;
@@ -102,8 +102,8 @@ namespace PRIBEVIO
         {
             // The server is built before the handler is attached and the monitor starts, and every
             // Send method goes through it, so it must exist for the whole life of this object.
-            m = new TcpMessageServer(ip, port, timeoutms);
-            m.AddMessageReceivedHandler(new EventHandler<MessageEventArgs>(M_MessageReceived));
+            server = new TcpMessageServer(ip, port, timeoutms);
+            server.AddMessageReceivedHandler(new EventHandler<MessageEventArgs>(Server_MessageReceived));
             // The monitor thread starts straight from the constructor and is not a background
             // thread, so the process stays alive until Close is called.
             new Thread(ConnectionMonitor) { Name = StringTable.StringAt676() }.Start();
@@ -121,12 +121,12 @@ namespace PRIBEVIO
             // The endpoint and local fields are cleared so that a reply carries only the device
             // address and port set here.
             dev.TCPDeviceIPEndPoint = null;
-            dev.TCPDeviceIPString = m.MyIP();
+            dev.TCPDeviceIPString = server.MyIP();
             // The APIPA field is chosen by the prefix of the device address, so it follows the
             // address the server reports at this moment.
             dev.TCPDeviceIPApipaString = dev.TCPDeviceIPString.StartsWith(StringTable.StringAt677()) ? StringTable.StringAt678() : StringTable.CachedString4();
             // The port the server listens on is advertised.
-            dev.TCPListPorts = new List<int>(new int[] { m.Port() });
+            dev.TCPListPorts = new List<int>(new int[] { server.Port() });
             dev.TCPLocalIPEndPoint = null;
             dev.TCPLocalIPString = null; 
             // A new discovery object is created on each call. Calling this twice without
@@ -172,7 +172,7 @@ namespace PRIBEVIO
         {
             BallLaunchMessage g = new BallLaunchMessage();
             g.WriteBallLaunch(ball);
-            m.SendMessage(g);
+            server.SendMessage(g);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace PRIBEVIO
         {
             PuttBallLaunchMessage2 i = new PuttBallLaunchMessage2();
             i.WritePuttBallLaunch(ball);
-            m.SendMessage(i);
+            server.SendMessage(i);
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace PRIBEVIO
         {
             PuttBallDataMessage2 p = new PuttBallDataMessage2();
             p.WritePuttBallData(ball);
-            m.SendMessage(p);
+            server.SendMessage(p);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace PRIBEVIO
         {
             PuttDownSwingMessage a = new PuttDownSwingMessage();
             a.WriteSwingData(data);
-            m.SendMessage(a);
+            server.SendMessage(a);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace PRIBEVIO
         {
             AltimeterMessage b = new AltimeterMessage();
             b.WriteAltimeterData(alt);
-            m.SendMessage(b);
+            server.SendMessage(b);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace PRIBEVIO
         {
             StatusMessage t = new StatusMessage();
             t.WriteStatus(data);
-            m.SendMessage(t);
+            server.SendMessage(t);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace PRIBEVIO
         {
             StatusResponseMessage u = new StatusResponseMessage();
             u.WriteStatus(data);
-            m.SendMessage(u);
+            server.SendMessage(u);
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace PRIBEVIO
         {
             VersionDataResponse k = new VersionDataResponse();
             k.WriteVersion(ver);
-            m.SendMessage(k);
+            server.SendMessage(k);
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace PRIBEVIO
             // connects.
             DeviceInfoMessage j = new DeviceInfoMessage();
             j.WriteDeviceInfo(info);
-            m.SendMessage(j);
+            server.SendMessage(j);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace PRIBEVIO
         {
             SpinDataMessage2 w = new SpinDataMessage2();
             w.WriteSpinData(data);
-            m.SendMessage(w);
+            server.SendMessage(w);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace PRIBEVIO
         {
             ClubDataMessage2 f = new ClubDataMessage2();
             f.WriteClubData(data);
-            m.SendMessage(f);
+            server.SendMessage(f);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace PRIBEVIO
         {
             HandednessReader x = new HandednessReader();
             x.SetHandedness(right);
-            m.SendMessage(x);
+            server.SendMessage(x);
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace PRIBEVIO
         {
             LastBallMessage c = new LastBallMessage();
             c.WriteBallLaunch(launch);
-            m.SendMessage(c);
+            server.SendMessage(c);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace PRIBEVIO
         {
             HandednessChangeMessage y = new HandednessChangeMessage();
             y.SetHandedness(right);
-            m.SendMessage(y);
+            server.SendMessage(y);
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace PRIBEVIO
         /// <returns>Number of hosts.</returns>
         public int NumConnections()
         {
-            return m.NumConnections();
+            return server.NumConnections();
         }
 
         /// <summary>
@@ -335,7 +335,7 @@ namespace PRIBEVIO
         /// <returns>String containing our local IP address.</returns>
         public string MyIP()
         {
-            return m.MyIP();
+            return server.MyIP();
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace PRIBEVIO
         /// <returns>Integer containing our local port.</returns>
         public int CurrentPort()
         {
-            return m.Port();
+            return server.Port();
         }
 
         /// <summary>
@@ -355,8 +355,8 @@ namespace PRIBEVIO
             // Setting the flag first lets the monitor loop leave on its next check. The server is
             // closed while the monitor may still be sleeping, so its next ping and count read
             // reach a closed server.
-            runningstatus = true;
-            m.Close();
+            stopRequested = true;
+            server.Close();
             // Discovery runs only between StartResponding and StopResponding, so it may be absent
             // here.
             if (ubroad != null)
@@ -370,19 +370,19 @@ namespace PRIBEVIO
             // already connected.
             int nc = 0;
 
-            // The loop runs until Close sets runningstatus to true; the flag is volatile so this
+            // The loop runs until Close sets stopRequested to true; the flag is volatile so this
             // thread sees the change without locking. Close does not wait for the loop, so one
             // more ping and one more change check can follow Close.
-            while (runningstatus == false)
+            while (stopRequested == false)
             {
                 // A ping goes out every cycle, before the count is read, so the server can notice
                 // hosts that have gone away and the count read next reflects them.
-                m.SendMessage(new PingRequest2());
+                server.SendMessage(new PingRequest2());
                 // The five-second sleep is what limits ConnectionsChanged to at most one event per
                 // interval, however many hosts connect or drop in between.
                 Thread.Sleep(5000);
                 // The count is read once, so the count stored is the one the event reported.
-                int count = m.NumConnections();
+                int count = server.NumConnections();
                 if (count != nc)
                 {
                     OnConnectionsChanged(new EventArgs());
@@ -399,7 +399,7 @@ namespace PRIBEVIO
         {
             PingMessage q = new PingMessage();
             q.WriteToken(data);
-            m.SendMessage(q);
+            server.SendMessage(q);
         }
 
 
@@ -417,7 +417,7 @@ namespace PRIBEVIO
             // reach the host.
             PRIBEVIO.Messaging.VersionData vdata = new PRIBEVIO.Messaging.VersionData(0u, 0u, 0u, 0u) { FirmwareMajorNumber = major, FirmwareMinorNumber = minor, FirmwareReleaseNumber = release, FirmwareBuildNumber = build };
             k.WriteVersion(vdata);
-            m.SendMessage(k);
+            server.SendMessage(k);
         }
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace PRIBEVIO
         {
             RawResponse v = new RawResponse();
             v.WriteState(appkey, locale, days);
-            m.SendMessage(v);
+            server.SendMessage(v);
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace PRIBEVIO
         {
             ConnectResponse i = new ConnectResponse();
             i.SetSignature(sig);
-            m.SendMessage(i);
+            server.SendMessage(i);
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace PRIBEVIO
         {
             HitZoneReader q = new HitZoneReader();
             q.SetHitZone(hittingZone);
-            m.SendMessage(q);
+            server.SendMessage(q);
         }
 
         /// <summary>
@@ -463,7 +463,7 @@ namespace PRIBEVIO
         {
             SetPuttingModeReader z = new SetPuttingModeReader();
             z.SetResponseCode(result);
-            m.SendMessage(z);
+            server.SendMessage(z);
         }
 
         /// <summary>
@@ -474,7 +474,7 @@ namespace PRIBEVIO
         {
             GetPuttingModeResponseMessage j = new GetPuttingModeResponseMessage();
             j.SetPuttingMode(isPuttingEnabled);
-            m.SendMessage(j);
+            server.SendMessage(j);
         }
 
         /// <summary>
@@ -485,11 +485,11 @@ namespace PRIBEVIO
         {
             SetClubModeReader l = new SetClubModeReader();
             l.SetResponseCode(result);
-            m.SendMessage(l);
+            server.SendMessage(l);
         }
 
         // Message Received Callback Handler
-        void M_MessageReceived(object sender, MessageEventArgs e)
+        void Server_MessageReceived(object sender, MessageEventArgs e)
         {
             Messages mt = e.GetMessage().TypeFromHeader();
             // Message types not listed here fall through with no event and no reply.
