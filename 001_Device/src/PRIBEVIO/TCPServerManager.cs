@@ -144,11 +144,11 @@ namespace PRIBEVIO
             // if this is a Host Alive, reply with our info.
             if (e.GetMessage().TypeFromHeader() == Messages.HostAliveMessage)
             {
-                HostAliveResponseMessage u = new HostAliveResponseMessage();
+                HostAliveResponseMessage reply = new HostAliveResponseMessage();
                 // The reply uses devinfo as it stands when the ping arrives, so later changes to
                 // the same DeviceInfo object show up in later replies.
-                u.WriteDeviceInfo(devinfo);
-                ubroad.SendMessage(u);
+                reply.WriteDeviceInfo(devinfo);
+                ubroad.SendMessage(reply);
             }
         }
 
@@ -170,9 +170,9 @@ namespace PRIBEVIO
         /// <param name="ball"><c cref="BallLaunch"/> struct containing the data to send.</param>
         public void SendBallLaunch(BallLaunch ball)
         {
-            BallLaunchMessage g = new BallLaunchMessage();
-            g.WriteBallLaunch(ball);
-            server.SendMessage(g);
+            BallLaunchMessage message = new BallLaunchMessage();
+            message.WriteBallLaunch(ball);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -181,9 +181,9 @@ namespace PRIBEVIO
         /// <param name="ball"><c cref="PuttBallLaunch"/> struct containing the data to send.</param>
         public void SendPuttBallLaunch(PuttBallLaunch ball)
         {
-            PuttBallLaunchMessage2 i = new PuttBallLaunchMessage2();
-            i.WritePuttBallLaunch(ball);
-            server.SendMessage(i);
+            PuttBallLaunchMessage2 message = new PuttBallLaunchMessage2();
+            message.WritePuttBallLaunch(ball);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -192,9 +192,9 @@ namespace PRIBEVIO
         /// <param name="ball"><c cref="PuttBallData"/> struct containing the data to send.</param>
         public void SendPuttBallData(PuttBallData ball)
         {
-            PuttBallDataMessage2 p = new PuttBallDataMessage2();
-            p.WritePuttBallData(ball);
-            server.SendMessage(p);
+            PuttBallDataMessage2 message = new PuttBallDataMessage2();
+            message.WritePuttBallData(ball);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -203,9 +203,9 @@ namespace PRIBEVIO
         /// <param name="data"><c cref="PuttDownSwingData"/> struct containing the data to send.</param>
         public void SendPuttDownSwing(PuttDownSwingData data)
         {
-            PuttDownSwingMessage a = new PuttDownSwingMessage();
-            a.WriteSwingData(data);
-            server.SendMessage(a);
+            PuttDownSwingMessage message = new PuttDownSwingMessage();
+            message.WriteSwingData(data);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -214,9 +214,9 @@ namespace PRIBEVIO
         /// <param name="alt"><c cref="AltimeterData"/> struct containing the data to send.</param>
         public void SendAltimeter(AltimeterData alt)
         {
-            AltimeterMessage b = new AltimeterMessage();
-            b.WriteAltimeterData(alt);
-            server.SendMessage(b);
+            AltimeterMessage message = new AltimeterMessage();
+            message.WriteAltimeterData(alt);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -225,9 +225,9 @@ namespace PRIBEVIO
         /// <param name="data"><c cref="StatusData"/> struct containing the data to send.</param>
         public void SendStatus(StatusData data)
         {
-            StatusMessage t = new StatusMessage();
-            t.WriteStatus(data);
-            server.SendMessage(t);
+            StatusMessage message = new StatusMessage();
+            message.WriteStatus(data);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -236,9 +236,9 @@ namespace PRIBEVIO
         /// <param name="data"><c cref="StatusData"/> struct containing the data to send.</param>
         public void SendStatusResponse(StatusData data)
         {
-            StatusResponseMessage u = new StatusResponseMessage();
-            u.WriteStatus(data);
-            server.SendMessage(u);
+            StatusResponseMessage message = new StatusResponseMessage();
+            message.WriteStatus(data);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -247,9 +247,9 @@ namespace PRIBEVIO
         /// <param name="ver"><c cref="VersionData"/> object containing the data to send.</param>
         public void SendVersion(PRIBEVIO.Messaging.VersionData ver)
         {
-            VersionDataResponse k = new VersionDataResponse();
-            k.WriteVersion(ver);
-            server.SendMessage(k);
+            VersionDataResponse message = new VersionDataResponse();
+            message.WriteVersion(ver);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -260,9 +260,9 @@ namespace PRIBEVIO
         {
             // Connection handling lives in the server, so the caller must call this when a host
             // connects.
-            DeviceInfoMessage j = new DeviceInfoMessage();
-            j.WriteDeviceInfo(info);
-            server.SendMessage(j);
+            DeviceInfoMessage message = new DeviceInfoMessage();
+            message.WriteDeviceInfo(info);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -271,9 +271,9 @@ namespace PRIBEVIO
         /// <param name="data"><c cref="SpinData"/> object containing the data to send.</param>
         public void SendSpinData(SpinData data)
         {
-            SpinDataMessage2 w = new SpinDataMessage2();
-            w.WriteSpinData(data);
-            server.SendMessage(w);
+            SpinDataMessage2 message = new SpinDataMessage2();
+            message.WriteSpinData(data);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -282,9 +282,9 @@ namespace PRIBEVIO
         /// <param name="data"><c cref="ClubData"/> object containing the data to send.</param>
         public void SendClubData(ClubData data)
         {
-            ClubDataMessage2 f = new ClubDataMessage2();
-            f.WriteClubData(data);
-            server.SendMessage(f);
+            ClubDataMessage2 message = new ClubDataMessage2();
+            message.WriteClubData(data);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -293,9 +293,9 @@ namespace PRIBEVIO
         /// <param name="right">Right = true, left = false.</param>
         public void SendHandednessResponse(bool right)
         {
-            HandednessReader x = new HandednessReader();
-            x.SetHandedness(right);
-            server.SendMessage(x);
+            HandednessReader message = new HandednessReader();
+            message.SetHandedness(right);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -304,9 +304,9 @@ namespace PRIBEVIO
         /// <param name="launch">Launch data to transfer over network</param>
         public void SendLastBall(BallLaunch launch)
         {
-            LastBallMessage c = new LastBallMessage();
-            c.WriteBallLaunch(launch);
-            server.SendMessage(c);
+            LastBallMessage message = new LastBallMessage();
+            message.WriteBallLaunch(launch);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -315,9 +315,9 @@ namespace PRIBEVIO
         /// <param name="right">Right = true, left = false.</param>
         public void SendHandednessChange(bool right)
         {
-            HandednessChangeMessage y = new HandednessChangeMessage();
-            y.SetHandedness(right);
-            server.SendMessage(y);
+            HandednessChangeMessage message = new HandednessChangeMessage();
+            message.SetHandedness(right);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -397,9 +397,9 @@ namespace PRIBEVIO
         /// <param name="data">Just a 32-bit ID to keep track of messages.</param>
         public void SendPing(uint data)
         {
-            PingMessage q = new PingMessage();
-            q.WriteToken(data);
-            server.SendMessage(q);
+            PingMessage message = new PingMessage();
+            message.WriteToken(data);
+            server.SendMessage(message);
         }
 
 
@@ -412,12 +412,12 @@ namespace PRIBEVIO
         /// <param name="build">Build number of firmware.</param>
         public void SendVersion(uint major, uint minor, uint release, uint build)
         {
-            VersionDataResponse k = new VersionDataResponse();
+            VersionDataResponse message = new VersionDataResponse();
             // The four zeros are overwritten at once by the initializer, so only the arguments
             // reach the host.
             PRIBEVIO.Messaging.VersionData vdata = new PRIBEVIO.Messaging.VersionData(0u, 0u, 0u, 0u) { FirmwareMajorNumber = major, FirmwareMinorNumber = minor, FirmwareReleaseNumber = release, FirmwareBuildNumber = build };
-            k.WriteVersion(vdata);
-            server.SendMessage(k);
+            message.WriteVersion(vdata);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -439,9 +439,9 @@ namespace PRIBEVIO
         /// <param name="sig">Signature bytes to send.</param>
         public void SendSignature(byte[] sig)
         {
-            ConnectResponse i = new ConnectResponse();
-            i.SetSignature(sig);
-            server.SendMessage(i);
+            ConnectResponse message = new ConnectResponse();
+            message.SetSignature(sig);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -450,9 +450,9 @@ namespace PRIBEVIO
         /// <param name="hittingZone"><c cref="HitZoneData"/> object containing the data to send.</param>
         public void SendHittingZone(HitZoneData hittingZone)
         {
-            HitZoneReader q = new HitZoneReader();
-            q.SetHitZone(hittingZone);
-            server.SendMessage(q);
+            HitZoneReader message = new HitZoneReader();
+            message.SetHitZone(hittingZone);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -461,9 +461,9 @@ namespace PRIBEVIO
         /// <param name="result">Result code to send.</param>
         public void SendSetPuttingModeResponse(uint result)
         {
-            SetPuttingModeReader z = new SetPuttingModeReader();
-            z.SetResponseCode(result);
-            server.SendMessage(z);
+            SetPuttingModeReader message = new SetPuttingModeReader();
+            message.SetResponseCode(result);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -472,9 +472,9 @@ namespace PRIBEVIO
         /// <param name="isPuttingEnabled">true if putting mode is enabled.</param>
         public void SendGetPuttingModeResponse(bool isPuttingEnabled)
         {
-            GetPuttingModeResponseMessage j = new GetPuttingModeResponseMessage();
-            j.SetPuttingMode(isPuttingEnabled);
-            server.SendMessage(j);
+            GetPuttingModeResponseMessage message = new GetPuttingModeResponseMessage();
+            message.SetPuttingMode(isPuttingEnabled);
+            server.SendMessage(message);
         }
 
         /// <summary>
@@ -483,9 +483,9 @@ namespace PRIBEVIO
         /// <param name="result">Result code to send.</param>
         public void SendSetClubModeResponse(uint result)
         {
-            SetClubModeReader l = new SetClubModeReader();
-            l.SetResponseCode(result);
-            server.SendMessage(l);
+            SetClubModeReader message = new SetClubModeReader();
+            message.SetResponseCode(result);
+            server.SendMessage(message);
         }
 
         // Message Received Callback Handler
@@ -503,12 +503,12 @@ namespace PRIBEVIO
                 case Messages.PingRequest:
                     // The ping ID is read from the payload and handed on, so a subscriber can echo
                     // it back through SendPing.
-                    PingRequest2 r = new PingRequest2(e.GetMessage().Data());
-                    uint num = r.ReadPingToken();
+                    PingRequest2 pingRequest = new PingRequest2(e.GetMessage().Data());
+                    uint num = pingRequest.ReadPingToken();
                     OnRequestEvent(new ObjectArgs(RequestType.Ping, num));
                     break;
                 case Messages.GetLastShotMessage:
-                    BallLaunchRequest p = new BallLaunchRequest(e.GetMessage().Data());
+                    BallLaunchRequest lastShotRequest = new BallLaunchRequest(e.GetMessage().Data());
                     OnRequestEvent(new ObjectArgs(RequestType.LastShot, 0));
                     break;
                 case Messages.GetVersionMessage:
@@ -540,33 +540,33 @@ namespace PRIBEVIO
                     OnRequestEvent(new ObjectArgs(RequestType.Unlock, sig));
                     break;
                 case Messages.SetPuttingModeMessage:
-                    SetPuttingModeRequest k = new SetPuttingModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetPuttingMode, k.GetPuttingMode()));
+                    SetPuttingModeRequest puttingModeRequest = new SetPuttingModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetPuttingMode, puttingModeRequest.GetPuttingMode()));
                     break;
                 case Messages.GetPuttingModeMessage:
                     OnRequestEvent(new ObjectArgs(RequestType.GetPuttingMode, 0));
                     break;
                 case Messages.SetClubModeMessage:
-                    SetClubModeRequest j = new SetClubModeRequest(e.GetMessage().Data());
-                    bool rh = j.GetClubMode();
-                    OnRequestEvent(new ObjectArgs(RequestType.SetClubMode, rh));
+                    SetClubModeRequest clubModeRequest = new SetClubModeRequest(e.GetMessage().Data());
+                    bool ballAndClub = clubModeRequest.GetClubMode();
+                    OnRequestEvent(new ObjectArgs(RequestType.SetClubMode, ballAndClub));
                     break;
                 case Messages.SetTrackModeMessage:
-                    SetTrackingModeRequest s = new SetTrackingModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetTrackingMode, s.TrackingMode));
+                    SetTrackingModeRequest trackingModeRequest = new SetTrackingModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetTrackingMode, trackingModeRequest.TrackingMode));
                     break;
                 case Messages.GetTrackModeMessage:
-                    TrackModeMessage z = new TrackModeMessage(e.GetMessage().Data());
+                    TrackModeMessage trackModeRequest = new TrackModeMessage(e.GetMessage().Data());
                     OnRequestEvent(new ObjectArgs(RequestType.GetTrackingMode, 0));
                     break;
                 case Messages.SetSleepModeMessage:
-                    SetSleepModeRequest s1 = new SetSleepModeRequest(e.GetMessage().Data());
-                    OnRequestEvent(new ObjectArgs(RequestType.SetSleepMode, s1.SleepMode));
+                    SetSleepModeRequest sleepModeRequest = new SetSleepModeRequest(e.GetMessage().Data());
+                    OnRequestEvent(new ObjectArgs(RequestType.SetSleepMode, sleepModeRequest.SleepMode));
                     break;
                 case Messages.GetStatusMessage:
-                    GetStatusRequest aa = new GetStatusRequest(e.GetMessage().Data());
+                    GetStatusRequest statusRequest = new GetStatusRequest(e.GetMessage().Data());
                     // The parsed request object itself is passed on, not a value read from it.
-                    OnRequestEvent(new ObjectArgs(RequestType.GetStatusMessage, aa));
+                    OnRequestEvent(new ObjectArgs(RequestType.GetStatusMessage, statusRequest));
                     break;
             }
         }
