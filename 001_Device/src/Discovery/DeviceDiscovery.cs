@@ -202,11 +202,11 @@ namespace Discovery
 			{
 				DeviceAPI.WriteLog(string.Format(StringTable.GetString1007(), timeoutMs));
 			}
-			List<string> list = IPAddress.IsLoopback(IPAddress.Parse(MulticastGroup)) ? new List<string> { LoopbackAddress } : GetLocalIPv4Addresses(DeviceAPI.g_LogNetwork);
+			List<string> localAddresses = IPAddress.IsLoopback(IPAddress.Parse(MulticastGroup)) ? new List<string> { LoopbackAddress } : GetLocalIPv4Addresses(DeviceAPI.g_LogNetwork);
 			if (DeviceAPI.g_LogUDP)
 			{
-				string text = string.Format(StringTable.GetString1008(), list.Count);
-				foreach (string item in list)
+				string text = string.Format(StringTable.GetString1008(), localAddresses.Count);
+				foreach (string item in localAddresses)
 				{
 					text = text + StringTable.StringAt588() + item;
 				}
@@ -214,26 +214,26 @@ namespace Discovery
 			}
 			IPAddress iPAddress = IPAddress.Parse(MulticastGroup);
 			IPEndPoint iPEndPoint = new IPEndPoint(iPAddress, DiscoveryPort);
-			List<Task<List<DeviceInfo>>> list2 = new List<Task<List<DeviceInfo>>>();
-			foreach (string item2 in list)
+			List<Task<List<DeviceInfo>>> receives = new List<Task<List<DeviceInfo>>>();
+			foreach (string localAddress in localAddresses)
 			{
-				string text2 = string.Empty;
+				string step = string.Empty;
 				UdpClient udpClient = null;
-				IPEndPoint iPEndPoint2;
+				IPEndPoint localEndPoint;
 				try
 				{
-					text2 = StringTable.GetString1009() + item2 + StringTable.CachedString166();
+					step = StringTable.GetString1009() + localAddress + StringTable.CachedString166();
 					// Port 0 lets the system pick a free source port, so this binding does not
 					// clash with a listener on 9965.
-					iPEndPoint2 = new IPEndPoint(IPAddress.Parse(item2), 0);
-					text2 = StringTable.GetString1010() + item2 + StringTable.GetString1011();
-					udpClient = new UdpClient(iPEndPoint2);
+					localEndPoint = new IPEndPoint(IPAddress.Parse(localAddress), 0);
+					step = StringTable.GetString1010() + localAddress + StringTable.GetString1011();
+					udpClient = new UdpClient(localEndPoint);
 				}
 				catch (Exception ex)
 				{
 					if (DeviceAPI.g_LogNetwork)
 					{
-						DeviceAPI.WriteLog(string.Format(StringTable.GetString1012(), text2, ex));
+						DeviceAPI.WriteLog(string.Format(StringTable.GetString1012(), step, ex));
 					}
 					continue;
 				}
@@ -241,30 +241,30 @@ namespace Discovery
 				{
 					try
 					{
-						text2 = string.Format(StringTable.GetString1013(), iPAddress);
+						step = string.Format(StringTable.GetString1013(), iPAddress);
 						if (!IPAddress.IsLoopback(iPAddress))
 						{
 							udpClient.JoinMulticastGroup(iPAddress);
 						}
 						if (DeviceAPI.g_LogUDP)
 						{
-							DeviceAPI.WriteLog(StringTable.GetString1014() + item2);
+							DeviceAPI.WriteLog(StringTable.GetString1014() + localAddress);
 						}
-						text2 = StringTable.GetString1015() + item2 + StringTable.CachedString166();
+						step = StringTable.GetString1015() + localAddress + StringTable.CachedString166();
 						// The query is sent before listening starts. Replies that arrive in
 						// between wait in the socket buffer and are still read.
 						await udpClient.SendAsync(message.Data(), message.Data().Length, iPEndPoint).ConfigureAwait(continueOnCapturedContext: false);
-						text2 = StringTable.GetString1016() + item2 + StringTable.CachedString166();
+						step = StringTable.GetString1016() + localAddress + StringTable.CachedString166();
 						// ReceiveDevices has no await, so it runs to completion right here, before
 						// the finally closes the client. Interfaces are handled one at a time, and
 						// total time grows with the number of interfaces.
-						list2.Add(ReceiveDevices(udpClient, iPEndPoint2, item2, timeoutMs));
+						receives.Add(ReceiveDevices(udpClient, localEndPoint, localAddress, timeoutMs));
 					}
 					catch (Exception ex)
 					{
 						if (DeviceAPI.g_LogNetwork)
 						{
-							DeviceAPI.WriteLog(StringTable.GetString1017() + text2 + StringTable.CachedString119() + Tools.getExceptionInformation(ex));
+							DeviceAPI.WriteLog(StringTable.GetString1017() + step + StringTable.CachedString119() + Tools.getExceptionInformation(ex));
 						}
 					}
 				}
@@ -284,34 +284,34 @@ namespace Discovery
 					udpClient.Close();
 				}
 			}
-			List<DeviceInfo>[] array = null;
+			List<DeviceInfo>[] results = null;
 			try
 			{
-				// If WhenAll throws, array stays null.
-				array = await Task.WhenAll(list2.ToArray()).ConfigureAwait(continueOnCapturedContext: false);
+				// If WhenAll throws, results stays null.
+				results = await Task.WhenAll(receives.ToArray()).ConfigureAwait(continueOnCapturedContext: false);
 			}
 			catch (Exception ex2)
 			{
 				DeviceAPI.WriteLog(StringTable.GetString1018() + Tools.getExceptionInformation(ex2));
 			}
-			List<DeviceInfo> list3 = new List<DeviceInfo>();
-			List<DeviceInfo>[] array2 = array;
-			foreach (List<DeviceInfo> list4 in array2)
+			List<DeviceInfo> devices = new List<DeviceInfo>();
+			List<DeviceInfo>[] array2 = results;
+			foreach (List<DeviceInfo> found in array2)
 			{
 				try
 				{
-					foreach (DeviceInfo item3 in list4)
+					foreach (DeviceInfo device in found)
 					{
 						// Duplicates are found by DeviceInfo equality, so a device that answers on
 						// several interfaces is kept once, from the first interface in sorted
 						// address order.
-						if (!list3.Contains(item3))
+						if (!devices.Contains(device))
 						{
-							list3.Add(item3);
+							devices.Add(device);
 						}
 						else
 						{
-							DeviceAPI.WriteLog(string.Format(StringTable.GetString1019(), item3));
+							DeviceAPI.WriteLog(string.Format(StringTable.GetString1019(), device));
 						}
 					}
 				}
@@ -324,7 +324,7 @@ namespace Discovery
 			{
 				DeviceAPI.WriteLog(StringTable.GetString1021());
 			}
-			return list3;
+			return devices;
 		}
 		public IPAddress GetLocalAddress()
 		{
