@@ -295,8 +295,7 @@ namespace Discovery
 				DeviceAPI.WriteLog(StringTable.GetString1018() + Tools.getExceptionInformation(ex2));
 			}
 			List<DeviceInfo> devices = new List<DeviceInfo>();
-			List<DeviceInfo>[] array2 = results;
-			foreach (List<DeviceInfo> found in array2)
+			foreach (List<DeviceInfo> found in results)
 			{
 				try
 				{
