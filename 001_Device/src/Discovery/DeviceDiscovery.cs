@@ -149,15 +149,15 @@ namespace Discovery
 					}
 					// EndReceive replaces remoteEP with the sender, so every device gets its own
 					// endpoint object, which is then changed below.
-					byte[] array = client.EndReceive(asyncResult, ref remoteEP);
-					Messages messages = Message.TypeFromHeader(array, 0);
+					byte[] datagram = client.EndReceive(asyncResult, ref remoteEP);
+					Messages messageType = Message.TypeFromHeader(datagram, 0);
 					if (logDetails)
 					{
-						DeviceAPI.WriteLog(string.Format(StringTable.GetString1002(), array.Length, messages));
+						DeviceAPI.WriteLog(string.Format(StringTable.GetString1002(), datagram.Length, messageType));
 					}
-					if (messages == Messages.DeviceAliveMessage)
+					if (messageType == Messages.DeviceAliveMessage)
 					{
-						HostAliveResponseMessage response = new HostAliveResponseMessage(array);
+						HostAliveResponseMessage response = new HostAliveResponseMessage(datagram);
 						DeviceInfo deviceInfo = response.ReadDeviceInfo();
 						deviceInfo.TCPLocalIPEndPoint = localEndPoint;
 						deviceInfo.TCPLocalIPString = localAddress;
@@ -180,7 +180,7 @@ namespace Discovery
 					}
 					else
 					{
-						DeviceAPI.WriteLog(string.Format(StringTable.GetString1004(), messages, localAddress));
+						DeviceAPI.WriteLog(string.Format(StringTable.GetString1004(), messageType, localAddress));
 					}
 				}
 			}
