@@ -33,7 +33,7 @@ namespace Device.Tests
         public void Dispose()
         {
             Api.Shutdown();
-            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("niceAPI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("deviceFetcher", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Assert.ThrowsAsync<ObjectDisposedException>(() => fetcher.getDevicesBlockAsync(10)).GetAwaiter().GetResult();
             FieldInfo watchdog = typeof(DeviceAPI).GetField("g_hformwatchdog", BindingFlags.Static | BindingFlags.NonPublic);
             SpinWait.SpinUntil(() => !(bool)watchdog.GetValue(null), 5000);

@@ -32,7 +32,7 @@ namespace Device.Tests
             Discard();
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("niceAPI", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var fetcher = (DeviceFetcher)typeof(DeviceAPI).GetField("deviceFetcher", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             Assert.Empty(await fetcher.getDevicesBlockAsync(100));
         }
 

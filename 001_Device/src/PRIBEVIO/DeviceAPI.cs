@@ -79,7 +79,7 @@ namespace PRIBEVIO
         static List<IDevicesSource> devicesSource = new List<IDevicesSource>();
         private static int g_MessageTimeout = 7000;
 
-        static DeviceFetcher niceAPI;
+        static DeviceFetcher deviceFetcher;
 
         public static bool g_LogAPI { get; set; } = true;
         public static bool g_LogCallback { get; set; } = true;
@@ -830,7 +830,7 @@ namespace PRIBEVIO
 
             // The fetcher gets an array copy of the list, so later AddDeviceSource or Remove calls
             // do not change the sources of this fetcher.
-            niceAPI = new DeviceFetcher(devicesSource.ToArray());
+            deviceFetcher = new DeviceFetcher(devicesSource.ToArray());
         }
 
         /// <summary>
@@ -1193,7 +1193,7 @@ namespace PRIBEVIO
             }
             // This blocks the caller on .Result, so a failure in the fetch comes out wrapped in an
             // AggregateException.
-            return niceAPI.getDevicesBlockAsync(timeoutms).Result;
+            return deviceFetcher.getDevicesBlockAsync(timeoutms).Result;
         }
 
         /// <summary>
@@ -1208,7 +1208,7 @@ namespace PRIBEVIO
             }
             // ConfigureAwait(false) means the rest of this method does not need the caller's
             // synchronization context.
-            return await niceAPI.getDevicesBlockAsync(timeoutms)
+            return await deviceFetcher.getDevicesBlockAsync(timeoutms)
                                 .ConfigureAwait(false);
         }
 
@@ -1224,7 +1224,7 @@ namespace PRIBEVIO
             // The shutdown flag is set before the fetcher stops, so the watchdog loop ends within
             // about a second. Nothing here clears the flag again.
             g_BounceBackShutdown = true;
-            niceAPI.Shutdown();
+            deviceFetcher.Shutdown();
         }
 
         /// <summary>
