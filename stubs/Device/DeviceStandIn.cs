@@ -91,9 +91,9 @@ namespace Stubs
             Message request = e.GetMessage();
             if (request.IsEncrypted())
             {
-                byte[] plain = keys.DecryptGCQ(hostPublicKey, request.Data(), 6, (int)request.SizeFromHeader());
+                byte[] plain = keys.DecryptGCQ(hostPublicKey, request.Data(), Message.HeaderLength, (int)request.SizeFromHeader());
                 Message decrypted = new Message(request.TypeFromHeader() & Messages.EncryptedMask, (uint)plain.Length);
-                Buffer.BlockCopy(plain, 0, decrypted.Data(), 6, plain.Length);
+                Buffer.BlockCopy(plain, 0, decrypted.Data(), Message.HeaderLength, plain.Length);
                 request = decrypted;
             }
             lock (Received)
@@ -233,8 +233,8 @@ namespace Stubs
         {
             uint Flags(List<TrackingMode> modes) => (modes.Contains(TrackingMode.Seek) ? 1u : 0u) | (modes.Contains(TrackingMode.Reacquire) ? 2u : 0u) | (modes.Contains(TrackingMode.Track) ? 4u : 0u);
             byte[] data = new byte[19 + 2 * Tracking.TrialStatuses.Count];
-            Buffer.BlockCopy(new TrackingStatusReader().Data(), 0, data, 0, 6);
-            Message.SetField((uint)(data.Length - 6), data, 2);
+            Buffer.BlockCopy(new TrackingStatusReader().Data(), 0, data, 0, Message.HeaderLength);
+            Message.SetField((uint)(data.Length - Message.HeaderLength), data, 2);
             data[6] = (byte)Tracking.CurrentTrackingMode;
             Message.SetField(Flags(Tracking.SupportedTrackingModes), data, 7);
             Message.SetField(Flags(Tracking.EnabledTrackingModes), data, 11);
@@ -248,9 +248,9 @@ namespace Stubs
 
         private Message Encrypt(Message message)
         {
-            byte[] cipher = keys.EncryptGCQ(hostPublicKey, message.Data(), 6, -1);
+            byte[] cipher = keys.EncryptGCQ(hostPublicKey, message.Data(), Message.HeaderLength, -1);
             Message encrypted = new Message(message.TypeFromHeader() | Messages.Encrypted, (uint)cipher.Length);
-            Buffer.BlockCopy(cipher, 0, encrypted.Data(), 6, cipher.Length);
+            Buffer.BlockCopy(cipher, 0, encrypted.Data(), Message.HeaderLength, cipher.Length);
             return encrypted;
         }
 
