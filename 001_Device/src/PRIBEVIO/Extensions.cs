@@ -5,9 +5,9 @@ namespace PRIBEVIO
     /// <summary>
     /// Types without a case here, such as GC2 or Unknown, return null instead of a name.
     /// </summary>
-    internal static string ToModelName(this DeviceInfo.DeviceTypes d)
+    internal static string ToModelName(this DeviceInfo.DeviceTypes type)
     {
-      switch (d)
+      switch (type)
       {
         case DeviceInfo.DeviceTypes.GC3:
           return nx.rf.Dx();
@@ -135,9 +135,9 @@ namespace PRIBEVIO
     /// The four GC3-family models share one firmware name, in line with GetFirmwareType. Types not
     /// listed, including Unknown, return null, so callers must handle a missing name.
     /// </summary>
-    internal static string GetFirmwareName(this DeviceInfo.DeviceTypes d)
+    internal static string GetFirmwareName(this DeviceInfo.DeviceTypes type)
     {
-      switch (d)
+      switch (type)
       {
         case DeviceInfo.DeviceTypes.GCQuad:
           return nx.rf.db();
