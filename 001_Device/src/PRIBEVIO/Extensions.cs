@@ -38,9 +38,8 @@ namespace PRIBEVIO
       }
     }
 
-    internal static DeviceInfo.DeviceTypes ParseDeviceType(this string d)
+    internal static DeviceInfo.DeviceTypes ParseDeviceType(this string str)
     {
-      string str = d;
       if (str != null)
       {
         // Switches on a hash of the text first, then compares the full string, so two names with
