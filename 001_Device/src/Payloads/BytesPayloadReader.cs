@@ -38,9 +38,9 @@ namespace Payloads
     public byte[] GetChallenge()
     {
       // Always returns a new 16-byte copy, so callers may modify it without touching the buffer.
-      byte[] numArray = new byte[16];
-      Buffer.BlockCopy(this._buffer, 6, numArray, 0, 16);
-      return numArray;
+      byte[] challenge = new byte[16];
+      Buffer.BlockCopy(this._buffer, 6, challenge, 0, 16);
+      return challenge;
     }
   }
 }

@@ -40,10 +40,10 @@ namespace Payloads
     {
       // The length comes from the header, so the returned array is exactly the size set by
       // SetSignature or carried in received bytes.
-      uint uint32 = this.SizeFromHeader();
-      byte[] numArray = new byte[(int) uint32];
-      Buffer.BlockCopy(this._buffer, 6, numArray, 0, (int) uint32);
-      return numArray;
+      uint length = this.SizeFromHeader();
+      byte[] signature = new byte[(int) length];
+      Buffer.BlockCopy(this._buffer, 6, signature, 0, (int) length);
+      return signature;
     }
   }
 }

@@ -91,28 +91,28 @@ namespace Payloads
     public DeviceInfo ReadDeviceInfo()
     {
       DeviceInfo deviceInfo = new DeviceInfo();
-      byte[] numArray1 = new byte[20];
-      Buffer.BlockCopy(this._buffer, 6, numArray1, 0, 20);
+      byte[] nameBytes = new byte[20];
+      Buffer.BlockCopy(this._buffer, 6, nameBytes, 0, 20);
       // Each string field is decoded as UTF-8 from its fixed slot, and every occurrence of a table
       // string is removed from it.
-      deviceInfo.Name = Encoding.UTF8.GetString(numArray1).Replace(StringTable.GetString1041(), string.Empty);
-      byte[] numArray2 = new byte[8];
-      Buffer.BlockCopy(this._buffer, 26, numArray2, 0, 8);
-      deviceInfo.Serial = Encoding.UTF8.GetString(numArray2).Replace(StringTable.GetString1041(), string.Empty);
-      byte[] numArray3 = new byte[8];
-      Buffer.BlockCopy(this._buffer, 34, numArray3, 0, 8);
-      deviceInfo.Model = Encoding.UTF8.GetString(numArray3).Replace(StringTable.GetString1041(), string.Empty);
-      byte[] numArray4 = new byte[9];
-      Buffer.BlockCopy(this._buffer, 42, numArray4, 0, 9);
-      deviceInfo.Date = Encoding.UTF8.GetString(numArray4).Replace(StringTable.GetString1041(), string.Empty);
-      byte[] numArray5 = new byte[4];
-      Buffer.BlockCopy(this._buffer, 51, numArray5, 0, 4);
-      deviceInfo.Hardware = Encoding.UTF8.GetString(numArray5).Replace(StringTable.GetString1041(), string.Empty);
+      deviceInfo.Name = Encoding.UTF8.GetString(nameBytes).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] serialBytes = new byte[8];
+      Buffer.BlockCopy(this._buffer, 26, serialBytes, 0, 8);
+      deviceInfo.Serial = Encoding.UTF8.GetString(serialBytes).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] modelBytes = new byte[8];
+      Buffer.BlockCopy(this._buffer, 34, modelBytes, 0, 8);
+      deviceInfo.Model = Encoding.UTF8.GetString(modelBytes).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] dateBytes = new byte[9];
+      Buffer.BlockCopy(this._buffer, 42, dateBytes, 0, 9);
+      deviceInfo.Date = Encoding.UTF8.GetString(dateBytes).Replace(StringTable.GetString1041(), string.Empty);
+      byte[] hardwareBytes = new byte[4];
+      Buffer.BlockCopy(this._buffer, 51, hardwareBytes, 0, 4);
+      deviceInfo.Hardware = Encoding.UTF8.GetString(hardwareBytes).Replace(StringTable.GetString1041(), string.Empty);
       // Interpreted per model; unknown codes are logged and replaced with a default variant.
-      byte num = this._buffer[55];
+      byte variantCode = this._buffer[55];
       if (deviceInfo.Model == StringTable.CachedString206())
       {
-        switch (num)
+        switch (variantCode)
         {
           case 0:
             deviceInfo.ModelVariant = StringTable.CachedString210();
@@ -125,13 +125,13 @@ namespace Payloads
             break;
           default:
             deviceInfo.ModelVariant = StringTable.CachedString210();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1048(), deviceInfo.Name, deviceInfo.Model, variantCode, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
       else if (deviceInfo.Model == StringTable.CachedString209())
       {
-        switch (num)
+        switch (variantCode)
         {
           case 0:
             deviceInfo.ModelVariant = StringTable.GetString1049();
@@ -142,7 +142,7 @@ namespace Payloads
           default:
             // Any code other than 0 falls back to the code-1 variant.
             deviceInfo.ModelVariant = StringTable.CachedString211();
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString1050(), deviceInfo.Name, deviceInfo.Model, variantCode, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
             break;
         }
       }
@@ -156,12 +156,12 @@ namespace Payloads
         // Unrecognized models get an empty variant; the log entry is written only with debug
         // logging on.
         if (DeviceAPI.g_LogDebug)
-          DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), deviceInfo.Name, deviceInfo.Model, num), false, false, false, StringTable.CachedString4(), false);
+          DeviceAPI.WriteLog(string.Format(StringTable.GetString1052(), deviceInfo.Name, deviceInfo.Model, variantCode), false, false, false, StringTable.CachedString4(), false);
         deviceInfo.ModelVariant = string.Empty;
       }
       deviceInfo.DeviceType = deviceInfo.Model.ParseDeviceType();
       if (DeviceAPI.g_LogDebug)
-        DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), deviceInfo.DeviceType, deviceInfo.Serial, deviceInfo.Name, deviceInfo.Model, num, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
+        DeviceAPI.WriteLog(string.Format(StringTable.GetString1053(), deviceInfo.DeviceType, deviceInfo.Serial, deviceInfo.Name, deviceInfo.Model, variantCode, deviceInfo.ModelVariant), false, false, false, StringTable.CachedString4(), false);
       return deviceInfo;
     }
   }

@@ -37,8 +37,8 @@ namespace Payloads
         {
             // The parts are not masked, so a minor above 255 or a release above 65535 spills into
             // the higher fields.
-            uint x = ((version.FirmwareMajorNumber << 24) | (version.FirmwareMinorNumber << 16)) | version.FirmwareReleaseNumber;
-            SetField(x, 6);
+            uint packed = ((version.FirmwareMajorNumber << 24) | (version.FirmwareMinorNumber << 16)) | version.FirmwareReleaseNumber;
+            SetField(packed, 6);
             SetField(version.FirmwareBuildNumber, 10);
             SetField(version.FirmwareSpare1, 14);
             SetField(version.FirmwareSpare2, 18);
