@@ -869,11 +869,11 @@ namespace PRIBEVIO
         /// <summary>
         /// Build a timestamp for a log message.
         /// </summary>
-        /// <param name="test">Include the UTC time.</param>
+        /// <param name="tz">Include the UTC time.</param>
         /// <param name="date">Include the date.</param>
         /// <param name="newline">Start with a new line.</param>
         /// <returns></returns>
-        internal static string GetTimeStamp(bool test = false, bool date = false, bool newline = false)
+        internal static string GetTimeStamp(bool tz = false, bool date = false, bool newline = false)
         {
             DateTime myDateTime = DateTime.Now;
             string str = string.Empty;
@@ -884,7 +884,7 @@ namespace PRIBEVIO
             {
                 newline = true;
                 date = true;
-                test = true;
+                tz = true;
             }
             if (newline)
             {
@@ -903,7 +903,7 @@ namespace PRIBEVIO
                 g_LogLine = 0;
             }
             string fmt;
-            if (test)
+            if (tz)
             {
                 var utcTime = TimeZoneInfo.ConvertTimeToUtc(myDateTime);
                 string utcTimeStr = utcTime.ToString(StringTable.StringAt637());
@@ -1003,13 +1003,13 @@ namespace PRIBEVIO
         /// Append a timestamped string to the log file.
         /// </summary>
         /// <param name="vLogString"></param>
-        /// <param name="vTest"></param>
+        /// <param name="vTz"></param>
         /// <param name="vDate"></param>
         /// <param name="vNewLine"></param>
         /// <param name="vApp"></param>
         /// <param name="vReveal"></param>
         /// <returns></returns>
-        internal static string WriteLog(string vLogString, bool vTest = false, bool vDate = false, bool vNewLine = false, string vApp = "", bool vReveal = false)
+        internal static string WriteLog(string vLogString, bool vTz = false, bool vDate = false, bool vNewLine = false, string vApp = "", bool vReveal = false)
         {
             // A non-empty app tag always ends in a space, so it stays separate from the thread
             // text that follows.
@@ -1021,7 +1021,7 @@ namespace PRIBEVIO
             string strLogFileResult = string.Empty;
             try
             {
-                timestampLocal = GetTimeStamp(vTest, vDate, vNewLine);
+                timestampLocal = GetTimeStamp(vTz, vDate, vNewLine);
                 int execThreadID = Thread.CurrentThread.ManagedThreadId;
                 strLogFileResult += String.Format(StringTable.StringAt643(), execThreadID);
                 // One lock around each append keeps lines from different threads from mixing, and
