@@ -1517,38 +1517,38 @@ namespace PRIBEVIO
             try
             {
                 result += StringTable.CachedString158();
-                Type typeX2 = typeof(DeviceAPI);
-                string DLLAssemblyName2 = typeX2.Name;
-                result += StringTable.StringAt506() + typeX2.ToString() + StringTable.CachedString158();
-                result += StringTable.StringAt507() + DLLAssemblyName2 + StringTable.CachedString158();
-                result += StringTable.StringAt508() + typeX2.Module.ToString() + StringTable.CachedString158();
-                result += StringTable.StringAt509() + typeX2.Module.Name + StringTable.CachedString158();
+                Type apiType = typeof(DeviceAPI);
+                string apiTypeName = apiType.Name;
+                result += StringTable.StringAt506() + apiType.ToString() + StringTable.CachedString158();
+                result += StringTable.StringAt507() + apiTypeName + StringTable.CachedString158();
+                result += StringTable.StringAt508() + apiType.Module.ToString() + StringTable.CachedString158();
+                result += StringTable.StringAt509() + apiType.Module.Name + StringTable.CachedString158();
 
-                Assembly assemblyC = typeX2.Assembly;
-                var assemblyFullname = assemblyC.FullName;
+                Assembly apiAssembly = apiType.Assembly;
+                var assemblyFullname = apiAssembly.FullName;
                 result += StringTable.StringAt510() + assemblyFullname + StringTable.CachedString158();
-                result += StringTable.StringAt511() + assemblyC.ToString() + StringTable.CachedString158();
-                string assemblyLocation = assemblyC.Location;
+                result += StringTable.StringAt511() + apiAssembly.ToString() + StringTable.CachedString158();
+                string assemblyLocation = apiAssembly.Location;
                 result += StringTable.StringAt512() + assemblyLocation + StringTable.CachedString158();
-                var filevers = assemblyC.GetCustomAttributes<AssemblyFileVersionAttribute>();
-                string filevers2 = StringTable.CachedString4();
-                string filevers4;
+                var filevers = apiAssembly.GetCustomAttributes<AssemblyFileVersionAttribute>();
+                string firstFileVersion = StringTable.CachedString4();
+                string fileVersion;
                 result += StringTable.StringAt513() + filevers.GetEnumerator().MoveNext().ToString() + StringTable.CachedString158();
                 foreach (AssemblyFileVersionAttribute fv in filevers)
                 {
-                    filevers2 = fv.Version;
+                    firstFileVersion = fv.Version;
                     break;
                 }
-                result += StringTable.StringAt514() + filevers2 + StringTable.CachedString158();
+                result += StringTable.StringAt514() + firstFileVersion + StringTable.CachedString158();
                 // With no file version attribute, Current is null and this throws. The catch below
                 // then adds the error, and only this third part of the report is cut short.
-                var attrii = filevers.GetEnumerator();
-                attrii.MoveNext();
-                filevers4 = attrii.Current.Version;
-                result += StringTable.StringAt515() + filevers4 + StringTable.CachedString158();
+                var versions = filevers.GetEnumerator();
+                versions.MoveNext();
+                fileVersion = versions.Current.Version;
+                result += StringTable.StringAt515() + fileVersion + StringTable.CachedString158();
                 result += StringTable.CachedString158();
 
-                result += StringTable.StringAt501() + assemblyLocation + StringTable.StringAt490() + filevers2 + StringTable.CachedString119() + filevers4 + StringTable.CachedString158();
+                result += StringTable.StringAt501() + assemblyLocation + StringTable.StringAt490() + firstFileVersion + StringTable.CachedString119() + fileVersion + StringTable.CachedString158();
             }
             catch (Exception ex)
             {
