@@ -209,38 +209,38 @@ namespace PRIBEVIO
 			// sz >= 6, we might have 1 or more whole messages, loop here with all available
 			while (sz >= Message.HeaderLength)
 			{
-				var msgtype2 = Message.TypeFromHeader(pendingBytes, 0);
-				var size2 = Message.SizeFromHeader(pendingBytes, 0);
-				// 6L makes the sum a long, so a huge size2 cannot wrap around. For example, with
-				// size2 = 10 a message needs 16 bytes, and if only 12 are buffered they wait for
+				var msgType = Message.TypeFromHeader(pendingBytes, 0);
+				var payloadSize = Message.SizeFromHeader(pendingBytes, 0);
+				// 6L makes the sum a long, so a huge payloadSize cannot wrap around. For example, with
+				// payloadSize = 10 a message needs 16 bytes, and if only 12 are buffered they wait for
 				// the next read.
-				if (sz < 6L + size2)
+				if (sz < 6L + payloadSize)
 				{
-					DeviceAPI.WriteLog(string.Format("not enough bytes to read all message data - next read might fix it, msgtype {0}, expect size {1} rb {2}, rs {3} new size {4}", Message.ToString(msgtype2), size2, rbsize, datasize, sz), false, false, false, StringTable.CachedString4(), false);
+					DeviceAPI.WriteLog(string.Format("not enough bytes to read all message data - next read might fix it, msgtype {0}, expect size {1} rb {2}, rs {3} new size {4}", Message.ToString(msgType), payloadSize, rbsize, datasize, sz), false, false, false, StringTable.CachedString4(), false);
 					return;
 				}
-				var isPing = msgtype2 == Messages.PingResponse;
-				var isStatus = msgtype2 == Messages.StatusChangedMessage || msgtype2 == Messages.StatusChangedMessageEnc;
+				var isPing = msgType == Messages.PingResponse;
+				var isStatus = msgType == Messages.StatusChangedMessage || msgType == Messages.StatusChangedMessageEnc;
 				var logReceive = DeviceAPI.g_LogReceive && (!isPing || DeviceAPI.g_LogPing) && (!isStatus || DeviceAPI.g_LogStatus);
 				if (logReceive)
 				{
-					DeviceAPI.WriteLog(string.Format(StringTable.StringAt365(), Message.ToString(pendingBytes, 0), Message.HeaderLength + size2, sz), false, false, false, StringTable.CachedString4(), false);
+					DeviceAPI.WriteLog(string.Format(StringTable.StringAt365(), Message.ToString(pendingBytes, 0), Message.HeaderLength + payloadSize, sz), false, false, false, StringTable.CachedString4(), false);
 				}
 				// On a QuadMAX, a ClubModeChangedMessage whose size is neither 1 nor 2 is
 				// rewritten to size 2, but only when at least 2 bytes follow the claimed payload.
 				// The new size is written back into the header at offset 2.
-				if (Info.DeviceType == DeviceInfo.DeviceTypes.QuadMAX && msgtype2 == Messages.ClubModeChangedMessage && size2 != 1u && size2 != 2u && sz >= (int)(Message.HeaderLength + size2 + 2u))
+				if (Info.DeviceType == DeviceInfo.DeviceTypes.QuadMAX && msgType == Messages.ClubModeChangedMessage && payloadSize != 1u && payloadSize != 2u && sz >= (int)(Message.HeaderLength + payloadSize + 2u))
 				{
-					DeviceAPI.WriteLog(string.Format(StringTable.StringAt366(), size2), false, false, false, StringTable.CachedString4(), false);
-					size2 = 2u;
-					Message.SetField(size2, pendingBytes, 2);
+					DeviceAPI.WriteLog(string.Format(StringTable.StringAt366(), payloadSize), false, false, false, StringTable.CachedString4(), false);
+					payloadSize = 2u;
+					Message.SetField(payloadSize, pendingBytes, 2);
 				}
 				// at this point there are enough bytes for at least one full message, probably more than one, we'll loop to parse more if we get them
-				var message_rcv = new Message(substr(pendingBytes, 0, Message.HeaderLength + (int)size2), 0);
+				var message_rcv = new Message(substr(pendingBytes, 0, Message.HeaderLength + (int)payloadSize), 0);
 				// The bytes are consumed before the open check and before decryption, so a dropped
 				// or undecryptable message never blocks the messages behind it.
-				sz -= Message.HeaderLength + (int)size2;
-				pendingBytes = substr(pendingBytes, Message.HeaderLength + (int)size2, sz);     // consume those bytes
+				sz -= Message.HeaderLength + (int)payloadSize;
+				pendingBytes = substr(pendingBytes, Message.HeaderLength + (int)payloadSize, sz);     // consume those bytes
 				// if we aren't open, we shouldn't be receiving any messages
 				if (!IsOpen())
 				{
@@ -249,7 +249,7 @@ namespace PRIBEVIO
 				}
 				// if message type is encrypted, we decrypt it here
 				// and process it as the decrypted type
-				var msgenc = Message.IsEncrypted(msgtype2);
+				var msgenc = Message.IsEncrypted(msgType);
 				if (msgenc)
 				{
 					var decrypted = DecryptMessage(message_rcv);
