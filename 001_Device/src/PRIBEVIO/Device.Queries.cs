@@ -242,9 +242,9 @@ namespace PRIBEVIO
 			DeviceAPI.WriteLog(StringTable.GetString894(), false, false, false, StringTable.CachedString4(), false);
 			// Only a reply of exactly 1 means calibration is running; any other value reads as
 			// finished.
-			var query = await this.EnqueueMessageWithTimeoutAndRetry<uint>(new FlagRequest(), Messages.ResetDeviceResponse).ConfigureAwait(false) == 1;
+			var inProgress = await this.EnqueueMessageWithTimeoutAndRetry<uint>(new FlagRequest(), Messages.ResetDeviceResponse).ConfigureAwait(false) == 1;
 			DeviceAPI.WriteLog(StringTable.GetString895(), false, false, false, StringTable.CachedString4(), false);
-			return query;
+			return inProgress;
 		}
 
 
