@@ -204,7 +204,7 @@ namespace PRIBEVIO
 			bool log = forced || (!(isPing && !DeviceAPI.g_LogPing) && !(isStatus && !DeviceAPI.g_LogStatus));
 
 			// This flag is set at entry and is never cleared in this method.
-			handlingMessage = true;
+			messageReceived = true;
 
 			if (log)
 			{

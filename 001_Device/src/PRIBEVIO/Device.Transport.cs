@@ -66,25 +66,25 @@ namespace PRIBEVIO
 							continue;
 						}
 						var ping_timeout = 2000;
-						// handlingMessage is cleared before the ping is sent, so a message handled
+						// messageReceived is cleared before the ping is sent, so a message handled
 						// after this point counts as the reply.
-						handlingMessage = false;
+						messageReceived = false;
 						Send(new PingRequest2());
 						// Waits up to 2000 ms in 200 ms steps (10 polls) and stops early when a
 						// message arrives or the link is no longer connected and open.
-						while (ping_timeout > 0 && IsStateConnected() && IsOpen() && !handlingMessage)
+						while (ping_timeout > 0 && IsStateConnected() && IsOpen() && !messageReceived)
 						{
 							var waitedMs = 2000 - ping_timeout;
 							if (waitedMs >= PollIntervalMs)
 							{
-								DeviceAPI.WriteLog(string.Format("ping log ms {0}, got ping {1}", waitedMs, handlingMessage), false, false, false, StringTable.CachedString4(), false);
+								DeviceAPI.WriteLog(string.Format("ping log ms {0}, got ping {1}", waitedMs, messageReceived), false, false, false, StringTable.CachedString4(), false);
 							}
 							Thread.Sleep(PollIntervalMs);
 							ping_timeout -= PollIntervalMs;
 						}
 						if (!IsStateConnected() || !IsOpen())
 						{
-							DeviceAPI.WriteLog("ping error, weird invalid state, try to close properly" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), handlingMessage, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+							DeviceAPI.WriteLog("ping error, weird invalid state, try to close properly" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), messageReceived, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 							StateTransition(Action.Error, "Error: Ping state invalid");
 							CloseProtocol();
 							if (state_ == State.Closed)
@@ -93,7 +93,7 @@ namespace PRIBEVIO
 							}
 							continue;
 						}
-						if (handlingMessage)		// got a ping reply, reset any error count
+						if (messageReceived)		// got a ping reply, reset any error count
 						{
 							if (DeviceAPI.g_LogPing || fail_ct > 0)
 							{
@@ -115,7 +115,7 @@ namespace PRIBEVIO
 							continue;
 						}
 						// close, allow attempt to refind can be done by stateopen
-						DeviceAPI.WriteLog(string.Format("ping error state({0}), IsOpen({1}), got ping({2}), too many errors, close {3}", state_, IsOpen(), handlingMessage, ToString(false)), false, true, true, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog(string.Format("ping error state({0}), IsOpen({1}), got ping({2}), too many errors, close {3}", state_, IsOpen(), messageReceived, ToString(false)), false, true, true, StringTable.CachedString4(), false);
 						StateTransition(Action.Error, "Error: Too many failed ping attempts");
 						CloseProtocol();
 						// CloseProtocol may leave the state at ReFindDevice, in which case the
@@ -129,7 +129,7 @@ namespace PRIBEVIO
 					}
 					if (state_ == State.Connected)		// we are in connected state, but we are not IsOpen(), error close and fall to refind loop
 					{
-						DeviceAPI.WriteLog("ping error log we weren't closed, close device ourselves" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), handlingMessage, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog("ping error log we weren't closed, close device ourselves" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), messageReceived, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 						StateTransition(Action.Error, "Error: Constructor closed the device");
 						CloseProtocol();
 						if (state_ == State.Closed)
@@ -141,7 +141,7 @@ namespace PRIBEVIO
 					// trying to reconnect.
 					if (state_ != State.ReFindDevice)
 					{
-						DeviceAPI.WriteLog("ping error.  We never close devices, close device ourselves" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), handlingMessage, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+						DeviceAPI.WriteLog("ping error.  We never close devices, close device ourselves" + string.Format("\nstate({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), messageReceived, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 						StateTransition(Action.Error, "Error: User closed the device");
 						break;
 					}
@@ -151,7 +151,7 @@ namespace PRIBEVIO
 						StateTransition(Action.Error, "Error: Failed to find device to reconnect after more than 5 minutes");
 						break;
 					}
-					DeviceAPI.WriteLog(string.Format("looking for device state({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), handlingMessage, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+					DeviceAPI.WriteLog(string.Format("looking for device state({0}), IsOpen({1}), got ping({2}) {3}", state_, IsOpen(), messageReceived, ToString(false)), false, false, false, StringTable.CachedString4(), false);
 					if (Refresh(refreshTimeoutMs))
 					{
 						StateTransition(Action.FoundDevice, "Found a matching device");

@@ -660,7 +660,7 @@ namespace PRIBEVIO
 
         private volatile bool replyReceived = true;
         private volatile bool isTrackModeApplied;
-        private volatile bool handlingMessage = true;
+        private volatile bool messageReceived = true;
         private volatile bool isPingValid = true;
         private volatile uint resetResult;
         private volatile bool isRightHanded = true;
