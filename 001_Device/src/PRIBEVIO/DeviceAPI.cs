@@ -79,7 +79,7 @@ namespace PRIBEVIO
         static List<IDevicesSource> devicesSource = new List<IDevicesSource>();
         private static int g_MessageTimeout = 7000;
 
-        static DeviceFetcher niceAPI;
+        static DeviceFetcher deviceFetcher;
 
         public static bool g_LogAPI { get; set; } = true;
         public static bool g_LogCallback { get; set; } = true;
@@ -830,7 +830,7 @@ namespace PRIBEVIO
 
             // The fetcher gets an array copy of the list, so later AddDeviceSource or Remove calls
             // do not change the sources of this fetcher.
-            niceAPI = new DeviceFetcher(devicesSource.ToArray());
+            deviceFetcher = new DeviceFetcher(devicesSource.ToArray());
         }
 
         /// <summary>
@@ -869,11 +869,11 @@ namespace PRIBEVIO
         /// <summary>
         /// Build a timestamp for a log message.
         /// </summary>
-        /// <param name="test">Include the UTC time.</param>
+        /// <param name="tz">Include the UTC time.</param>
         /// <param name="date">Include the date.</param>
         /// <param name="newline">Start with a new line.</param>
         /// <returns></returns>
-        internal static string GetTimeStamp(bool test = false, bool date = false, bool newline = false)
+        internal static string GetTimeStamp(bool tz = false, bool date = false, bool newline = false)
         {
             DateTime myDateTime = DateTime.Now;
             string str = string.Empty;
@@ -884,7 +884,7 @@ namespace PRIBEVIO
             {
                 newline = true;
                 date = true;
-                test = true;
+                tz = true;
             }
             if (newline)
             {
@@ -903,7 +903,7 @@ namespace PRIBEVIO
                 g_LogLine = 0;
             }
             string fmt;
-            if (test)
+            if (tz)
             {
                 var utcTime = TimeZoneInfo.ConvertTimeToUtc(myDateTime);
                 string utcTimeStr = utcTime.ToString(StringTable.StringAt637());
@@ -1003,13 +1003,13 @@ namespace PRIBEVIO
         /// Append a timestamped string to the log file.
         /// </summary>
         /// <param name="vLogString"></param>
-        /// <param name="vTest"></param>
+        /// <param name="vTz"></param>
         /// <param name="vDate"></param>
         /// <param name="vNewLine"></param>
         /// <param name="vApp"></param>
         /// <param name="vReveal"></param>
         /// <returns></returns>
-        internal static string WriteLog(string vLogString, bool vTest = false, bool vDate = false, bool vNewLine = false, string vApp = "", bool vReveal = false)
+        internal static string WriteLog(string vLogString, bool vTz = false, bool vDate = false, bool vNewLine = false, string vApp = "", bool vReveal = false)
         {
             // A non-empty app tag always ends in a space, so it stays separate from the thread
             // text that follows.
@@ -1021,7 +1021,7 @@ namespace PRIBEVIO
             string strLogFileResult = string.Empty;
             try
             {
-                timestampLocal = GetTimeStamp(vTest, vDate, vNewLine);
+                timestampLocal = GetTimeStamp(vTz, vDate, vNewLine);
                 int execThreadID = Thread.CurrentThread.ManagedThreadId;
                 strLogFileResult += String.Format(StringTable.StringAt643(), execThreadID);
                 // One lock around each append keeps lines from different threads from mixing, and
@@ -1193,7 +1193,7 @@ namespace PRIBEVIO
             }
             // This blocks the caller on .Result, so a failure in the fetch comes out wrapped in an
             // AggregateException.
-            return niceAPI.getDevicesBlockAsync(timeoutms).Result;
+            return deviceFetcher.getDevicesBlockAsync(timeoutms).Result;
         }
 
         /// <summary>
@@ -1208,7 +1208,7 @@ namespace PRIBEVIO
             }
             // ConfigureAwait(false) means the rest of this method does not need the caller's
             // synchronization context.
-            return await niceAPI.getDevicesBlockAsync(timeoutms)
+            return await deviceFetcher.getDevicesBlockAsync(timeoutms)
                                 .ConfigureAwait(false);
         }
 
@@ -1224,7 +1224,7 @@ namespace PRIBEVIO
             // The shutdown flag is set before the fetcher stops, so the watchdog loop ends within
             // about a second. Nothing here clears the flag again.
             g_BounceBackShutdown = true;
-            niceAPI.Shutdown();
+            deviceFetcher.Shutdown();
         }
 
         /// <summary>
@@ -1414,7 +1414,7 @@ namespace PRIBEVIO
                 result += StringTable.StringAt488() + Tools.getExceptionInformation(ex) + StringTable.CachedString158();
             }
 
-            #region Part 1
+            #region Entry assembly and process
             // Diagnostic information extracted from the application entry assembly
             try
             {
@@ -1467,7 +1467,7 @@ namespace PRIBEVIO
             }
             #endregion
 
-            #region Part 2
+            #region SDK assembly and loaded modules
             // Extract from the currently running Assembly, the DLL assembly.
             try
             {
@@ -1512,43 +1512,43 @@ namespace PRIBEVIO
             }
             #endregion
 
-            #region Part 3
+            #region DeviceAPI type and its assembly
             // Extracted from the DeviceAPI Type
             try
             {
                 result += StringTable.CachedString158();
-                Type typeX2 = typeof(DeviceAPI);
-                string DLLAssemblyName2 = typeX2.Name;
-                result += StringTable.StringAt506() + typeX2.ToString() + StringTable.CachedString158();
-                result += StringTable.StringAt507() + DLLAssemblyName2 + StringTable.CachedString158();
-                result += StringTable.StringAt508() + typeX2.Module.ToString() + StringTable.CachedString158();
-                result += StringTable.StringAt509() + typeX2.Module.Name + StringTable.CachedString158();
+                Type apiType = typeof(DeviceAPI);
+                string apiTypeName = apiType.Name;
+                result += StringTable.StringAt506() + apiType.ToString() + StringTable.CachedString158();
+                result += StringTable.StringAt507() + apiTypeName + StringTable.CachedString158();
+                result += StringTable.StringAt508() + apiType.Module.ToString() + StringTable.CachedString158();
+                result += StringTable.StringAt509() + apiType.Module.Name + StringTable.CachedString158();
 
-                Assembly assemblyC = typeX2.Assembly;
-                var assemblyFullname = assemblyC.FullName;
+                Assembly apiAssembly = apiType.Assembly;
+                var assemblyFullname = apiAssembly.FullName;
                 result += StringTable.StringAt510() + assemblyFullname + StringTable.CachedString158();
-                result += StringTable.StringAt511() + assemblyC.ToString() + StringTable.CachedString158();
-                string assemblyLocation = assemblyC.Location;
+                result += StringTable.StringAt511() + apiAssembly.ToString() + StringTable.CachedString158();
+                string assemblyLocation = apiAssembly.Location;
                 result += StringTable.StringAt512() + assemblyLocation + StringTable.CachedString158();
-                var filevers = assemblyC.GetCustomAttributes<AssemblyFileVersionAttribute>();
-                string filevers2 = StringTable.CachedString4();
-                string filevers4;
+                var filevers = apiAssembly.GetCustomAttributes<AssemblyFileVersionAttribute>();
+                string firstFileVersion = StringTable.CachedString4();
+                string fileVersion;
                 result += StringTable.StringAt513() + filevers.GetEnumerator().MoveNext().ToString() + StringTable.CachedString158();
                 foreach (AssemblyFileVersionAttribute fv in filevers)
                 {
-                    filevers2 = fv.Version;
+                    firstFileVersion = fv.Version;
                     break;
                 }
-                result += StringTable.StringAt514() + filevers2 + StringTable.CachedString158();
+                result += StringTable.StringAt514() + firstFileVersion + StringTable.CachedString158();
                 // With no file version attribute, Current is null and this throws. The catch below
                 // then adds the error, and only this third part of the report is cut short.
-                var attrii = filevers.GetEnumerator();
-                attrii.MoveNext();
-                filevers4 = attrii.Current.Version;
-                result += StringTable.StringAt515() + filevers4 + StringTable.CachedString158();
+                var versions = filevers.GetEnumerator();
+                versions.MoveNext();
+                fileVersion = versions.Current.Version;
+                result += StringTable.StringAt515() + fileVersion + StringTable.CachedString158();
                 result += StringTable.CachedString158();
 
-                result += StringTable.StringAt501() + assemblyLocation + StringTable.StringAt490() + filevers2 + StringTable.CachedString119() + filevers4 + StringTable.CachedString158();
+                result += StringTable.StringAt501() + assemblyLocation + StringTable.StringAt490() + firstFileVersion + StringTable.CachedString119() + fileVersion + StringTable.CachedString158();
             }
             catch (Exception ex)
             {

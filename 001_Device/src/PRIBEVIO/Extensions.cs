@@ -5,9 +5,9 @@ namespace PRIBEVIO
     /// <summary>
     /// Types without a case here, such as GC2 or Unknown, return null instead of a name.
     /// </summary>
-    internal static string ToModelName(this DeviceInfo.DeviceTypes d)
+    internal static string ToModelName(this DeviceInfo.DeviceTypes type)
     {
-      switch (d)
+      switch (type)
       {
         case DeviceInfo.DeviceTypes.GC3:
           return nx.rf.Dx();
@@ -38,9 +38,8 @@ namespace PRIBEVIO
       }
     }
 
-    internal static DeviceInfo.DeviceTypes ParseDeviceType(this string d)
+    internal static DeviceInfo.DeviceTypes ParseDeviceType(this string str)
     {
-      string str = d;
       if (str != null)
       {
         // Switches on a hash of the text first, then compares the full string, so two names with
@@ -135,9 +134,9 @@ namespace PRIBEVIO
     /// The four GC3-family models share one firmware name, in line with GetFirmwareType. Types not
     /// listed, including Unknown, return null, so callers must handle a missing name.
     /// </summary>
-    internal static string GetFirmwareName(this DeviceInfo.DeviceTypes d)
+    internal static string GetFirmwareName(this DeviceInfo.DeviceTypes type)
     {
-      switch (d)
+      switch (type)
       {
         case DeviceInfo.DeviceTypes.GCQuad:
           return nx.rf.db();

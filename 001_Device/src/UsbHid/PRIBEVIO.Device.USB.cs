@@ -58,9 +58,9 @@ namespace UsbHid
 
         internal UsbHidConnection(PRIBEVIO.DeviceInfo info) : base(info, 2000)
         {
-            // retryCount comes from a shared counter that grows by one with each instance
+            // instanceNumber comes from a shared counter that grows by one with each instance
             // constructed.
-            retryCount = ++instanceCount;
+            instanceNumber = ++instanceCount;
             PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString757() + ToString(false), false, false, false, StringTable.CachedString4(), false);
             return;
         }
@@ -298,34 +298,34 @@ namespace UsbHid
                             1000)) // blocks until the next message can be returned. 1000ms timeout
                     {
                         // We need to send this data, filter out the packet types we don't want printed, log it, and then send it
-                        PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(rawSend, 0); // Construct a message for just getting the type out
-                        bool v = m.TypeFromHeader() != PRIBEVIO.Messaging.Messages.PingRequest || PRIBEVIO.DeviceAPI.g_LogPing;
-                        if (PRIBEVIO.DeviceAPI.g_LogUSB & v)
-                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString776(), m, ToString(false)), false, false, false, StringTable.CachedString4(), false);
+                        PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(rawSend, 0); // Construct a message for just getting the type out
+                        bool logThis = message.TypeFromHeader() != PRIBEVIO.Messaging.Messages.PingRequest || PRIBEVIO.DeviceAPI.g_LogPing;
+                        if (PRIBEVIO.DeviceAPI.g_LogUSB & logThis)
+                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString776(), message, ToString(false)), false, false, false, StringTable.CachedString4(), false);
                         // Prepare the message for send (will fragment if it is longer than 63 bytes)
-                        uint x = m.SizeFromHeader();
-                        // y is the full message length on the wire, the 6-byte header plus x body
-                        // bytes. Example: x = 100 gives y = 106, which is more than 63, so the
+                        uint bodySize = message.SizeFromHeader();
+                        // messageSize is the full message length on the wire, the 6-byte header plus bodySize
+                        // bytes. Example: bodySize = 100 gives messageSize = 106, which is more than 63, so the
                         // message is split into 2 fragments of 57 and 49 bytes.
-                        uint y = 6 + x; // Header + Packet Byte Length
-                        // This estimate counts one fragment too many when y is an exact multiple
-                        // of 57 and always returns at least 1. Example: y = 57 gives 2 here, while
-                        // the calc_y rule gives 1.
-                        uint calc_x = (1 + (y / FragmentPayloadLength)); // Simple calc_x, massively inflates length for a single packet
-                        uint calc_y;
-                        if (y <= PayloadLength)
-                            calc_y = 1; // can send the data in a single packet
+                        uint messageSize = PRIBEVIO.Messaging.Message.HeaderLength + bodySize; // Header + Packet Byte Length
+                        // This estimate counts one fragment too many when messageSize is an exact multiple
+                        // of 57 and always returns at least 1. Example: messageSize = 57 gives 2 here, while
+                        // the fragmentCount rule gives 1.
+                        uint estimatedFragments = (1 + (messageSize / FragmentPayloadLength)); // Simple estimate, massively inflates length for a single packet
+                        uint fragmentCount;
+                        if (messageSize <= PayloadLength)
+                            fragmentCount = 1; // can send the data in a single packet
                         else
-                            calc_y = (1 + ((y - 1) / FragmentPayloadLength) ); // integer division, need y-1 so that data that is an exact multiple of the fragment length is counted properly
+                            fragmentCount = (1 + ((messageSize - 1) / FragmentPayloadLength) ); // integer division, need messageSize-1 so that data that is an exact multiple of the fragment length is counted properly
                         // A mismatch between the two counts is only logged. The count used for
-                        // sending is always calc_y.
-                        if (calc_y != calc_x)
+                        // sending is always fragmentCount.
+                        if (fragmentCount != estimatedFragments)
                         {
-                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString777(), calc_x, calc_y), false, false, false, StringTable.CachedString4(), false);
+                            PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString777(), estimatedFragments, fragmentCount), false, false, false, StringTable.CachedString4(), false);
                         }
 
-                        if (calc_y == 1)
-                            Info.UsbHidStream.Write(ToHidReport(m));
+                        if (fragmentCount == 1)
+                            Info.UsbHidStream.Write(ToHidReport(message));
                         else // Data needs to be fragmented over the USB link
                         {
                             // Prepare the first packet
@@ -338,7 +338,7 @@ namespace UsbHid
                             // frag_buff is reused for every fragment. The header is rewritten each
                             // time, and any data bytes left over from a longer earlier fragment
                             // are covered either by the new data or by the padding.
-                            for (int i = 0; i < calc_y; i++)
+                            for (int i = 0; i < fragmentCount; i++)
                             {
                                 PRIBEVIO.Messaging.Message.SetField((UInt16) PRIBEVIO.Messaging.Messages.MultiPacket, frag_buff, 1); // Every fragment has a type of MultiPacket
                                 PRIBEVIO.Messaging.Message.SetField(
@@ -346,11 +346,11 @@ namespace UsbHid
                                     frag_buff,
                                     3); // Index of the fragment within the multi-packet stream
                                 int bytes_ingested;
-                                // The last fragment takes whatever remains of y, so bytes_read
-                                // never goes past y. The copy reads rawSend up to index y, so
-                                // rawSend must hold at least 6 + x bytes.
-                                if (y - bytes_read < FragmentPayloadLength)
-                                    bytes_ingested = (int) (y - bytes_read);
+                                // The last fragment takes whatever remains of messageSize, so bytes_read
+                                // never goes past messageSize. The copy reads rawSend up to index messageSize, so
+                                // rawSend must hold at least 6 + bodySize bytes.
+                                if (messageSize - bytes_read < FragmentPayloadLength)
+                                    bytes_ingested = (int) (messageSize - bytes_read);
                                 else
                                     bytes_ingested = (int) FragmentPayloadLength;
                                 Buffer.BlockCopy(rawSend, bytes_read, frag_buff, 7, bytes_ingested);
@@ -359,7 +359,7 @@ namespace UsbHid
                                 // so nothing is left to pad.
                                 if (bytes_ingested < FragmentPayloadLength) // End of packet stream reached, pad the rest of the last packet
                                 {
-                                    for (int padding = (int) (7 + bytes_ingested); padding < HidReportLength; padding++)
+                                    for (int padding = 7 + bytes_ingested; padding < HidReportLength; padding++)
                                         frag_buff[padding] = PaddingByte;
                                 }
 
@@ -415,19 +415,19 @@ namespace UsbHid
                     else
                     {
                         // Look for our device
-                        var som = GetDevicesAsync();
+                        var search = GetDevicesAsync();
                         // This blocks on the async enumeration while the limiter is held.
                         // GetDevicesAsync uses ConfigureAwait(false) throughout, so it does not
                         // need the caller's context to finish.
-                        foreach (PRIBEVIO.DeviceInfo x in som.Result)
+                        foreach (PRIBEVIO.DeviceInfo found in search.Result)
                         {
-                            if (x.Equals(Info))
+                            if (found.Equals(Info))
                             {
-                                PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString784() + ToString(false) + StringTable.GetString785() + x.ToString(false), false, false, false, StringTable.CachedString4(), false);
+                                PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString784() + ToString(false) + StringTable.GetString785() + found.ToString(false), false, false, false, StringTable.CachedString4(), false);
                                 // Both the device and its already opened stream are taken from the
                                 // enumerated entry.
-                                Info.UsbHidDevice = x.UsbHidDevice; // We cannot reuse the object, so we'll put the new reference in the existing object
-                                Info.UsbHidStream = x.UsbHidStream;
+                                Info.UsbHidDevice = found.UsbHidDevice; // We cannot reuse the object, so we'll put the new reference in the existing object
+                                Info.UsbHidStream = found.UsbHidStream;
                                 return true;
                             }
                         }
@@ -514,7 +514,7 @@ namespace UsbHid
                     loc++;
                     // Only the body after each fragment's own 6-byte header is kept, so the buffer
                     // holds the original message header followed by its body.
-                    multiPacketBuffer = concat(this.multiPacketBuffer, bytes, 6); // Append Message Body Portion (Excluding 6 byte header) into the buffer
+                    multiPacketBuffer = concat(this.multiPacketBuffer, bytes, PRIBEVIO.Messaging.Message.HeaderLength); // Append Message Body Portion (Excluding 6 byte header) into the buffer
                     loc++;
                     // Once fragment 0 has been appended, the buffer starts with the inner message
                     // header, so its size field gives the real body length.
@@ -522,17 +522,17 @@ namespace UsbHid
                     loc++;
                     // The whole message has arrived once the buffer reaches 6 + size bytes. The
                     // last fragment's padding beyond that length is cut off before dispatch.
-                    if (this.multiPacketBuffer.Length >= 6 + size)
+                    if (this.multiPacketBuffer.Length >= PRIBEVIO.Messaging.Message.HeaderLength + size)
                     {
                         loc++;
                         // The buffer is not cleared after dispatch. The next message only starts
                         // fresh when a fragment index breaks the sequence, for example when it
                         // arrives with index 0.
-                        this.multiPacketBuffer = PRIBEVIO.Device.substr(this.multiPacketBuffer, 0, 6 + size); // Clear the buffer of any excess data
+                        this.multiPacketBuffer = PRIBEVIO.Device.substr(this.multiPacketBuffer, 0, PRIBEVIO.Messaging.Message.HeaderLength + size); // Clear the buffer of any excess data
                         loc++;
-                        PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(this.multiPacketBuffer, 0);
+                        PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(this.multiPacketBuffer, 0);
                         loc++;
-                        DispatchMessage(this, new Discovery.MessageEventArgs(m)); //Buffered read of whole packet
+                        DispatchMessage(this, new Discovery.MessageEventArgs(message)); //Buffered read of whole packet
                         loc++;
                     }
                 }
@@ -541,15 +541,15 @@ namespace UsbHid
                     loc++;
                     // Short single-packet messages are trimmed to the header plus body. A frame
                     // whose total reaches 63 bytes is passed on with all 63 payload bytes.
-                    if (6 + size < PayloadLength)
+                    if (PRIBEVIO.Messaging.Message.HeaderLength + size < PayloadLength)
                     {
-                        bytes = PRIBEVIO.Device.substr(bytes, 0, 6 + size); // Clear the buffer of any excess data
+                        bytes = PRIBEVIO.Device.substr(bytes, 0, PRIBEVIO.Messaging.Message.HeaderLength + size); // Clear the buffer of any excess data
                     }
 
                     loc += 20;
-                    PRIBEVIO.Messaging.Message m = new PRIBEVIO.Messaging.Message(bytes, 0);
+                    PRIBEVIO.Messaging.Message message = new PRIBEVIO.Messaging.Message(bytes, 0);
                     loc++;
-                    DispatchMessage(this, new Discovery.MessageEventArgs(m)); // Single packet whole read
+                    DispatchMessage(this, new Discovery.MessageEventArgs(message)); // Single packet whole read
                     loc++;
                 }
             }
@@ -634,8 +634,8 @@ namespace UsbHid
                         // together a reply of up to two fragments.
                         Byte[] result = new Byte[126];
                         await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoMessage).ConfigureAwait(false);
-                        var tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse, 10, result).ConfigureAwait(false);
-                        if (tcs == PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse)
+                        var replyType = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse, 10, result).ConfigureAwait(false);
+                        if (replyType == PRIBEVIO.Messaging.Messages.GetDeviceInfoResponse)
                         {
                             Payloads.DeviceInfoMessage deviceReport = new Payloads.DeviceInfoMessage(result);
                             var enum_device = deviceReport.ReadDeviceInfo();
@@ -652,8 +652,8 @@ namespace UsbHid
 
                             // Get the firmware version
                             await WriteMessageAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionMessage).ConfigureAwait(false);
-                            tcs = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionResponse, 10, result).ConfigureAwait(false);
-                            if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
+                            replyType = await ReadResponseAsync(stream, PRIBEVIO.Messaging.Messages.GetVersionResponse, 10, result).ConfigureAwait(false);
+                            if (replyType == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                             {
                                 PRIBEVIO.Messaging.VersionData version = new Payloads.VersionDataResponse(result, 0).ReadVersion();
                                 enum_device.Firmware = version.ToString(false, false);
@@ -666,7 +666,7 @@ namespace UsbHid
                                 PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1103() + enum_device.ToString(true), false, false, false, StringTable.CachedString4(), false);
                         }
                         else
-                            PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1104() + PRIBEVIO.Messaging.Message.ToString(tcs), false, false, false, StringTable.CachedString4(), false);
+                            PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1104() + PRIBEVIO.Messaging.Message.ToString(replyType), false, false, false, StringTable.CachedString4(), false);
                     }
                     catch (Exception ef)
                     {
@@ -712,7 +712,7 @@ namespace UsbHid
                 return PRIBEVIO.Messaging.Messages.InvalidMessage;
             }
 
-            PRIBEVIO.Messaging.Messages tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+            PRIBEVIO.Messaging.Messages replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
             uint len = 0; // every read packet has the total packet length in it, parse it out to know how long the packet is
             int br = 0; // bytes copied into the result buffer, track to check for sync errors
             PRIBEVIO.Messaging.Messages com = PRIBEVIO.Messaging.Messages.InvalidMessage;
@@ -727,7 +727,7 @@ namespace UsbHid
             {
                 for (int i = 0; i < maxTries; i++)
                 {
-                    tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+                    replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
                     await Task.Delay(50).ConfigureAwait(false);
                     int count = 0;
                     try
@@ -761,28 +761,28 @@ namespace UsbHid
                     }
 
                     // Offset 1 skips the leading report byte of the raw 64-byte read.
-                    tcs = PRIBEVIO.Messaging.Message.TypeFromHeader(read, 1);
+                    replyType = PRIBEVIO.Messaging.Message.TypeFromHeader(read, 1);
                     len = PRIBEVIO.Messaging.Message.SizeFromHeader(read, 1);
 
                     // Every frame's size field, including a fragment index, must be at most 57.
                     // Any larger value aborts the read with InvalidMessage.
                     if (len > FragmentPayloadLength)
                     {
-                        PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1112(), (int) (ushort) tcs, tcs, len, count), false, false, false, StringTable.CachedString4(), false);
+                        PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1112(), (int) (ushort) replyType, replyType, len, count), false, false, false, StringTable.CachedString4(), false);
                         return PRIBEVIO.Messaging.Messages.InvalidMessage;
                     }
 
                     // A single-frame match is copied whole, 63 bytes of header and payload, into
                     // result starting at 0.
-                    if (tcs == myResponse) // Quick return here for system state polling, skip the rest of the format checks
+                    if (replyType == myResponse) // Quick return here for system state polling, skip the rest of the format checks
                     {
                         Buffer.BlockCopy(read, 1, result, 0, PayloadLength);
-                        return tcs;
+                        return replyType;
                     }
 
                     // More rigorous filtering and evaluation for this response
-                    string calc_response = String.Format(StringTable.GetString1113(), PRIBEVIO.Messaging.Message.ToString(tcs), len, count);
-                    if (tcs == PRIBEVIO.Messaging.Messages.MultiPacket)
+                    string calc_response = String.Format(StringTable.GetString1113(), PRIBEVIO.Messaging.Message.ToString(replyType), len, count);
+                    if (replyType == PRIBEVIO.Messaging.Messages.MultiPacket)
                     {
                         // In a MultiPacket frame the size field is the fragment index. Fragment 0
                         // also carries the inner message header at offset 7, and that header gives
@@ -816,7 +816,7 @@ namespace UsbHid
                             srp++;
                             // Example: bytesrec = 100 needs br of at least 106. That takes 2
                             // fragments, br = 126, which exactly fills the 126-byte buffer.
-                            if (br >= (6 + bytesrec))
+                            if (br >= (PRIBEVIO.Messaging.Message.HeaderLength + bytesrec))
                             {
                                 PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1116(), calc_response, br, bytesrec), false, false, false, StringTable.CachedString4(), false);
                                 return com;
@@ -835,7 +835,7 @@ namespace UsbHid
 
                     PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1118(), i, myResponse.ToString(), calc_response), false, false, false, StringTable.CachedString4(), false);
 
-                    if (tcs == PRIBEVIO.Messaging.Messages.GetVersionResponse)
+                    if (replyType == PRIBEVIO.Messaging.Messages.GetVersionResponse)
                     {
                         Payloads.VersionDataResponse parse = new Payloads.VersionDataResponse(read, 1);
                         PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1119() + parse.FormatVersion(true), false, false, false, StringTable.CachedString4(), false);
@@ -844,12 +844,12 @@ namespace UsbHid
             }
             catch (Exception ex)
             {
-                PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1120(), tcs, ex), false, false, false, StringTable.CachedString4(), false);
-                tcs = PRIBEVIO.Messaging.Messages.InvalidMessage;
+                PRIBEVIO.DeviceAPI.WriteLog(String.Format(StringTable.GetString1120(), replyType, ex), false, false, false, StringTable.CachedString4(), false);
+                replyType = PRIBEVIO.Messaging.Messages.InvalidMessage;
             }
 
             PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString1121() + myResponse.ToString(), false, false, false, StringTable.CachedString4(), false);
-            return tcs;
+            return replyType;
         }
 
         // Convert a message to a rawbyte[], device end is expecting a 64-byte array on the wire
@@ -858,7 +858,7 @@ namespace UsbHid
             int length = message.Data().Length;
             // A message must carry at least its 6-byte header and fit in one 63-byte payload.
             // Longer messages have to go through the fragmenting path in the writer thread.
-            if (length < 6)
+            if (length < PRIBEVIO.Messaging.Message.HeaderLength)
             {
                 throw new Exception(StringTable.GetString790());
             }
@@ -886,7 +886,7 @@ namespace UsbHid
 
             // The leading report byte is dropped, leaving the 63-byte payload, which begins with
             // the 6-byte message header.
-            int newSize = (int) (size - (ReportIdLength));
+            int newSize = size - (ReportIdLength);
             byte[] messageBytes = new byte[newSize];
             Buffer.BlockCopy(rawMessage, 1, messageBytes, 0, newSize);
             return messageBytes;
